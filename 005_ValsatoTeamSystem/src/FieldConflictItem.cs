@@ -75,4 +75,15 @@ namespace Valsato.TeamSystem
 			}
 		}
 	}
+
+	/// <summary>
+	/// How a field conflict is resolved; None is an unresolved conflict.
+	/// </summary>
+	public enum FieldConflictResolutionAction
+	{
+		None,
+		KeepLocal,
+		CopyFromServer,
+		MergedValue
+	}
 }

@@ -89,4 +89,12 @@ namespace Valsato.TeamSystem
 		}
 	}
 
+	/// <summary>
+	/// The operation that met a conflict.
+	/// </summary>
+	public enum OperationWithConflit
+	{
+		Save,
+		Synchronize
+	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Microsoft.TeamFoundation.WorkItemTracking.Common;
 
 
 namespace Valsato.TeamSystem

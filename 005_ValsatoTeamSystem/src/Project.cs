@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Valsato.owssupp.interop;
-using Microsoft.TeamFoundation.WorkItemTracking.Common;
 using Valsato.TeamSystem.WSList;
 
 namespace Valsato.TeamSystem

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using Microsoft.TeamFoundation.Client;
-using Microsoft.TeamFoundation.Diagnostics;
 using Microsoft.TeamFoundation.Server;
-using Microsoft.TeamFoundation.Common;
 using Microsoft.TeamFoundation.VersionControl.Client;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 

@@ -259,4 +259,9 @@ namespace Valsato.TeamSystem {
 			_collection = collection;
 		}
 	}
+
+	public enum WorkItemFieldState {
+		Attached,
+		Detached
+	}
 }

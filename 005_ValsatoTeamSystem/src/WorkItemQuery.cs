@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
-using Microsoft.TeamFoundation.Common;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Valsato.TeamSystem.Collections;
 using WorkItemCollection = Valsato.TeamSystem.Collections.WorkItemCollection;
@@ -334,5 +333,11 @@ namespace Valsato.TeamSystem
         }
 
         #endregion
+    }
+
+    public enum SortFieldEnum
+    {
+        Ascending,
+        Descending
     }
 }

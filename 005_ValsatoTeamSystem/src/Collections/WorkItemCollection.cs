@@ -194,7 +194,7 @@ namespace Valsato.TeamSystem.Collections {
             }
             WorkItem tmpWi;
             foreach (WorkItem rightWi in rightCollection) {
-                tmpWi = (from wi in tmpDic.Keys where wi == rightWi select wi).FirstOrDefault();
+                tmpWi = (from wi in tmpDic.Keys where wi.Uri == rightWi.Uri select wi).FirstOrDefault();
                 if (tmpWi == null) {
                     tmpDic.Add(rightWi, WorkItemCollectionStatus.Added);
                 }
@@ -229,4 +229,15 @@ namespace Valsato.TeamSystem.Collections {
 			_workItemList.Reverse();
 		}
     }
+
+	/// <summary>
+	/// Status of a work item in a collection; None is the zero value.
+	/// </summary>
+	public enum WorkItemCollectionStatus
+	{
+		None,
+		Added,
+		Modified,
+		Deleted
+	}
 }

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Microsoft.TeamFoundation.WorkItemTracking.Common;
 
-namespace ValsatoLib
+namespace Valsato.TeamSystem
 {
 	public sealed class WorkItemType
 	{
@@ -18,13 +17,15 @@ namespace ValsatoLib
 		/// <summary>
 		/// Each call creates a separate unsaved item of this type in the owning project.
 		/// </summary>
-		public WorkItemObject NewWorkItem()
+		public WorkItem NewWorkItem()
 		{
 			Microsoft.TeamFoundation.WorkItemTracking.Client.WorkItem wi = _type.NewWorkItem();
-			return WorkItemObject.Create(wi, _project, true);
+			return WorkItem.Create(wi, _project, true);
 		}
 
 		public string Name { get { return _type.Name; } }
+
+		public string Description { get { return _type.Description; } }
 
 		/// <summary>
 		/// Evaluated lazily; every enumeration wraps the definitions again, so callers get new

@@ -1,0 +1,29 @@
+#!/bin/bash
+# Installs what is missing (Mono, Xvfb), builds the whole solution and runs the tests under Mono.
+# The last line printed is "N passed, N failed"; the exit status is non-zero when the build or a test fails.
+set -o pipefail
+cd "$(dirname "$0")"
+missing=""
+command -v mono >/dev/null || missing="$missing mono-complete"
+command -v xvfb-run >/dev/null || missing="$missing xvfb"
+command -v xauth >/dev/null || missing="$missing xauth"
+if [ -n "$missing" ]; then
+	apt-get update -q && apt-get install -y -q $missing || exit 1
+fi
+dotnet build Valsato.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+runner="$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+display=""
+[ -z "$DISPLAY" ] && display="xvfb-run -a"
+log=$(mktemp)
+$display mono "$runner" tests/Valsato.Tests/bin/Debug/net48/Valsato.Tests.dll -noshadow 2>&1 | tee "$log"
+status=$?
+summary=$(grep -E 'Total: [0-9]+' "$log" | tail -1)
+total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/')
+failed=$(echo "$summary" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
+errors=$(echo "$summary" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
+skipped=$(echo "$summary" | sed -E 's/.*Skipped: ([0-9]+).*/\1/')
+rm -f "$log"
+if [ -z "$summary" ]; then echo "0 passed, 1 failed"; exit 1; fi
+echo "$((total - failed - errors - skipped)) passed, $((failed + errors)) failed"
+[ "$status" -eq 0 ] && [ "$((failed + errors))" -eq 0 ]

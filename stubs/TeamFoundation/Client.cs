@@ -1,0 +1,220 @@
+// Stand-in for the Team Foundation Server client assemblies (connection, registration, version
+// control project list), which this machine lacks: only the members the Valsato code calls, backed by
+// the in-process server of ServerData.cs. Sign-in is a plain stand-in that accepts. Not Microsoft code.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Microsoft.TeamFoundation.Client;
+using Microsoft.TeamFoundation.WorkItemTracking.Client;
+using Microsoft.Win32;
+
+namespace Microsoft.TeamFoundation
+{
+	public static class TFStringComparer
+	{
+		public static StringComparer ServerUrl
+		{
+			get { return StringComparer.OrdinalIgnoreCase; }
+		}
+	}
+}
+
+namespace Microsoft.TeamFoundation.Client
+{
+	public interface ICredentialsProvider
+	{
+	}
+
+	/// <summary>
+	/// Would ask the user for credentials; the stand-in server never asks, so no window is shown.
+	/// </summary>
+	public class UICredentialsProvider : ICredentialsProvider
+	{
+	}
+
+	public class TeamFoundationServer : IDisposable
+	{
+		readonly Uri _uri;
+		readonly ICredentials _credentials;
+		bool _authenticated;
+
+		public TeamFoundationServer(string url, ICredentialsProvider provider)
+			: this(url, null, provider)
+		{
+		}
+
+		public TeamFoundationServer(string url, ICredentials credentials, ICredentialsProvider provider)
+		{
+			_uri = new Uri(url);
+			_credentials = credentials;
+		}
+
+		public Uri Uri
+		{
+			get { return _uri; }
+		}
+
+		public string Name
+		{
+			get { return _uri.ToString(); }
+		}
+
+		public ICredentials Credentials
+		{
+			get { return _credentials ?? CredentialCache.DefaultCredentials; }
+		}
+
+		public bool HasAuthenticated
+		{
+			get { return _authenticated; }
+		}
+
+		/// <summary>
+		/// The user of the given credentials, else the user of this process.
+		/// </summary>
+		public string AuthenticatedUserName
+		{
+			get
+			{
+				NetworkCredential credential = _credentials as NetworkCredential;
+				if (credential != null && !string.IsNullOrEmpty(credential.UserName))
+					return credential.UserName;
+				return Environment.UserName;
+			}
+		}
+
+		/// <summary>
+		/// Throws when no server answers at the URL.
+		/// </summary>
+		public void Authenticate()
+		{
+			ServerData.Get(_uri);
+			_authenticated = true;
+		}
+
+		public object GetService(Type serviceType)
+		{
+			ServerData data = ServerData.Get(_uri);
+			if (serviceType == typeof(VersionControl.Client.VersionControlServer))
+				return new VersionControl.Client.VersionControlServer(data);
+			if (serviceType == typeof(Server.IRegistration) || serviceType == typeof(Server.ICommonStructureService))
+				return new Server.ServerServices(data);
+			return null;
+		}
+
+		public void Dispose()
+		{
+			_authenticated = false;
+		}
+	}
+
+	public static class RegisteredServers
+	{
+		static readonly string[] ServerKeys = { @"Software\Microsoft\VisualStudio\9.0\TeamFoundation\Servers", @"Software\Microsoft\VisualStudio\8.0\TeamFoundation\Servers" };
+
+		/// <summary>
+		/// The servers registered for Team Explorer (value name: display name, value: URL).
+		/// </summary>
+		public static TeamFoundationServer[] GetServers()
+		{
+			List<string> urls = new List<string>();
+			foreach (string keyName in ServerKeys)
+			{
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(keyName))
+				{
+					if (key == null)
+						continue;
+					foreach (string name in key.GetValueNames())
+					{
+						string url = key.GetValue(name) as string;
+						if (url != null && !urls.Contains(url, StringComparer.OrdinalIgnoreCase))
+							urls.Add(url);
+					}
+				}
+			}
+			return urls.Select(url => new TeamFoundationServer(url, null)).ToArray();
+		}
+	}
+}
+
+namespace Microsoft.TeamFoundation.Server
+{
+	public interface IRegistration
+	{
+		RegistrationEntry[] GetRegistrationEntries(string toolId);
+	}
+
+	public interface ICommonStructureService
+	{
+		ProjectInfo[] ListProjects();
+	}
+
+	public class RegistrationEntry
+	{
+		internal RegistrationEntry(ServiceInterface[] serviceInterfaces)
+		{
+			ServiceInterfaces = serviceInterfaces;
+		}
+
+		public ServiceInterface[] ServiceInterfaces { get; private set; }
+	}
+
+	public class ServiceInterface
+	{
+		public string Name { get; internal set; }
+		public string Url { get; internal set; }
+	}
+
+	public class ProjectInfo
+	{
+		public string Name { get; internal set; }
+	}
+
+	internal sealed class ServerServices : IRegistration, ICommonStructureService
+	{
+		readonly ServerData _data;
+
+		public ServerServices(ServerData data)
+		{
+			_data = data;
+		}
+
+		public RegistrationEntry[] GetRegistrationEntries(string toolId)
+		{
+			if (toolId != "Wss" || _data.Wss.Count == 0)
+				return new RegistrationEntry[0];
+			return new[] { new RegistrationEntry(_data.Wss.Select(w => new ServiceInterface { Name = w.Key, Url = w.Value }).ToArray()) };
+		}
+
+		public ProjectInfo[] ListProjects()
+		{
+			return _data.Projects.Select(p => new ProjectInfo { Name = p.Name }).ToArray();
+		}
+	}
+}
+
+namespace Microsoft.TeamFoundation.VersionControl.Client
+{
+	public class VersionControlServer
+	{
+		readonly ServerData _data;
+
+		internal VersionControlServer(ServerData data)
+		{
+			_data = data;
+		}
+
+		public TeamProject[] GetAllTeamProjects(bool refresh)
+		{
+			if (refresh)
+				_data.Refresh();
+			return _data.Projects.Select(p => new TeamProject { Name = p.Name }).ToArray();
+		}
+	}
+
+	public class TeamProject
+	{
+		public string Name { get; internal set; }
+	}
+}
