@@ -11,6 +11,10 @@ if [ -n "$missing" ]; then
 	apt-get update -q && apt-get install -y -q $missing || exit 1
 fi
 dotnet build Valsato.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
+# The Team Explorer stand-in, registered with a copy of the sample server data.
+data="${TMPDIR:-/tmp}/valsato-test-server.xml"
+cp stubs/TeamFoundation/SampleServer.xml "$data"
+mono stubs/TeamExplorerSetup/bin/Debug/net48/TeamExplorerSetup.exe http://localhost:8080/tfs "$data" >/dev/null || exit 1
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 display=""

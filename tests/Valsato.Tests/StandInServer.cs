@@ -12,7 +12,7 @@ namespace Valsato.Tests
 	/// A fresh copy of the sample server data under a URL of its own, registered for Team Explorer as
 	/// the stubs/TeamExplorerSetup step does.
 	/// </summary>
-	public sealed class StandInServer
+	public sealed class StandInServer : IDisposable
 	{
 		public readonly Uri Url;
 		public readonly string DataFile;
@@ -27,6 +27,15 @@ namespace Valsato.Tests
 				key.SetValue(Url.ToString(), DataFile);
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\VisualStudio\9.0\TeamFoundation\Servers"))
 				key.SetValue(name, Url.ToString());
+		}
+
+		public void Dispose()
+		{
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Valsato\TeamFoundationStandIn"))
+				key.DeleteValue(Url.ToString(), false);
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\VisualStudio\9.0\TeamFoundation\Servers"))
+				key.DeleteValue(Url.AbsolutePath.Trim('/'), false);
+			File.Delete(DataFile);
 		}
 
 		public Valsato.TeamSystem.TeamFoundationServer Connect()

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Valsato.TeamSystem;
 using Valsato.TeamSystem.Collections;
@@ -8,9 +9,23 @@ namespace Valsato.Tests
 	/// <summary>
 	/// The rules the Valsato.TeamSystem jobs rest on.
 	/// </summary>
-	public class TeamSystemRuleTests
+	public class TeamSystemRuleTests : IDisposable
 	{
 		readonly StandInServer _standIn = new StandInServer();
+
+		public void Dispose()
+		{
+			_standIn.Dispose();
+		}
+
+		[Fact]
+		public void TheResolverFindsTeamExplorerAndItsAssemblies()
+		{
+			Resolver.Init(TFSVersion.TFS2008);
+			Assert.True(Resolver.Instance.IsTeamExplorerInstalled);
+			Assert.Equal("Microsoft.TeamFoundation.Client", Resolver.Instance.LoadTFSAssembly("Microsoft.TeamFoundation.Client").GetName().Name);
+			Assert.Null(Resolver.Instance.LoadTFSAssembly("System.Xml"));
+		}
 
 		[Fact]
 		public void ValidateNamesEachInvalidField()

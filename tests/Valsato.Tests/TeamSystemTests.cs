@@ -11,9 +11,14 @@ namespace Valsato.Tests
 	/// <summary>
 	/// The jobs of Valsato.TeamSystem on the stand-in server, as a caller uses them.
 	/// </summary>
-	public class TeamSystemTests
+	public class TeamSystemTests : IDisposable
 	{
 		readonly StandInServer _standIn = new StandInServer();
+
+		public void Dispose()
+		{
+			_standIn.Dispose();
+		}
 
 		[Fact]
 		public void ConnectsToARegisteredServerAndListsItsProjects()
