@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using log4net;
 using System.IO;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.TeamFoundation.Client;
 
 namespace Valsato.Core

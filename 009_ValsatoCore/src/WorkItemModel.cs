@@ -90,7 +90,7 @@ namespace Valsato.Core
             }
         }
 
-        public TeamSystem.WorkItemObject CreateWorkItem()
+        public TeamSystem.WorkItem CreateWorkItem()
         {
             FillFieldDictionaryIfN();
             var type = GetWorkItemType();
@@ -106,12 +106,12 @@ namespace Valsato.Core
             return wiObject;
         }
 
-        public void PopulateFields(TeamSystem.WorkItemObject workItem, IEnumerable<TeamSystem.WorkItemFieldDefinition> fields)
+        public void PopulateFields(TeamSystem.WorkItem workItem, IEnumerable<TeamSystem.WorkItemFieldDefinition> fields)
         {
             PopulateFields(workItem, from field in fields select field.Name);
         }
 
-        public void PopulateFields(TeamSystem.WorkItemObject workItem, IEnumerable<String> fields)
+        public void PopulateFields(TeamSystem.WorkItem workItem, IEnumerable<String> fields)
         {
             if (_fieldDictionary == null)
                 _fieldDictionary = new Dictionary<string, object>();
@@ -168,7 +168,7 @@ namespace Valsato.Core
             return modelRow;
         }
 
-        public static IEnumerable<WorkItemModel> GetModels(Context context, TeamSystem.Project project)
+        public static List<WorkItemModel> GetModels(Context context, TeamSystem.Project project)
         {
             if (context == null)
                 throw new ArgumentNullException("context");
@@ -181,10 +181,10 @@ namespace Valsato.Core
                             orderby modelData.ModelName
                             select modelData;
 
-            return modelEnum.Select(modelData => new WorkItemModel(context, project, modelData.WITypeName, modelData.ModelName, false)).AsEnumerable();
+            return modelEnum.Select(modelData => new WorkItemModel(context, project, modelData.WITypeName, modelData.ModelName, false)).ToList();
         }
 
-        public static bool AllowCreateModel(Context context, TeamSystem.WorkItemObject wi)
+        public static bool AllowCreateModel(Context context, TeamSystem.WorkItem wi)
         {
             if (context == null)
                 throw new ArgumentNullException("context");

@@ -109,17 +109,74 @@ namespace Microsoft.TeamFoundation.Client
 		}
 	}
 
-	public static class RegisteredServers
+	/// <summary>
+	/// A TFS 2010 project collection: a server URL of the stand-in.
+	/// </summary>
+	public class TfsTeamProjectCollection
 	{
-		static readonly string[] ServerKeys = { @"Software\Microsoft\VisualStudio\9.0\TeamFoundation\Servers", @"Software\Microsoft\VisualStudio\8.0\TeamFoundation\Servers" };
+		readonly Uri _uri;
+
+		public TfsTeamProjectCollection(Uri uri)
+		{
+			_uri = uri;
+		}
+
+		public Uri Uri
+		{
+			get { return _uri; }
+		}
 
 		/// <summary>
-		/// The servers registered for Team Explorer (value name: display name, value: URL).
+		/// The server above the collection: the collection's URL less its last segment.
+		/// </summary>
+		public TfsConfigurationServer ConfigurationServer
+		{
+			get { return new TfsConfigurationServer(new Uri(_uri, ".")); }
+		}
+	}
+
+	public class TfsConfigurationServer
+	{
+		internal TfsConfigurationServer(Uri uri)
+		{
+			Uri = uri;
+		}
+
+		public Uri Uri { get; private set; }
+	}
+
+	public class RegisteredProjectCollection
+	{
+		public Uri Uri { get; internal set; }
+	}
+
+	public static class RegisteredTfsConnections
+	{
+		/// <summary>
+		/// The collections registered for Team Explorer 2010, as RegisteredServers reads them.
+		/// </summary>
+		public static RegisteredProjectCollection[] GetProjectCollections()
+		{
+			return RegisteredServers.Read(@"Software\Microsoft\VisualStudio\10.0\TeamFoundation\Servers")
+				.Select(url => new RegisteredProjectCollection { Uri = new Uri(url) }).ToArray();
+		}
+	}
+
+	public static class RegisteredServers
+	{
+		/// <summary>
+		/// The servers registered for Team Explorer 2008 and 2005 (value name: display name, value: URL).
 		/// </summary>
 		public static TeamFoundationServer[] GetServers()
 		{
+			return Read(@"Software\Microsoft\VisualStudio\9.0\TeamFoundation\Servers", @"Software\Microsoft\VisualStudio\8.0\TeamFoundation\Servers")
+				.Select(url => new TeamFoundationServer(url, null)).ToArray();
+		}
+
+		internal static List<string> Read(params string[] keyNames)
+		{
 			List<string> urls = new List<string>();
-			foreach (string keyName in ServerKeys)
+			foreach (string keyName in keyNames)
 			{
 				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(keyName))
 				{
@@ -133,7 +190,7 @@ namespace Microsoft.TeamFoundation.Client
 					}
 				}
 			}
-			return urls.Select(url => new TeamFoundationServer(url, null)).ToArray();
+			return urls;
 		}
 	}
 }

@@ -5,7 +5,7 @@ using Valsato.TeamSystem;
 
 namespace Valsato.Core
 {
-    public class WorkItemObjectComparer : IComparer, IComparer<WorkItemObject>
+    public class WorkItemComparer : IComparer, IComparer<WorkItem>
     {
         private WorkItemFieldDefinition _field;
         private Boolean _compareAscending;
@@ -40,13 +40,13 @@ namespace Valsato.Core
 
         public int Compare(object x, object y)
         {
-            WorkItemObject wix = x as WorkItemObject;
-            WorkItemObject wiy = y as WorkItemObject;
+            WorkItem wix = x as WorkItem;
+            WorkItem wiy = y as WorkItem;
 
             return Compare(wix, wiy);
         }
 
-        public int Compare(WorkItemObject x, WorkItemObject y)
+        public int Compare(WorkItem x, WorkItem y)
         {
             if (_field == null)
                 return 0;
