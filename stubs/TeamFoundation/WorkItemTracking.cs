@@ -25,15 +25,9 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 	{
 		Valid,
 		InvalidEmpty,
-		InvalidNotEmpty,
 		InvalidFormat,
 		InvalidListValue,
-		InvalidOldValue,
-		InvalidNotOldValue,
 		InvalidEmptyOrOldValue,
-		InvalidNotEmptyOrOldValue,
-		InvalidValueInOtherField,
-		InvalidValueNotInOtherField,
 		InvalidDate,
 		InvalidTooLong,
 		InvalidType,
@@ -819,17 +813,16 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			_store = _project.Store;
 			_revisedDate = LatestRevisedDate;
 			_original = new Dictionary<string, object>();
-			_original["System.WorkItemType"] = type.Name;
-			_original["System.TeamProject"] = _project.Name;
-			_original["System.AreaId"] = _project.Id;
-			_original["System.AreaPath"] = _project.Name;
-			_original["System.IterationId"] = _project.Id;
-			_original["System.IterationPath"] = _project.Name;
+			_values = new Dictionary<string, object>();
+			_values["System.WorkItemType"] = type.Name;
+			_values["System.TeamProject"] = _project.Name;
+			_values["System.AreaId"] = _project.Id;
+			_values["System.AreaPath"] = _project.Name;
+			_values["System.IterationId"] = _project.Id;
+			_values["System.IterationPath"] = _project.Name;
 			FieldRule state = type.Data.Fields.FirstOrDefault(f => f.Def.RefName == "System.State");
 			if (state != null && state.Allowed != null)
-				_original["System.State"] = state.Allowed[0];
-			_values = new Dictionary<string, object>(_original);
-			_original = new Dictionary<string, object>();
+				_values["System.State"] = state.Allowed[0];
 		}
 
 		void Load(ItemData item, int revision)
@@ -1062,8 +1055,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		/// </summary>
 		public ArrayList Validate()
 		{
-			Fields.GetHashCode();
-			return new ArrayList(_fields.Where(f => f.Status != FieldStatus.Valid).ToList());
+			return new ArrayList(Fields.Cast<Field>().Where(f => f.Status != FieldStatus.Valid).ToList());
 		}
 
 		public bool IsValid()
@@ -1114,7 +1106,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		public void Reset()
 		{
 			if (_item == null)
-				_values = new WorkItemType(_project, _type.Data).NewWorkItem()._values;
+				_values = _type.NewWorkItem()._values;
 			else
 				_values = new Dictionary<string, object>(_original);
 			BadTypes.Clear();
