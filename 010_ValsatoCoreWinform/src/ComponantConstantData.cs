@@ -1,10 +1,7 @@
 using System.Windows.Forms;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Valsato.TeamSystem;
-using Valsato.Core.Winform.Behaviors;
-using Valsato.Core.Data.Extensions;
 using Microsoft.TeamFoundation.Client;
-using Valsato.Core.Util;
 
 namespace Valsato.Core.Winform
 {

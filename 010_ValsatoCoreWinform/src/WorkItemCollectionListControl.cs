@@ -293,9 +293,9 @@ namespace Valsato.Core.Winform
                     columnHeader.Name = fieldDefinition.ReferenceName;
                     columnHeader.Tag = fieldDefinition;
 
-                    if (_sourceResult.FieldList.Count() == 0 && fieldDefinition.CanSortBy)
+                    if (_sourceResult.SortFieldList.Count == 0 && fieldDefinition.CanSortBy)
                     {
-                        _sourceResult.FieldList.Add(new WorkItemSortField(fieldDefinition, SortFieldEnum.Ascending));
+                        _sourceResult.SortFieldList.Add(new WorkItemSortField(fieldDefinition, SortFieldEnum.Ascending));
                     }
 
                     // Title gets a fixed 350 pixels. Other columns get 30 pixels beyond their

@@ -5,7 +5,7 @@ using Valsato.TeamSystem;
 
 namespace Valsato.Core.Winform
 {
-    public class WorkItemObjectUserControl : UserControl
+    public class WorkItemtUserControl : UserControl
     {
         /// <summary>
         /// This uses the same system colour as the form's UserActionRequiredBackColor, so error
@@ -14,7 +14,7 @@ namespace Valsato.Core.Winform
         private readonly Color ErrorColor = SystemColors.Info;
         private readonly Color InfoColor = Color.White;
 
-        public WorkItemObjectUserControl()
+        public WorkItemtUserControl()
         {
             // Matches the DefaultValue(true) on SyncOnOpen and overrides the false field
             // initializer.
@@ -99,6 +99,7 @@ namespace Valsato.Core.Winform
 
         public event EventHandler<WorkItemEventArgs> WorkItemValueChanged;
         public event EventHandler<WorkItemEventArgs> WorkItemSaved;
+        public event EventHandler<FieldConflictResolvingEventArg> WorkItemFieldConflictResolving;
 
         [System.ComponentModel.Category("Workitem")]
         [System.ComponentModel.DefaultValue(true)]
@@ -138,7 +139,7 @@ namespace Valsato.Core.Winform
         }
 
         [System.ComponentModel.Browsable(false)]
-        public WorkItemObject WorkItem
+        public WorkItem WorkItem
         {
             get { return _workItem; }
             set
@@ -153,6 +154,7 @@ namespace Valsato.Core.Winform
                 {
                     _workItem.WorkItemValueChanged -= _workItem_WorkItemValueChanged;
                     _workItem.WorkItemSaved -= _workItem_WorkItemSaved;
+                    _workItem.FieldConflictResolving -= _workItem_FieldConflictResolving;
                 }
 
                 _workItem = value;
@@ -166,6 +168,7 @@ namespace Valsato.Core.Winform
                 // forwarded.
                 _workItem.WorkItemValueChanged += _workItem_WorkItemValueChanged;
                 _workItem.WorkItemSaved += _workItem_WorkItemSaved;
+                _workItem.FieldConflictResolving += _workItem_FieldConflictResolving;
                 workItemFormControl.Item = _workItem.TFSWorkItem;
                 // The appended HTML comment carries a new GUID, so the definition string differs
                 // on every assignment, even for the same item or the same form.
@@ -216,6 +219,12 @@ namespace Valsato.Core.Winform
             ValidateWorkItem();
         }
 
+        private void _workItem_FieldConflictResolving(object sender, FieldConflictResolvingEventArg args)
+        {
+            if (WorkItemFieldConflictResolving != null)
+                WorkItemFieldConflictResolving(this, args);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -236,7 +245,7 @@ namespace Valsato.Core.Winform
         private PictureBox statusPictureBox;
         private System.ComponentModel.IContainer components;
         private bool _syncOnOpen = false;
-        private WorkItemObject _workItem;
+        private WorkItem _workItem;
 
         private void SwitchToStatusPanel()
         {

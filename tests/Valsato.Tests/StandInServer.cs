@@ -16,6 +16,8 @@ namespace Valsato.Tests
 	{
 		public readonly Uri Url;
 		public readonly string DataFile;
+		// The 2008 client and the 2010 one (project collections) read their own keys.
+		static readonly string[] Versions = { "9.0", "10.0" };
 
 		public StandInServer()
 		{
@@ -25,16 +27,18 @@ namespace Valsato.Tests
 			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleServer.xml"), DataFile, true);
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Valsato\TeamFoundationStandIn"))
 				key.SetValue(Url.ToString(), DataFile);
-			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\VisualStudio\9.0\TeamFoundation\Servers"))
-				key.SetValue(name, Url.ToString());
+			foreach (string version in Versions)
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\VisualStudio\" + version + @"\TeamFoundation\Servers"))
+					key.SetValue(name, Url.ToString());
 		}
 
 		public void Dispose()
 		{
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Valsato\TeamFoundationStandIn"))
 				key.DeleteValue(Url.ToString(), false);
-			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\VisualStudio\9.0\TeamFoundation\Servers"))
-				key.DeleteValue(Url.AbsolutePath.Trim('/'), false);
+			foreach (string version in Versions)
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\VisualStudio\" + version + @"\TeamFoundation\Servers"))
+					key.DeleteValue(Url.AbsolutePath.Trim('/'), false);
 			File.Delete(DataFile);
 		}
 

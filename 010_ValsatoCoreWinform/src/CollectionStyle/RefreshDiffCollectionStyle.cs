@@ -78,7 +78,7 @@ namespace Valsato.Core.Winform.CollectionStyle
                         return _style.WIAddedColor;
                     case WorkItemCollectionStatus.Modified:
                         return _style.WIModifiedColor;
-                    case WorkItemCollectionStatus.Removed:
+                    case WorkItemCollectionStatus.Deleted:
                         return _style.WIRemovedColor;
                     default:
                         return null;
