@@ -296,7 +296,7 @@ namespace Valsato
                         }
                     }
 
-                    FieldType type = fieldDef.FieldType;
+                    Type type = fieldDef.FieldType;
 
                     ColumnHeader header = new ColumnHeader();
                     header.Text = fieldDef.Name;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Valsato.Lib;
-using Valsato.Core.Winform.Form;
 using Valsato.Core.Winform.CollectionStyle;
 using Valsato.Core.Linq;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Drawing;
-using ValsatoLib;
+using Valsato.TeamSystem;
 using System.Security.Cryptography;
 
 namespace Valsato

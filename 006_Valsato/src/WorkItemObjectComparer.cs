@@ -1,16 +1,16 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ValsatoLib;
+using Valsato.TeamSystem;
 using System.Windows.Forms;
 
 namespace Valsato
 {
     /// <summary>
     /// Sorts list entries by one field of their work items; the ListView overload reads the
-    /// WorkItemObject stored in each item's Tag.
+    /// WorkItem stored in each item's Tag.
     /// </summary>
-    class WorkItemObjectComparer : IComparer, IComparer<WorkItemObject>
+    class WorkItemObjectComparer : IComparer, IComparer<WorkItem>
     {
 
         WorkItemFieldDefinition _field;
@@ -40,15 +40,15 @@ namespace Valsato
         {
             ListViewItem l1 = x as ListViewItem;
             ListViewItem l2 = y as ListViewItem;
-            WorkItemObject w1 = l1.Tag as WorkItemObject;
-            WorkItemObject w2 = l2.Tag as WorkItemObject;
+            WorkItem w1 = l1.Tag as WorkItem;
+            WorkItem w2 = l2.Tag as WorkItem;
             return Compare(w1, w2);
         }
 
         /// <summary>
         /// With no field set every pair compares equal, so the sort leaves no defined order.
         /// </summary>
-        public int Compare(WorkItemObject x, WorkItemObject y)
+        public int Compare(WorkItem x, WorkItem y)
         {
              if (_field == null) return 0;
              IComparable compare1 = x[_field.Name] as IComparable;

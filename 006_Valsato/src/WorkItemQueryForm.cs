@@ -4,7 +4,8 @@ using System.Linq;
 using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
-using ValsatoLib;
+using Valsato.TeamSystem;
+using WorkItemEventHandler = System.EventHandler<Valsato.TeamSystem.WorkItemEventArgs>;
 
 namespace Valsato
 {
@@ -43,7 +44,7 @@ namespace Valsato
         /// </summary>
         private class WorkItemStateInfo
         {
-            public WorkItemObject wi;
+            public WorkItem wi;
             public WIState state;
             public bool modified;
         }
@@ -92,7 +93,7 @@ namespace Valsato
             _wiToSaveCount = 0;
 
             _query = query;
-            _query.WorkItemQueryUpdated += new WorkItemQueryUpdatedEventHandler(_query_WorkItemQueryUpdated);
+            _query.WorkItemQueryUpdated += new EventHandler<WorkItemQueryUpdatedEventArgs>(_query_WorkItemQueryUpdated);
             _idColumn = null;
             _queryTable = new DataTable();
             _wiStateDictionary = new Dictionary<int, WorkItemStateInfo>();
@@ -174,7 +175,7 @@ namespace Valsato
                 g.Dispose();
             }
 
-	        foreach (WorkItemObject wi in _query.GetWorkItems())
+	        foreach (WorkItem wi in _query.GetWorkItems())
 	        {
                 
                 WorkItemStateInfo mc = new WorkItemStateInfo();
@@ -220,7 +221,7 @@ namespace Valsato
             tsslQueryCount.Text = String.Format("{0} item(s)", _queryTable.Rows.Count);
         }
 
-        private void workItem_WorkItemUpdated(WorkItemEventArgs args)
+        private void workItem_WorkItemUpdated(object sender, WorkItemEventArgs args)
         {
             workItemUpdated(args.WorkItem.Id);
         }
@@ -293,7 +294,7 @@ namespace Valsato
         }
 
        
-        void workItem_WorkItemSaved(WorkItemEventArgs args)
+        void workItem_WorkItemSaved(object sender, WorkItemEventArgs args)
         {
             WorkItemStateInfo info = GetWorkItemInfoById(args.WorkItem.Id);
             if (info == null)
@@ -308,16 +309,19 @@ namespace Valsato
             }
         }
 
-        void _query_WorkItemQueryUpdated(WorkItemQueryUpdatedArgs args)
+        void _query_WorkItemQueryUpdated(object sender, WorkItemQueryUpdatedEventArgs args)
         {
             // Copy the values first, because the loop below removes entries from the dictionary
             // and a dictionary cannot change while it is being enumerated.
             List<WorkItemStateInfo> wiInfoList = new List<WorkItemStateInfo>(_wiStateDictionary.Values);
-            List<WorkItemObject> wiList = new List<WorkItemObject>();
+            List<WorkItem> wiList = new List<WorkItem>();
+            // The query's new result. A tracked item of the last result (any state but Removed)
+            // missing from it has been removed; an item of it not tracked yet has been inserted.
+            WorkItem[] queryWiList = args.Query.GetWorkItems();
 
             foreach (WorkItemStateInfo wiInfo in wiInfoList)
             {
-                if (wiInfo.wi.IsIn(args.RemovedWiList))
+                if ((wiInfo.state != WIState.Removed) && !wiInfo.wi.IsIn(queryWiList))
                     wiInfo.state = WIState.Removed;
                 else
                 {
@@ -350,7 +354,7 @@ namespace Valsato
                 wiList.Add(wiInfo.wi);
             }
 
-            foreach (WorkItemObject wiObj in args.InsertedWiList)
+            foreach (WorkItem wiObj in queryWiList.Where(wi => !_wiStateDictionary.ContainsKey(wi.Id)))
             {
                 WorkItemStateInfo wii = new WorkItemStateInfo();
                 wii.wi = wiObj;
@@ -360,7 +364,7 @@ namespace Valsato
                 wii.wi.WorkItemSaved += new WorkItemEventHandler(workItem_WorkItemSaved);
                 wii.wi.WorkItemUpdated += new WorkItemEventHandler(workItem_WorkItemUpdated);
                 wii.wi.WorkItemValueChanged += new WorkItemEventHandler(workItem_WorkItemValueChanged);
-                // Add throws if an inserted item's id is already tracked.
+                // Ids already tracked were skipped above, so Add does not throw here.
                 _wiStateDictionary.Add(wii.wi.Id, wii);
             }
 
@@ -371,7 +375,7 @@ namespace Valsato
             _queryTable.Rows.Clear();
             foreach (WorkItemStateInfo wii in _wiStateDictionary.Values)
             {
-                WorkItemObject wiObj = wii.wi;
+                WorkItem wiObj = wii.wi;
                 List<object> itemArray = new List<object>();
 
                 foreach (WorkItemFieldDefinition field in _query.Fields)
@@ -395,7 +399,7 @@ namespace Valsato
             RefreshAllWorkItemStyle();
         }
 
-        void workItem_WorkItemValueChanged(WorkItemEventArgs args)
+        void workItem_WorkItemValueChanged(object sender, WorkItemEventArgs args)
         {
             workItemUpdated(args.WorkItem.Id);
         }

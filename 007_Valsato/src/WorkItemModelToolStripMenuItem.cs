@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Valsato.Core;
 using Valsato.TeamSystem;
 using Valsato.Lib;
 

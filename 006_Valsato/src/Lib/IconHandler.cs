@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Runtime.InteropServices;
 
 namespace Valsato.Lib
@@ -31,4 +32,42 @@ namespace Valsato.Lib
     }
     #endregion
 
+    /// <summary>
+    /// The shell's icon for a file extension (Win32 SHGetFileInfo). Null where the shell gives none,
+    /// as under Mono, which has no shell32.
+    /// </summary>
+    internal static class IconHandler
+    {
+        const uint SHGFI_ICON = 0x100;
+        const uint SHGFI_LARGEICON = 0x0;
+        const uint SHGFI_SMALLICON = 0x1;
+        const uint SHGFI_USEFILEATTRIBUTES = 0x10;
+        const uint FILE_ATTRIBUTE_NORMAL = 0x80;
+
+        [DllImport("shell32.dll", CharSet = CharSet.Ansi)]
+        static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
+
+        [DllImport("user32.dll")]
+        static extern bool DestroyIcon(IntPtr hIcon);
+
+        public static Icon GetIcon(string extension, IconSize size)
+        {
+            SHFILEINFO info = new SHFILEINFO();
+            uint flags = SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | (size == IconSize.Small ? SHGFI_SMALLICON : SHGFI_LARGEICON);
+            try
+            {
+                SHGetFileInfo(extension, FILE_ATTRIBUTE_NORMAL, ref info, (uint)Marshal.SizeOf(info), flags);
+            }
+            catch (DllNotFoundException)
+            {
+                return null;
+            }
+            if (info.HIcon == IntPtr.Zero)
+                return null;
+            // The icon is copied, so that the shell's handle can be released at once.
+            Icon icon = (Icon)Icon.FromHandle(info.HIcon).Clone();
+            DestroyIcon(info.HIcon);
+            return icon;
+        }
+    }
 }

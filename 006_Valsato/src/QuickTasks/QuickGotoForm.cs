@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Valsato.Core.Linq;
 using Valsato.Properties;
 using Valsato.TeamSystem;
 using Valsato.TeamSystem.Collections;
