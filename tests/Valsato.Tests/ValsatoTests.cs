@@ -1,7 +1,13 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Valsato.Core;
+using Valsato.Core.Winform;
 using Valsato.Lib;
+using Valsato.QuickTasks;
+using Valsato.TeamSystem;
 using Xunit;
 
 namespace Valsato.Tests
@@ -27,6 +33,206 @@ namespace Valsato.Tests
 			string configuration = File.ReadAllText(_program.ConfigurationFile);
 			Assert.Contains("<TFSUri>" + _program.StandIn.Url + "</TFSUri>", configuration);
 			Assert.True(_program.Run(() => Program.MainForm.Controls.OfType<ListBox>().Single().Items.Count) > 0);
+		}
+
+		string[] Texts(ToolStripItemCollection items)
+		{
+			return _program.Run(() => items.Cast<ToolStripItem>().Select(item => item.Text).ToArray());
+		}
+
+		void WaitForQueries(ToolStripMenuItem menu)
+		{
+			_program.WaitFor(() => menu.DropDownItems.OfType<WorkItemQueryToolStripMenuItem>().All(item => item.Enabled));
+		}
+
+		[Fact]
+		public void AProjectMenuHasTheQueriesTheNewItemsAndTheManagers()
+		{
+			ProjectToolStripMenuItem alpha = _program.ProjectMenu("Alpha");
+			WaitForQueries(alpha);
+			Assert.Equal(new[] { "Active Bugs", "All Work Items", "UI Tasks and Scenarios", "My Work Items (Private)", "",
+				"New Bug ...", "New Task ...", "New Scenario ...", "New Risk ...", "", "Area Manager...", "Iteration Manager...", "" },
+				Texts(alpha.DropDownItems).Take(13).ToArray());
+		}
+
+		/// <summary>
+		/// A menu of Alpha on a configuration row of the test's own.
+		/// </summary>
+		ProjectToolStripMenuItem ConfiguredMenu(bool filterQueries, bool filterWorkItems, string separator)
+		{
+			ConfigurationDataSet data = new ConfigurationDataSet();
+			string uri = _program.StandIn.Url.ToString();
+			var row = (ConfigurationDataSet.ProjectTableRow)data.ProjectTable.Rows.Add(uri, "Alpha", "A", filterQueries, filterWorkItems, separator);
+			data.QueryTable.Rows.Add(uri, "Alpha", "Active Bugs", true);
+			data.QueryTable.Rows.Add(uri, "Alpha", "My Work Items", true);
+			data.WITypeTable.Rows.Add(uri, "Alpha", "Task");
+			Project project = ValsatoApplication.Context.Servers.Single(server => server.Uri == _program.StandIn.Url).GetProject("Alpha");
+			return _program.Run(() => new ProjectToolStripMenuItem(project, row));
+		}
+
+		[Fact]
+		public void TheConfigurationFiltersQueriesAndTypes()
+		{
+			ProjectToolStripMenuItem menu = ConfiguredMenu(true, true, null);
+			WaitForQueries(menu);
+			Assert.Equal("A", menu.Text);
+			// "My Work Items" is a private query: the row names a team query.
+			Assert.Equal(new[] { "Active Bugs", "", "New Task ...", "" }, Texts(menu.DropDownItems).Take(4).ToArray());
+		}
+
+		[Fact]
+		public void QueriesMakeATreeOnTheSeparator()
+		{
+			ProjectToolStripMenuItem menu = ConfiguredMenu(false, false, " ");
+			Assert.Equal(new[] { "Active", "All", "UI", "My", "New Bug ..." }, Texts(menu.DropDownItems).Take(5).ToArray());
+			ToolStripMenuItem work = (ToolStripMenuItem)_program.Run(() => ((ToolStripMenuItem)menu.DropDownItems[1]).DropDownItems[0]);
+			Assert.Equal("Work", work.Text);
+			WaitForQueries(work);
+			Assert.Equal(new[] { "Items" }, Texts(work.DropDownItems));
+		}
+
+		[Fact]
+		public void AQueryMenuListsItsWorkItemsAndOpensThem()
+		{
+			ProjectToolStripMenuItem alpha = _program.ProjectMenu("Alpha");
+			WaitForQueries(alpha);
+			ToolStripMenuItem activeBugs = _program.Run(() => (ToolStripMenuItem)alpha.DropDownItems[0]);
+			Assert.Equal(new[] { "#1 Crash when saving a query with an empty name", "#7", "", "Open Query...", "Refresh Query" },
+				Texts(activeBugs.DropDownItems).Select(text => text.StartsWith("#7") ? "#7" : text).ToArray());
+			_program.Run(() => activeBugs.DropDownItems[0].PerformClick());
+			WorkItemForm form = _program.OpenForm<WorkItemForm>();
+			Assert.Equal(1, form.WorkItem.Id);
+			Assert.StartsWith("Bug #1: ", _program.Run(() => form.Text));
+			_program.Run(() => form.Close());
+		}
+
+		/// <summary>
+		/// Calls a protected member of a window, as a user's action would.
+		/// </summary>
+		static object Call(object target, string method, params object[] arguments)
+		{
+			return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+				.First(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(target, arguments);
+		}
+
+		/// <summary>
+		/// The text of the message box the program shows, which is then closed.
+		/// </summary>
+		string CloseMessageBox()
+		{
+			Form box = null;
+			_program.WaitFor(() => (box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm")) != null);
+			return _program.Run(() =>
+			{
+				string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+				box.Close();
+				return text;
+			});
+		}
+
+		WorkItemSourceForm OpenActiveBugs()
+		{
+			ProjectToolStripMenuItem alpha = _program.ProjectMenu("Alpha");
+			WaitForQueries(alpha);
+			_program.Run(() => ((ToolStripMenuItem)alpha.DropDownItems[0]).DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "Open Query...").PerformClick());
+			WorkItemSourceForm form = _program.OpenForm<WorkItemSourceForm>();
+			Assert.Equal("Alpha - Active Bugs", _program.Run(() => form.Text));
+			return form;
+		}
+
+		static WorkItemCollectionListControl ListOf(Form form)
+		{
+			return form.Controls.Find("workItemCollectionList", true).OfType<WorkItemCollectionListControl>().Single();
+		}
+
+		static ToolStripItem Button(Form form, string text)
+		{
+			return form.Controls.OfType<ToolStrip>().SelectMany(strip => strip.Items.Cast<ToolStripItem>()).Single(item => item.Text == text);
+		}
+
+		[Fact]
+		public void AQueryWindowEditsAndSavesTheSelectedItem()
+		{
+			WorkItemSourceForm form = OpenActiveBugs();
+			WorkItemCollectionListControl list = _program.Run(() => ListOf(form));
+			Assert.Equal(2, _program.Run(() => list.VisibleWorkItemCount));
+			WorkItem shown = _program.Run(() => form.Controls.Find("workItemMasterDetailCollectionList", true).OfType<WorkItemMasterDetailCollectionListControl>().Single().DetailedWorkItem);
+			int revision = shown.Revision;
+			_program.Run(() => form.Controls.Find("System.Title", true).Single().Text = "Edited in the query window");
+			Assert.True(shown.IsModified);
+			_program.Run(() => Button(form, "Save Current Work Item").PerformClick());
+			Assert.False(shown.IsModified);
+			Assert.Equal(revision + 1, shown.Revision);
+			Assert.Equal("Edited in the query window", _program.StandIn.Connect().FindWorkItem(shown.Id).Title);
+			_program.Run(() => form.Close());
+		}
+
+		[Fact]
+		public void AQueryWindowSetsAnAllowedValueOnTheSelectedItemsAndSavesThemAll()
+		{
+			WorkItemSourceForm form = OpenActiveBugs();
+			_program.Run(() =>
+			{
+				foreach (ListViewItem row in ListOf(form).Controls.OfType<ListView>().Single().Items)
+					row.Selected = true;
+			});
+			ContextMenuStrip menu = _program.Run(() => (ContextMenuStrip)Call(form, "BuildContextMenu"));
+			ToolStripMenuItem state = _program.Run(() => menu.Items.OfType<ToolStripMenuItem>().Single(item => item.Text == "State"));
+			Assert.Equal(new[] { "Active", "Resolved", "Closed" }, Texts(state.DropDownItems));
+			_program.Run(() => state.DropDownItems[1].PerformClick());
+			_program.Run(() => Button(form, "Save All Work Items").PerformClick());
+			TeamFoundationServer server = _program.StandIn.Connect();
+			Assert.Equal("Resolved", server.FindWorkItem(1)["System.State"]);
+			Assert.Equal("Resolved", server.FindWorkItem(7)["System.State"]);
+			_program.Run(() => Button(form, "Refresh").PerformClick());
+			Assert.Equal(2, _program.Run(() => ListOf(form).VisibleWorkItemCount));
+			_program.Run(() => form.Close());
+		}
+
+		[Fact]
+		public void QuickGotoOpensAnIdAndSearchesText()
+		{
+			TeamFoundationServer server = ValsatoApplication.Context.Servers.Single(s => s.Uri == _program.StandIn.Url);
+			_program.Run(() => QuickGotoForm.ShowQuickTask(server));
+			QuickGotoForm quickGoto = _program.OpenForm<QuickGotoForm>();
+			Action<string> enter = text => _program.Run(() =>
+			{
+				quickGoto.Controls.Find("wiIdTextBox", true).Single().Text = text;
+				Program.MainForm.BeginInvoke((MethodInvoker)delegate { Call(quickGoto, "OnKeyDown", new KeyEventArgs(Keys.Return)); });
+			});
+
+			enter(" 2 ");
+			_program.WaitFor(() => Application.OpenForms.OfType<WorkItemForm>().Any(f => f.WorkItem.Id == 2));
+			enter("999");
+			Assert.Equal("Unknown Workitem", CloseMessageBox());
+			enter("no such words");
+			Assert.Equal("No work item found", CloseMessageBox());
+			enter("crash");
+			_program.WaitFor(() => Application.OpenForms.OfType<WorkItemSourceForm>().Any(f => f.Text == "Search result: 'crash'"));
+			WorkItemSourceForm results = _program.OpenForm<WorkItemSourceForm>();
+			Assert.Equal(new[] { 1 }, _program.Run(() => ListOf(results).AllWorkItems.Select(wi => wi.Id).ToArray()));
+			_program.Run(() =>
+			{
+				results.Close();
+				quickGoto.Close();
+				Application.OpenForms.OfType<WorkItemForm>().Single(f => f.WorkItem.Id == 2).Close();
+			});
+		}
+
+		[Fact]
+		public void TheHistoryWindowListsTheItemsOpened()
+		{
+			WorkItem item = ValsatoApplication.Context.Servers.Single(s => s.Uri == _program.StandIn.Url).FindWorkItem(3);
+			_program.Run(() => WorkItemForm.ShowWorkItem(item, false));
+			_program.Run(() => Program.MainForm.MainMenuStrip.Items.Cast<ToolStripMenuItem>().First().DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&History...").PerformClick());
+			WorkItemSourceForm history = _program.OpenForm<WorkItemSourceForm>();
+			Assert.Equal("History", _program.Run(() => history.Text));
+			Assert.Equal(3, _program.Run(() => ListOf(history).AllWorkItems.First().Id));
+			_program.Run(() =>
+			{
+				history.Close();
+				Application.OpenForms.OfType<WorkItemForm>().Single().Close();
+			});
 		}
 	}
 }
