@@ -500,6 +500,7 @@ namespace Valsato.TeamSystem
                 }
 
                 _isModified = false;
+                _isNew = _workItem.IsNew;
             }
             finally
             {

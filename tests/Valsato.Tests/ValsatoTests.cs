@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Valsato.Core;
@@ -8,6 +9,7 @@ using Valsato.Core.Winform;
 using Valsato.Lib;
 using Valsato.QuickTasks;
 using Valsato.TeamSystem;
+using Valsato.ToolForms;
 using Xunit;
 
 namespace Valsato.Tests
@@ -185,7 +187,7 @@ namespace Valsato.Tests
 			Assert.Equal("Resolved", server.FindWorkItem(1)["System.State"]);
 			Assert.Equal("Resolved", server.FindWorkItem(7)["System.State"]);
 			_program.Run(() => Button(form, "Refresh").PerformClick());
-			Assert.Equal(2, _program.Run(() => ListOf(form).VisibleWorkItemCount));
+			Assert.Equal(server.GetProject("Alpha").Queries.Single(q => q.Name == "Active Bugs").GetWorkItems().Length, _program.Run(() => ListOf(form).VisibleWorkItemCount));
 			_program.Run(() => form.Close());
 		}
 
@@ -231,8 +233,170 @@ namespace Valsato.Tests
 			_program.Run(() =>
 			{
 				history.Close();
-				Application.OpenForms.OfType<WorkItemForm>().Single().Close();
+				Application.OpenForms.OfType<WorkItemForm>().Single(f => f.WorkItem.Id == 3).Close();
 			});
+		}
+
+		static ToolStripItem Item(Form form, string name)
+		{
+			Func<ToolStripItemCollection, System.Collections.Generic.IEnumerable<ToolStripItem>> all = null;
+			all = items => items.Cast<ToolStripItem>().SelectMany(item => new[] { item }.Concat(item is ToolStripDropDownItem ? all(((ToolStripDropDownItem)item).DropDownItems) : new ToolStripItem[0]));
+			return form.Controls.OfType<ToolStrip>().SelectMany(strip => all(strip.Items)).Single(item => item.Name == name);
+		}
+
+		/// <summary>
+		/// Answers the message box the program shows with one of its buttons, and gives its text.
+		/// </summary>
+		string AnswerMessageBox(string button)
+		{
+			Form box = null;
+			_program.WaitFor(() => (box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm")) != null);
+			string text = _program.Run(() => (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+			_program.Run(() => box.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == button).PerformClick());
+			return text;
+		}
+
+		WorkItemForm NewBug()
+		{
+			_program.Run(() => _program.ProjectMenu("Alpha").DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "New Bug ...").PerformClick());
+			WorkItemForm form = _program.OpenForm<WorkItemForm>();
+			Assert.Equal("New Bug", _program.Run(() => form.Text));
+			return form;
+		}
+
+		void Edit(Form form, string field, string value)
+		{
+			_program.Run(() => form.Controls.Find(field, true).Single().Text = value);
+		}
+
+		[Fact]
+		public void ANewItemIsCreatedAndSaveAndNewCopiesTheRecordedFields()
+		{
+			WorkItemForm form = NewBug();
+			_program.Run(() =>
+			{
+				((ToolStripButton)Item(form, "showLockedFieldToolStripButton")).PerformClick();
+				Item(form, "recordToolStripMenuItem").PerformClick();
+			});
+			Edit(form, "System.Title", "Recorded title");
+			Edit(form, "Microsoft.VSTS.Common.Priority", "2");
+			Assert.Equal("Priority, Title", _program.Run(() => form.Controls.OfType<StatusStrip>().Single().Items["lockedFieldToolStripStatusLabel"].Text));
+			WorkItem first = form.WorkItem;
+			_program.Run(() => Item(form, "createNewToolStripButton").PerformClick());
+			Assert.False(first.IsNew);
+			Assert.Equal("Recorded title", _program.StandIn.Connect().FindWorkItem(first.Id).Title);
+			WorkItem second = form.WorkItem;
+			Assert.True(second.IsNew);
+			Assert.Equal("Recorded title", second.Title);
+			Assert.Equal(2, second["Priority"]);
+
+			// An unsaved new item asks before closing: No keeps the window.
+			_program.Run(() => Program.MainForm.BeginInvoke((MethodInvoker)form.Close));
+			Assert.Equal("Do you want to close without saving?", AnswerMessageBox("No"));
+			Assert.True(_program.Run(() => form.Visible));
+			_program.Run(() => Item(form, "createToolStripButton").PerformClick());
+			Assert.False(second.IsNew);
+			Assert.Equal("Bug #" + second.Id + ": Recorded title", _program.Run(() => form.Text));
+			_program.Run(() => form.Close());
+		}
+
+		[Fact]
+		public void AModelIsSavedFromAnItemAndMakesNewItems()
+		{
+			WorkItemForm form = NewBug();
+			_program.Run(() =>
+			{
+				((ToolStripButton)Item(form, "showLockedFieldToolStripButton")).PerformClick();
+				Item(form, "recordToolStripMenuItem").PerformClick();
+			});
+			Edit(form, "Microsoft.VSTS.Common.Severity", "1 - Critical");
+			Edit(form, "System.Title", "From a model");
+			_program.Run(() => Program.MainForm.BeginInvoke((MethodInvoker)(() => Item(form, "saveAsModel").PerformClick())));
+			NewModelForm dialog = null;
+			_program.WaitFor(() => (dialog = Application.OpenForms.OfType<NewModelForm>().SingleOrDefault()) != null);
+			_program.Run(() =>
+			{
+				dialog.Controls.OfType<TextBox>().Single().Text = "Critical bug";
+				dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+			});
+			_program.WaitFor(() => !dialog.Visible);
+			Assert.Contains("<ModelName>Critical bug</ModelName>", File.ReadAllText(_program.ConfigurationFile));
+
+			ProjectToolStripMenuItem alpha = _program.ProjectMenu("Alpha");
+			_program.Run(() => alpha.RebuildMenu());
+			_program.Run(() => alpha.DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "New Bug 'Critical bug' ...").PerformClick());
+			WorkItemForm created = _program.Run(() => Application.OpenForms.OfType<WorkItemForm>().Last());
+			Assert.NotSame(form, created);
+			Assert.True(created.WorkItem.IsNew);
+			Assert.Equal("From a model", created.WorkItem.Title);
+			Assert.Equal("1 - Critical", created.WorkItem["Severity"]);
+			_program.Run(() => created.Close());
+			_program.Run(() => Program.MainForm.BeginInvoke((MethodInvoker)form.Close));
+			AnswerMessageBox("Yes");
+		}
+
+		[Fact]
+		public void TheRevisionHistoryShowsAnItemAsItWas()
+		{
+			WorkItem item = ValsatoApplication.Context.Servers.Single(s => s.Uri == _program.StandIn.Url).FindWorkItem(4);
+			_program.Run(() => WorkItemForm.ShowWorkItem(item, false));
+			WorkItemForm form = _program.Run(() => Application.OpenForms.OfType<WorkItemForm>().Single(f => f.WorkItem.Id == 4));
+			_program.Run(() => Item(form, "historyToolStripButton").PerformClick());
+			WorkItemHistoryForm history = _program.OpenForm<WorkItemHistoryForm>();
+			ListView[] lists = _program.Run(() => history.Controls.Find("revisionListView", true).Concat(history.Controls.Find("fieldListView", true)).Cast<ListView>().ToArray());
+			Assert.Equal(item.GetRevisionList().Count(), _program.Run(() => lists[0].Items.Count));
+			_program.Run(() => lists[0].Items[0].Selected = true);
+			string firstTitle = (string)item.GetRevisionList().First().GetField("System.Title").Value;
+			Assert.Equal(firstTitle, _program.Run(() => lists[1].Items.Cast<ListViewItem>().Single(row => row.Text == "Title").SubItems[1].Text));
+			_program.Run(() =>
+			{
+				history.Close();
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void TheAreaManagerMovesItemsBetweenNodes()
+		{
+			ProjectToolStripMenuItem alpha = _program.ProjectMenu("Alpha");
+			_program.Run(() => alpha.DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "Area Manager...").PerformClick());
+			NodeManagementForm form = _program.OpenForm<NodeManagementForm>();
+			TreeView tree = _program.Run(() => form.Controls.Find("nodeTreeView", true).OfType<TreeView>().Single());
+			ListView list = _program.Run(() => form.Controls.Find("listView", true).OfType<ListView>().Single());
+			Func<string, TreeNode> node = name => _program.Run(() =>
+			{
+				tree.ExpandAll();
+				Func<TreeNodeCollection, System.Collections.Generic.IEnumerable<TreeNode>> all = null;
+				all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+				return all(tree.Nodes).Single(n => n.Text == name);
+			});
+			_program.Run(() => tree.SelectedNode = node("Server"));
+			Assert.Contains("7", _program.Run(() => list.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray()));
+
+			TreeNode server = node("Database");
+			Point drop = _program.Run(() => tree.PointToScreen(new Point(server.Bounds.X + 2, server.Bounds.Y + 2)));
+			_program.Run(() =>
+			{
+				ListViewItem row = list.Items.Cast<ListViewItem>().Single(r => r.Text == "7");
+				row.Selected = true;
+				DataObject data = new DataObject(new System.Collections.Generic.List<WorkItem> { (WorkItem)row.Tag });
+				Program.MainForm.BeginInvoke((MethodInvoker)delegate { Call(form, "NodeTreeView_DragDrop", tree, new DragEventArgs(data, 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move)); });
+			});
+			Assert.Equal("Move the selected work item to 'Database'?", AnswerMessageBox("Yes"));
+			_program.WaitFor(() => list.Items.Cast<ListViewItem>().All(row => row.Text != "7"));
+			Assert.Equal(106, _program.StandIn.Connect().FindWorkItem(7)["System.AreaId"]);
+			_program.Run(() => form.Close());
+		}
+
+		[Fact]
+		public void AWindowOpensWhereItWasLeft()
+		{
+			WorkItemSourceForm form = OpenActiveBugs();
+			_program.Run(() => form.Location = new Point(123, 77));
+			_program.Run(() => form.Close());
+			form = OpenActiveBugs();
+			Assert.Equal(new Point(123, 77), _program.Run(() => form.Location));
+			_program.Run(() => form.Close());
 		}
 	}
 }
