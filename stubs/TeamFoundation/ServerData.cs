@@ -192,6 +192,8 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				foreach (XElement r in e.Elements("Revision"))
 				{
 					values = new Dictionary<string, object>(values);
+					// A revision's History is its own comment, as in TFS: it is not carried forward.
+					values.Remove("System.History");
 					foreach (XElement f in r.Elements("F"))
 					{
 						FieldDef def = FindField((string)f.Attribute("ref"));
@@ -343,6 +345,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 					if (item.Revisions.Count != fromRevision)
 						throw new ItemAlreadyUpdatedOnServerException();
 					values = new Dictionary<string, object>(item.Revisions[item.Revisions.Count - 1].Values);
+					values.Remove("System.History");
 				}
 				DateTime date = DateTime.Now;
 				if (item.Revisions.Count > 0)
