@@ -1,5 +1,5 @@
 #!/bin/bash
-# Installs what is missing (Mono, Xvfb), builds the whole solution and runs the tests under Mono.
+# Installs what is missing (Mono, Xvfb, gcc), builds the whole solution and runs the tests under Mono.
 # The last line printed is "N passed, N failed"; the exit status is non-zero when the build or a test fails.
 set -o pipefail
 cd "$(dirname "$0")"
@@ -7,14 +7,16 @@ missing=""
 command -v mono >/dev/null || missing="$missing mono-complete"
 command -v xvfb-run >/dev/null || missing="$missing xvfb"
 command -v xauth >/dev/null || missing="$missing xauth"
+command -v gcc >/dev/null || missing="$missing gcc"
 if [ -n "$missing" ]; then
 	apt-get update -q && apt-get install -y -q $missing || exit 1
 fi
 dotnet build Valsato.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
-# The Team Explorer stand-in, registered with a copy of the sample server data.
+# The stand-ins, the Team Explorer one registered with a copy of the sample server data.
 data="${TMPDIR:-/tmp}/valsato-test-server.xml"
 cp stubs/TeamFoundation/SampleServer.xml "$data"
-mono stubs/TeamExplorerSetup/bin/Debug/net48/TeamExplorerSetup.exe http://localhost:8080/tfs "$data" >/dev/null || exit 1
+. stubs/stand-ins.sh "$data" >/dev/null
+trap stop_stand_ins EXIT
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 display=""

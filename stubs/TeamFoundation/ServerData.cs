@@ -85,7 +85,24 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		public List<TypeDef> Types;
 		public List<ProjectData> Projects;
 		public List<ItemData> Items;
-		public List<KeyValuePair<string, string>> Wss;
+		List<KeyValuePair<string, string>> _wss;
+
+		/// <summary>
+		/// The "Wss" registration: the team site base that the SharePoint stand-in registered at its
+		/// start (HKCU\Software\Valsato\SharePointStandIn), else the data file's entries.
+		/// </summary>
+		public List<KeyValuePair<string, string>> Wss
+		{
+			get
+			{
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valsato\SharePointStandIn"))
+				{
+					if (key != null)
+						return key.GetValueNames().Select(name => new KeyValuePair<string, string>(name, (string)key.GetValue(name))).ToList();
+				}
+				return _wss;
+			}
+		}
 
 		ServerData(string path)
 		{
@@ -145,7 +162,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		{
 			_document = document;
 			XElement root = document.Root;
-			Wss = root.Elements("Wss").Elements("ServiceInterface")
+			_wss = root.Elements("Wss").Elements("ServiceInterface")
 				.Select(e => new KeyValuePair<string, string>((string)e.Attribute("name"), (string)e.Attribute("url"))).ToList();
 			Fields = root.Elements("FieldDefinitions").Elements("Field").Select(e => new FieldDef
 			{

@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -29,7 +30,9 @@ namespace Valsato.Tests
 			Assert.True(server.Connect());
 			Assert.True(server.Connected);
 			Assert.Equal(new[] { "Alpha", "Beta" }, server.Projects.Select(p => p.Name).ToArray());
-			Assert.Equal("http://localhost:8280/sites/Alpha", server.GetProject("Alpha").ProjectSiteUrl);
+			// The team site base that the SharePoint stand-in registered.
+			using (RegistryKey site = Registry.CurrentUser.OpenSubKey(@"Software\Valsato\SharePointStandIn"))
+				Assert.Equal(site.GetValue("BaseSiteUrl") + "/Alpha", server.GetProject("Alpha").ProjectSiteUrl);
 		}
 
 		[Fact]

@@ -398,5 +398,33 @@ namespace Valsato.Tests
 			Assert.Equal(new Point(123, 77), _program.Run(() => form.Location));
 			_program.Run(() => form.Close());
 		}
+
+		ToolStripMenuItem TeamSite(string project)
+		{
+			ProjectToolStripMenuItem menu = _program.ProjectMenu(project);
+			ToolStripMenuItem site = _program.Run(() => menu.DropDownItems.OfType<ProjectWssSiteToolStripMenuItem>().Single());
+			_program.WaitFor(() => site.Text != "Loading...");
+			return site;
+		}
+
+		[Fact]
+		public void TheTeamSiteMenuListsTheLibrariesFoldersAndDocuments()
+		{
+			ToolStripMenuItem site = TeamSite("Alpha");
+			Assert.Equal(new[] { "Open Team Site", "", "Process Guidance", "Shared Documents", "", "Refresh" }, Texts(site.DropDownItems));
+			ToolStripMenuItem shared = _program.Run(() => (ToolStripMenuItem)site.DropDownItems[3]);
+			Assert.Equal(new[] { "Minutes", "Specifications", "Vision.txt" }, Texts(shared.DropDownItems));
+			Func<ToolStripMenuItem, int, ToolStripMenuItem> child = (menu, index) => _program.Run(() => (ToolStripMenuItem)menu.DropDownItems[index]);
+			Assert.Equal(new[] { "Empty" }, Texts(child(shared, 0).DropDownItems));
+			Assert.Equal(new[] { "Archive", "Query window.doc" }, Texts(child(shared, 1).DropDownItems));
+			Assert.Equal(new[] { "Query window draft.doc" }, Texts(child(child(shared, 1), 0).DropDownItems));
+			Assert.IsType<Document>(_program.Run(() => child(shared, 2).Tag));
+		}
+
+		[Fact]
+		public void AProjectWithoutATeamSiteSaysSo()
+		{
+			Assert.Equal("No Team Site Found", _program.Run(() => TeamSite("Beta").Text));
+		}
 	}
 }

@@ -33,8 +33,7 @@ namespace Valsato.Lib
     #endregion
 
     /// <summary>
-    /// The shell's icon for a file extension (Win32 SHGetFileInfo). Null where the shell gives none,
-    /// as under Mono, which has no shell32.
+    /// The shell's icon for a file extension (Win32 SHGetFileInfo); null where the shell has none.
     /// </summary>
     internal static class IconHandler
     {
@@ -54,14 +53,7 @@ namespace Valsato.Lib
         {
             SHFILEINFO info = new SHFILEINFO();
             uint flags = SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | (size == IconSize.Small ? SHGFI_SMALLICON : SHGFI_LARGEICON);
-            try
-            {
-                SHGetFileInfo(extension, FILE_ATTRIBUTE_NORMAL, ref info, (uint)Marshal.SizeOf(info), flags);
-            }
-            catch (DllNotFoundException)
-            {
-                return null;
-            }
+            SHGetFileInfo(extension, FILE_ATTRIBUTE_NORMAL, ref info, (uint)Marshal.SizeOf(info), flags);
             if (info.HIcon == IntPtr.Zero)
                 return null;
             // The icon is copied, so that the shell's handle can be released at once.
