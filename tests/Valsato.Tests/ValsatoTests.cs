@@ -404,6 +404,9 @@ namespace Valsato.Tests
 			ProjectToolStripMenuItem menu = _program.ProjectMenu(project);
 			ToolStripMenuItem site = _program.Run(() => menu.DropDownItems.OfType<ProjectWssSiteToolStripMenuItem>().Single());
 			_program.WaitFor(() => site.Text != "Loading...");
+			// Loaded again on its own: other tests' menus may have loaded the same project meanwhile.
+			_program.Run(() => ((ProjectWssSiteToolStripMenuItem)site).RefreshSite());
+			_program.WaitFor(() => site.Text != "Loading...");
 			return site;
 		}
 
@@ -424,7 +427,8 @@ namespace Valsato.Tests
 		[Fact]
 		public void AProjectWithoutATeamSiteSaysSo()
 		{
-			Assert.Equal("No Team Site Found", _program.Run(() => TeamSite("Beta").Text));
+			ToolStripMenuItem site = TeamSite("Beta");
+			Assert.Equal("No Team Site Found", _program.Run(() => site.Text));
 		}
 	}
 }
