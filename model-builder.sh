@@ -4,5 +4,5 @@
 #   ./model-builder.sh -model 004_ValsatoModelBuilder/Sample.wimd -code vb
 root="$(cd "$(dirname "$0")" && pwd)"
 command -v mono >/dev/null || { apt-get update -q && apt-get install -y -q mono-complete; } || exit 1
-dotnet build "$root/004_ValsatoModelBuilder/Valsato.Model.Builder.csproj" -nologo -v q -clp:"ErrorsOnly;NoSummary" -tl:off >&2 || exit 1
+build=$(dotnet build "$root/004_ValsatoModelBuilder/Valsato.Model.Builder.csproj" -nologo -v q 2>&1) || { echo "$build" >&2; exit 1; }
 exec mono "$root/004_ValsatoModelBuilder/bin/Debug/net48/Valsato.Model.Builder.exe" "$@"

@@ -270,6 +270,13 @@ namespace Valsato.Model.BuilderUI
 
                 // Get the model
                 this.bsModel.DataSource = cf.ModelInfo;
+                // Mono's BindingSource ignores the DataMember set before its DataSource in
+                // InitializeComponent: it is set again once the model is there, and the grid bound
+                // again to the types.
+                this.bsWorkItemType.DataMember = null;
+                this.bsWorkItemType.DataMember = "WIList";
+                this.dgvWorkItem.DataSource = null;
+                this.dgvWorkItem.DataSource = this.bsWorkItemType;
 
                 //Enable the main form
                 this.Enabled = true;

@@ -1,0 +1,6 @@
+#!/bin/bash
+# Starts Valsato.Model.BuilderUI on the stand-ins (stubs/start-program.sh); an optional argument names a
+# .wimd model to open.
+cd "$(dirname "$0")"
+. stubs/start-program.sh
+start_program 002_ValsatoModelBuilderUI/Valsato.Model.BuilderUI.csproj 002_ValsatoModelBuilderUI/bin/Debug/net48/Valsato.Model.BuilderUI.exe "$@"
