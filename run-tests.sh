@@ -3,14 +3,8 @@
 # The last line printed is "N passed, N failed"; the exit status is non-zero when the build or a test fails.
 set -o pipefail
 cd "$(dirname "$0")"
-missing=""
-command -v mono >/dev/null || missing="$missing mono-complete"
-command -v xvfb-run >/dev/null || missing="$missing xvfb"
-command -v xauth >/dev/null || missing="$missing xauth"
-command -v gcc >/dev/null || missing="$missing gcc"
-if [ -n "$missing" ]; then
-	apt-get update -q && apt-get install -y -q $missing || exit 1
-fi
+. stubs/start-program.sh
+install_missing || exit 1
 dotnet build Valsato.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
 # The stand-ins, the Team Explorer one registered with a copy of the sample server data.
 data="${TMPDIR:-/tmp}/valsato-test-server.xml"
