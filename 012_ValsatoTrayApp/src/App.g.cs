@@ -14,7 +14,7 @@ namespace Valsato.TrayApp {
     using Valsato.TrayApp.ViewModel.Debug;
     using Valsato.UI.Core;
     using GalaSoft.MvvmLight.Messaging;
-    using Microsoft.Practices.Unity;
+    using Unity;
     
     
     /// <summary>

@@ -7,8 +7,8 @@ namespace Valsato.TrayApp
         /// <summary>
         /// Command-line switch -d or --debug; it defaults to false when absent.
         /// </summary>
-        [Option("d", "debug",
+        [Option('d', "debug",
             HelpText = "To run in debug mode")]
-        public bool IsDebug = false;
+        public bool IsDebug { get; set; }
     }
 }

@@ -8,7 +8,7 @@ using Valsato.TrayApp.ViewModel;
 using Valsato.TrayApp.ViewModel.Debug;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using log4net;
 using log4net.Appender;
 using log4net.Layout;
@@ -55,8 +55,8 @@ namespace Valsato.TrayApp
 		{
 			ApplicationParameters result = new ApplicationParameters();
 
-			var parser = new CommandLineParser(new CommandLineParserSettings(false));
-			bool parsingResult = parser.ParseArguments(args, result);
+			var parser = new Parser(settings => settings.CaseSensitive = false);
+			bool parsingResult = parser.ParseArguments(() => result, args).Tag == ParserResultType.Parsed;
 
 			if (parsingResult == false)
 			{

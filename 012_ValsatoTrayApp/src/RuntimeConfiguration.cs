@@ -1,5 +1,5 @@
 using Valsato.TrayApp.Lib;
-using Microsoft.Practices.Unity;
+using Unity;
 using log4net;
 using log4net.Appender;
 using log4net.Config;

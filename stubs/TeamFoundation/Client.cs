@@ -112,7 +112,7 @@ namespace Microsoft.TeamFoundation.Client
 	/// <summary>
 	/// A TFS 2010 project collection: a server URL of the stand-in.
 	/// </summary>
-	public class TfsTeamProjectCollection
+	public partial class TfsTeamProjectCollection
 	{
 		readonly Uri _uri;
 

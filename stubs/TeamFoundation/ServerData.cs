@@ -57,6 +57,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		public NodeData Areas;
 		public NodeData Iterations;
 		public List<StoredQuery> Queries = new List<StoredQuery>();
+		public QueryNode QueryRoot;
 	}
 
 	internal sealed class RevisionData
@@ -70,6 +71,8 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		public string Project;
 		public string Type;
 		public List<RevisionData> Revisions = new List<RevisionData>();
+		// The links kept on the item: link type end (e.g. System.LinkTypes.Hierarchy-Forward) and target id.
+		public List<KeyValuePair<string, int>> Links = new List<KeyValuePair<string, int>>();
 		public XElement Element;
 	}
 
@@ -199,12 +202,14 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 					QueryScope scope = (string)q.Attribute("scope") == "Private" ? QueryScope.Private : QueryScope.Public;
 					project.Queries.Add(new StoredQuery(scope, (string)q.Attribute("name"), q.Value, (string)q.Attribute("description") ?? string.Empty, true));
 				}
+				project.QueryRoot = QueryNode.Read(e, project.Name);
 				Projects.Add(project);
 			}
 			Items = new List<ItemData>();
 			foreach (XElement e in root.Elements("WorkItem"))
 			{
 				ItemData item = new ItemData { Id = (int)e.Attribute("id"), Project = (string)e.Attribute("project"), Type = (string)e.Attribute("type"), Element = e };
+				item.Links = e.Elements("Link").Select(l => new KeyValuePair<string, int>((string)l.Attribute("type"), (int)l.Attribute("target"))).ToList();
 				Dictionary<string, object> values = new Dictionary<string, object>();
 				foreach (XElement r in e.Elements("Revision"))
 				{

@@ -1,4 +1,5 @@
-// Stand-in for the Team Foundation Server work item query language (WIQL): parses and evaluates the queries that the stand-in server stores. Not Microsoft code.
+// Stand-in for the Team Foundation Server work item query language (WIQL): parses and evaluates the queries that the stand-in server stores,
+// flat ones (FROM WorkItems) and link ones (FROM WorkItemLinks, with [Source]./[Target]. fields and MODE(...)). Not Microsoft code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,24 +39,36 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			public string Op;	// "OR", "AND", "NOT" or a comparison: = <> < <= > >= CONTAINS UNDER IN
 			public Node Left, Right;
 			public string Field;
+			public string Side;	// link queries: "Source" (also a field with no prefix), "Target" or "Link" (System.Links.* fields)
 			public bool Negate;
 			public List<Literal> Values;
 		}
 
 		private static readonly Regex TokenPattern = new Regex(@"\G\s*(?:\[\s*(?<Field>[^\]]*[^\]\s])\s*\]|'(?<Str>(?:[^']|'')*)'|""(?<Str>(?:[^""]|"""")*)""|"
-			+ @"(?<Num>\d*\.?\d+)|@(?<Macro>\w+)|(?<Ident>[^\W\d][\w.]*)|(?<Sym><>|<=|>=|!=|[=<>(),+-])|(?<End>$))");
+			+ @"(?<Num>\d*\.?\d+)|@(?<Macro>\w+)|(?<Ident>[^\W\d][\w.]*)|(?<Sym><>|<=|>=|!=|[=<>(),+.-])|(?<End>$))");
 		private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-		private static readonly string[] Keywords = { "SELECT", "FROM", "WHERE", "ORDER", "BY", "ASC", "DESC", "AND", "OR", "NOT", "CONTAINS", "UNDER", "IN" };
+		private static readonly string[] Keywords = { "SELECT", "FROM", "WHERE", "ORDER", "BY", "ASC", "DESC", "AND", "OR", "NOT", "CONTAINS", "UNDER", "IN", "MODE" };
+		private static readonly string[] Modes = { "MustContain", "MayContain", "DoesNotContain", "Recursive" };
 
 		private readonly List<string> _selectFields = new List<string>();
 		private readonly List<KeyValuePair<string, bool>> _orderBy = new List<KeyValuePair<string, bool>>();
 		private Node _where;
+		private bool _isLinkQuery;
+		private string _mode;
+		private readonly List<Node> _sourceConditions = new List<Node>();
+		private readonly List<Node> _linkConditions = new List<Node>();
 		private List<Token> _tokens;
 		private int _index;
 
 		public IList<string> SelectFields { get { return _selectFields.AsReadOnly(); } }
 
 		public IList<KeyValuePair<string, bool>> OrderBy { get { return _orderBy.AsReadOnly(); } }
+
+		// FROM WorkItemLinks.
+		public bool IsLinkQuery { get { return _isLinkQuery; } }
+
+		// The MODE of a link query (MustContain when none is given): MustContain, MayContain, DoesNotContain or Recursive; null for a flat query.
+		public string Mode { get { return _mode; } }
 
 		public static Wiql Parse(string text)
 		{
@@ -68,16 +81,36 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				w._selectFields.Add(w.ParseField());
 			while (w.Accept(","));
 			w.Expect("FROM");
-			if (!w.Accept("WorkItems"))
-				throw w.Unexpected("expected WorkItems after FROM");
+			if (w.Accept("WorkItemLinks"))
+				w._isLinkQuery = true;
+			else if (!w.Accept("WorkItems"))
+				throw w.Unexpected("expected WorkItems or WorkItemLinks after FROM");
 			if (w.Accept("WHERE"))
 				w._where = w.ParseOr();
 			if (w.Accept("ORDER"))
 			{
 				w.Expect("BY");
 				do
-					w._orderBy.Add(new KeyValuePair<string, bool>(w.ParseField(), w.Accept("ASC") || !w.Accept("DESC")));
+				{
+					string side;
+					w._orderBy.Add(new KeyValuePair<string, bool>(w.ParseField(out side), w.Accept("ASC") || !w.Accept("DESC")));
+				}
 				while (w.Accept(","));
+			}
+			if (w._isLinkQuery)
+			{
+				w._mode = "MustContain";
+				if (w.Accept("MODE"))
+				{
+					w.Expect("(");
+					Token mode = w.Peek();
+					w._mode = mode.Kind == Tk.Ident ? Array.Find(Modes, m => string.Equals(m, mode.Text, StringComparison.OrdinalIgnoreCase)) : null;
+					if (w._mode == null)
+						throw w.Unexpected("expected MustContain, MayContain, DoesNotContain or Recursive");
+					w._index++;
+					w.Expect(")");
+				}
+				w.SplitConditions(w._where);
 			}
 			if (w.Peek().Kind != Tk.End)
 				throw w.Unexpected("expected end of query");
@@ -89,7 +122,49 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		{
 			if (row == null)
 				throw new ArgumentNullException("row");
-			return _where == null || Eval(_where, row, macros);
+			return _where == null || Eval(_where, row, null, null, macros);
+		}
+
+		// Link queries: the conditions (top-level AND terms) that name only fields of the source item.
+		public bool MatchesSource(IWiqlRow source, IDictionary macros)
+		{
+			foreach (Node n in _sourceConditions)
+			{
+				if (!Eval(n, source, null, null, macros))
+					return false;
+			}
+			return true;
+		}
+
+		// Link queries: the other conditions, on a link (its System.Links.* fields), its source and its target.
+		public bool MatchesLink(IWiqlRow source, IWiqlRow link, IWiqlRow target, IDictionary macros)
+		{
+			foreach (Node n in _linkConditions)
+			{
+				if (!Eval(n, source, link, target, macros))
+					return false;
+			}
+			return true;
+		}
+
+		private void SplitConditions(Node n)
+		{
+			if (n == null)
+				return;
+			if (n.Op == "AND")
+			{
+				SplitConditions(n.Left);
+				SplitConditions(n.Right);
+			}
+			else
+				(OnlySource(n) ? _sourceConditions : _linkConditions).Add(n);
+		}
+
+		private static bool OnlySource(Node n)
+		{
+			if (n.Op == "OR" || n.Op == "AND" || n.Op == "NOT")
+				return OnlySource(n.Left) && (n.Right == null || OnlySource(n.Right));
+			return n.Side == "Source";
 		}
 
 		public int Compare(IWiqlRow x, IWiqlRow y)
@@ -174,6 +249,23 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			return new FormatException("Invalid WIQL at position " + position + ": " + message + ".");
 		}
 
+		// A field, with a [Source]. or [Target]. prefix in a link query; side is "Source", "Target" or "Link".
+		private string ParseField(out string side)
+		{
+			string name = ParseField();
+			side = null;
+			if (_isLinkQuery && Accept("."))
+			{
+				side = Array.Find(new[] { "Source", "Target" }, s => string.Equals(s, name, StringComparison.OrdinalIgnoreCase));
+				if (side == null)
+					throw Unexpected("expected [Source] or [Target] before '.'");
+				name = ParseField();
+			}
+			if (side == null)
+				side = _isLinkQuery && name.StartsWith("System.Links.", StringComparison.OrdinalIgnoreCase) ? "Link" : "Source";
+			return name;
+		}
+
 		private string ParseField()
 		{
 			Token t = Peek();
@@ -209,7 +301,8 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				Expect(")");
 				return inner;
 			}
-			Node n = new Node { Field = ParseField(), Values = new List<Literal>() };
+			Node n = new Node { Values = new List<Literal>() };
+			n.Field = ParseField(out n.Side);
 			Token t = Peek();
 			if (t.Kind == Tk.Sym && Array.IndexOf(new[] { "=", "<>", "<", "<=", ">", ">=" }, t.Text) >= 0)
 				n.Op = Next().Text;
@@ -255,14 +348,17 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			return lit;
 		}
 
-		private static bool Eval(Node n, IWiqlRow row, IDictionary macros)
+		private static bool Eval(Node n, IWiqlRow source, IWiqlRow link, IWiqlRow target, IDictionary macros)
 		{
 			if (n.Op == "OR")
-				return Eval(n.Left, row, macros) || Eval(n.Right, row, macros);
+				return Eval(n.Left, source, link, target, macros) || Eval(n.Right, source, link, target, macros);
 			if (n.Op == "AND")
-				return Eval(n.Left, row, macros) && Eval(n.Right, row, macros);
+				return Eval(n.Left, source, link, target, macros) && Eval(n.Right, source, link, target, macros);
 			if (n.Op == "NOT")
-				return !Eval(n.Left, row, macros);
+				return !Eval(n.Left, source, link, target, macros);
+			IWiqlRow row = n.Side == "Target" ? target : n.Side == "Link" ? link : source;
+			if (row == null)
+				throw new FormatException("WIQL field " + n.Field + " has no value here.");
 			Type type;
 			object value = row.GetValue(n.Field, out type);
 			type = type == null ? (value == null ? typeof(string) : value.GetType()) : (Nullable.GetUnderlyingType(type) ?? type);

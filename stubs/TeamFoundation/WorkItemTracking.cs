@@ -59,15 +59,17 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 	}
 
 	/// <summary>
-	/// The links of a work item; the stand-in server keeps none.
+	/// The links of a work item as 005 names them (no member is called); the links the server keeps
+	/// are read through WorkItem.WorkItemLinks (WorkItemTracking2010.cs).
 	/// </summary>
 	public class LinkCollection
 	{
 	}
 
-	public class WorkItemStore
+	public partial class WorkItemStore
 	{
 		readonly TeamFoundation.Client.TeamFoundationServer _server;
+		readonly TeamFoundation.Client.TfsTeamProjectCollection _collection;
 		readonly ServerData _data;
 
 		public WorkItemStore(TeamFoundation.Client.TeamFoundationServer server)
@@ -83,12 +85,16 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 		internal string UserName
 		{
-			get { return _server.AuthenticatedUserName; }
+			get { return _server != null ? _server.AuthenticatedUserName : _collection.AuthorizedIdentity.DisplayName; }
 		}
 
+		/// <summary>
+		/// The server the store was opened on; for a store of a project collection, a server at the
+		/// collection's URL.
+		/// </summary>
 		public TeamFoundation.Client.TeamFoundationServer TeamFoundationServer
 		{
-			get { return _server; }
+			get { return _server ?? new TeamFoundation.Client.TeamFoundationServer(_collection.Uri.ToString(), null); }
 		}
 
 		public ProjectCollection Projects
@@ -128,6 +134,22 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		{
 			_data.Refresh();
 			Wiql query = Wiql.Parse(wiql);
+			if (query.IsLinkQuery)
+				throw new InvalidOperationException("TF248021: A query of work item links cannot return a list of work items.");
+			Hashtable macros = Macros(context);
+			List<WorkItem> items = _data.Items.Select(i => new WorkItem(this, i, i.Revisions.Count))
+				.Where(wi => query.Matches(wi, macros)).ToList();
+			items = items.OrderBy(wi => wi, Comparer<WorkItem>.Create(query.Compare)).ToList();
+			return new WorkItemCollection(items,
+				query.SelectFields.Select(f => new FieldDefinition(_data.FindField(f), null)).ToList(),
+				query.OrderBy.Select(o => new SortField(new FieldDefinition(_data.FindField(o.Key), null), o.Value ? SortType.Ascending : SortType.Descending)).ToList());
+		}
+
+		/// <summary>
+		/// The WIQL macros: @me is the authenticated user unless the context gives it.
+		/// </summary>
+		internal Hashtable Macros(IDictionary context)
+		{
 			Hashtable macros = new Hashtable(StringComparer.OrdinalIgnoreCase);
 			macros["me"] = UserName;
 			if (context != null)
@@ -135,12 +157,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				foreach (DictionaryEntry entry in context)
 					macros[entry.Key] = entry.Value;
 			}
-			List<WorkItem> items = _data.Items.Select(i => new WorkItem(this, i, i.Revisions.Count))
-				.Where(wi => query.Matches(wi, macros)).ToList();
-			items = items.OrderBy(wi => wi, Comparer<WorkItem>.Create(query.Compare)).ToList();
-			return new WorkItemCollection(items,
-				query.SelectFields.Select(f => new FieldDefinition(_data.FindField(f), null)).ToList(),
-				query.OrderBy.Select(o => new SortField(new FieldDefinition(_data.FindField(o.Key), null), o.Value ? SortType.Ascending : SortType.Descending)).ToList());
+			return macros;
 		}
 	}
 
@@ -171,7 +188,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 	}
 
-	public class Project
+	public partial class Project
 	{
 		readonly WorkItemStore _store;
 		readonly ProjectData _data;
@@ -470,6 +487,18 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		internal FieldDefinitionCollection(IEnumerable<FieldDefinition> definitions)
 		{
 			_definitions = definitions.ToList();
+		}
+
+		/// <summary>
+		/// A definition by reference name or name; throws for a field the server does not have.
+		/// </summary>
+		internal FieldDefinition Find(string name)
+		{
+			FieldDefinition definition = _definitions.FirstOrDefault(d => string.Equals(d.ReferenceName, name, StringComparison.OrdinalIgnoreCase))
+				?? _definitions.FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+			if (definition == null)
+				throw new ArgumentException("TF51005: The query references a field that does not exist: " + name + ".");
+			return definition;
 		}
 
 		public IEnumerator GetEnumerator()
@@ -779,7 +808,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 	}
 
-	public class WorkItem : IWiqlRow
+	public partial class WorkItem : IWiqlRow
 	{
 		static readonly DateTime LatestRevisedDate = DateTime.FromOADate(2958101);
 		readonly WorkItemStore _store;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Microsoft.TeamFoundation.Framework.Client;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valsato.Core.Configuration;
 using Valsato.TrayApp.Lib;
 using Valsato.Core.Repository;

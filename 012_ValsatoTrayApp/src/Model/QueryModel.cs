@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using System.Collections;
-using Microsoft.Practices.Unity;
+using Unity;
 using GalaSoft.MvvmLight.Messaging;
 using Valsato.Core.Repository;
 using Query = Microsoft.TeamFoundation.WorkItemTracking.Client.Query;
@@ -15,7 +15,8 @@ using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.WorkItemTracking.Controls;
 using Valsato.UI.Core.HG;
 using System.Windows;
-using Valsato.TrayApp.Controls;
+using Valsato.TrayApp.Control;
+using SortField = Microsoft.TeamFoundation.WorkItemTracking.Controls.SortField;
 
 namespace Valsato.TrayApp.Model
 {
@@ -108,7 +109,7 @@ namespace Valsato.TrayApp.Model
         {
             Messenger messenger = UnityRepository.Container.Resolve<Messenger>();
 
-            if (e.NewState == CancelableActionState.Running)
+            if (e.NewState == CancelableActionState.Started)
             {
                 IsLoading = true;
                 messenger.Send<NotificationMessage>(new NotificationMessage(WorkItemCollectionUpdatingNotification), Id);

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Microsoft.TeamFoundation.VersionControl.Client;
 using System.Security.Policy;
 using System.Windows.Threading;
-using Microsoft.TeamFoundation.Common;
 
 namespace Valsato.TrayApp.Model
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
-using Valsato.Core.Url;
 using System.Linq;
-using Valsato.Core;
 using Valsato.UI.Core.Collections;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -12,6 +10,7 @@ using log4net;
 
 namespace Valsato.TrayApp.Model
 {
+    using Valsato.Core; // here, so WeakReference<T> is Valsato.Core's and not System's (.NET 4.5+)
     /// <summary>
     /// This class acts as a WorkItem wrapper and ensures that a WorkItem is always loaded only once, independently how big the query hierarchic tree is.
     ///  Inside the creation of the WorkItemModel the query is performed and a workItem is created with this query. 

@@ -1,5 +1,5 @@
 using Valsato.TrayApp.ViewModel;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using log4net;
 using System;
 using System.ComponentModel;

@@ -12,7 +12,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using log4net;
 
 namespace Valsato.TrayApp.ViewModel

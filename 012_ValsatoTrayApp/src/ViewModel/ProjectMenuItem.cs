@@ -8,7 +8,7 @@ using Valsato.UI.Core.Menu;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
 using Valsato.TrayApp.Messages;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valsato.Core.Repository;
 
 namespace Valsato.TrayApp.ViewModel

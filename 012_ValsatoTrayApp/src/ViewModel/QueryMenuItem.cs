@@ -5,7 +5,7 @@ using Valsato.UI.Core.Menu;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.Generic;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Valsato.TrayApp.Model;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using GalaSoft.MvvmLight;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valsato.Core.Repository;
 using GalaSoft.MvvmLight.Messaging;
 using Valsato.TrayApp.Messages;

@@ -4,7 +4,7 @@ using Valsato.Core.Configuration;
 using Valsato.UI.Core;
 using Microsoft.TeamFoundation.Client;
 using Valsato.Core.Repository;
-using Microsoft.Practices.Unity;
+using Unity;
 using log4net;
 
 namespace Valsato.TrayApp.ViewModel

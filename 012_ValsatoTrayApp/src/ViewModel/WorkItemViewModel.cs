@@ -6,7 +6,7 @@ using Valsato.TrayApp.Model;
 using Valsato.UI.Core;
 using log4net;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using GalaSoft.MvvmLight.Messaging;
 

@@ -5,7 +5,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valsato.Core.Repository;
 using Valsato.TrayApp.Messages;
 using log4net.Appender;
