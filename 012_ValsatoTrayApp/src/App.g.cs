@@ -91,11 +91,11 @@ namespace Valsato.TrayApp {
             }
 
             var existing = GetShellWindows<WorkItemViewModel>()
-                .FirstOrDefault(t => t.Item2.WorkItemModel.Id == message.WorkItem.Id);
+                .FirstOrDefault(t => t.Item2.WorkItemModel.Id.Equals(message.WorkItem.Id));
             if (existing == null)
             {
                 var shell = new RibbonShell();
-                shell.DataContext = new WorkItemViewModel(message.WorkItem);
+                shell.ViewModel = new WorkItemViewModel(message.WorkItem);
                 shell.Show();
                 _windows.Add(shell);
                 return;

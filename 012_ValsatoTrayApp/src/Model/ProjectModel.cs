@@ -186,6 +186,10 @@ namespace Valsato.TrayApp.Model
             // A configuration-only project finds its server project by matching the saved server
             // name against the collection's project list.
             TPCModel tpcModel = TPCModel.Get(_configuration.TFSUri);
+            if (tpcModel == null)
+            {
+                return false;
+            }
 
             ProjectModel projectModel = 
                 tpcModel.ProjectList.Where<ProjectModel>(pm => pm.TFSName == _configuration.Name).FirstOrDefault();

@@ -303,13 +303,13 @@ namespace Valsato.TrayApp.Model
                 throw new ArgumentNullException("uri", "uri is null.");
             }
             TPCModel tpc = null;
-            // A Uri missing from the dictionary yields null when the repository has no entry for
-            // it; a repository entry without a model is treated as an error.
+            // A Uri missing from the dictionary yields null when the configuration has no entry for
+            // it; a configuration entry without a model is treated as an error.
             if (!_tpcModelDictionary.TryGetValue(uri, out tpc))
             {
                 // if TPC model not found, maybe TPC is new, was successfully connected to VS, 
                 // but not to this App. Have to check in ConfigFile. Otherwise throw exception.
-                var tpcConfig = Valsato.Core.Repository.TPCRepository.Current[uri];
+                var tpcConfig = Valsato.TrayApp.Lib.ConfigurationRepository.Current.Configuration.GetTPC(uri);
                 if (tpcConfig == null)
                 {
                     // ok, unknown TPC. Do nothing. TPC is skipped from ProjectTree

@@ -1,7 +1,9 @@
 namespace Valsato.TrayApp.View
 {
+    using System;
     using System.Windows;
     using System.Windows.Controls;
+    using Valsato.TrayApp.ViewModel;
 
     /// <summary>
     /// Interaction logic for QueryView.xaml
@@ -19,6 +21,9 @@ namespace Valsato.TrayApp.View
             // call. Window is not set here, so it stays null until the code that shows the view
             // assigns it.
             this.InitializeComponent();
+            // QueryControl raises its own MouseDoubleClick (not the routed one) for double clicks on
+            // the grid; it opens the selected work items.
+            this.queryControl.MouseDoubleClick += this.QueryControl_MouseDoubleClick;
         }
 
         #endregion
@@ -41,6 +46,21 @@ namespace Valsato.TrayApp.View
         /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
         private void RibbonApplicationMenuItem_Click(object sender, RoutedEventArgs e)
         {
+        }
+
+        /// <summary>
+        /// Handles the MouseDoubleClick event of the QueryControl: runs the view model's
+        /// OpenWorkItemCommand on the selected work items.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
+        private void QueryControl_MouseDoubleClick(object sender, EventArgs e)
+        {
+            var viewModel = this.DataContext as QueryViewModel;
+            if (viewModel != null && viewModel.OpenWorkItemCommand.CanExecute(null))
+            {
+                viewModel.OpenWorkItemCommand.Execute(null);
+            }
         }
         #endregion
     }

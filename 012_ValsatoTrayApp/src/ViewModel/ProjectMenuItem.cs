@@ -181,8 +181,8 @@ namespace Valsato.TrayApp.ViewModel
             // Set as favorite
             if(this._setAsFavoriteMenuItem == null)
             { 
-                // The toggles are built once and reused across rebuilds; Visible is set only at
-                // creation here.
+                // The toggles are built once and reused across rebuilds; Visible is set at
+                // creation here and on each toggle.
                 this._setAsFavoriteMenuItem = new SimpleMenuItem()
                 {
                     Header = "Set as favorite",
@@ -218,6 +218,8 @@ namespace Valsato.TrayApp.ViewModel
         private void DoSetAsFavorite()
         {
             this.ProjectModel.IsFavorite = true;
+            this._setAsFavoriteMenuItem.Visible = false;
+            this._removeAsFavoriteMenuItem.Visible = true;
             this.RaisePropertyChangedSafe(() => ShowFavorite);
         }
 
@@ -227,6 +229,8 @@ namespace Valsato.TrayApp.ViewModel
         private void RemoveAsFavorite()
         {
             this.ProjectModel.IsFavorite = false;
+            this._setAsFavoriteMenuItem.Visible = true;
+            this._removeAsFavoriteMenuItem.Visible = false;
             this.RaisePropertyChangedSafe(() => ShowFavorite);
         }
 

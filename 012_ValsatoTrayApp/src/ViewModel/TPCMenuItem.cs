@@ -110,7 +110,7 @@ namespace Valsato.TrayApp.ViewModel {
 			);
 			_connectMenuItem = new SimpleMenuItem {
 				Header = "Connect",
-				IsEnabled = IsConnected,
+				IsEnabled = (IsConnected == false),
 				Command = new RelayCommand(
 					() => DoConnect()
 				)
