@@ -392,9 +392,13 @@ namespace Valsato.Tests
 		public void AWindowOpensWhereItWasLeft()
 		{
 			WorkItemSourceForm form = OpenActiveBugs();
+			// The X server's own placement of a new window reaches it shortly after it shows.
+			System.Threading.Thread.Sleep(1000);
 			_program.Run(() => form.Location = new Point(123, 77));
+			System.Threading.Thread.Sleep(500);
 			_program.Run(() => form.Close());
 			form = OpenActiveBugs();
+			System.Threading.Thread.Sleep(1000);
 			Assert.Equal(new Point(123, 77), _program.Run(() => form.Location));
 			_program.Run(() => form.Close());
 		}
