@@ -1,6 +1,6 @@
 using System;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Valsato.UI.Core;
 using System.Reflection;
 using log4net;

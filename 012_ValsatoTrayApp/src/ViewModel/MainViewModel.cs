@@ -9,7 +9,7 @@ using Valsato.TrayApp.Model;
 using Valsato.UI.Core;
 using Valsato.UI.Core.Menu;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using Unity;

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using Valsato.TrayApp.Model;
 using Valsato.UI.Core.Menu;
 using GalaSoft.MvvmLight.Messaging;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Valsato.TrayApp.Messages;
 using Unity;
 using Valsato.Core.Repository;

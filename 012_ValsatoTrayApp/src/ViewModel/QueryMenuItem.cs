@@ -2,7 +2,7 @@ using Valsato.Core.Repository;
 using Valsato.TrayApp.Messages;
 using Valsato.TrayApp.Model;
 using Valsato.UI.Core.Menu;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
 using Unity;

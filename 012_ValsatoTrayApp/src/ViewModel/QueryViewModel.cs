@@ -10,7 +10,7 @@ using GalaSoft.MvvmLight.Messaging;
 using Valsato.TrayApp.Messages;
 using Valsato.UI.Core;
 using System.Windows.Input;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using System.Windows.Media.TextFormatting;
 using log4net;
 
@@ -420,7 +420,7 @@ namespace Valsato.TrayApp.ViewModel
                 {
                     // just close without saving
                     // but first revert changes so we won't be bugging user
-                    foreach (var wim in SelectedWorkItems)
+                    foreach (var wim in _model.ModifiedWorkItems)
                     {
                         wim.Reset();
                     }

@@ -5,7 +5,7 @@ using Valsato.TrayApp.Messages;
 using Valsato.TrayApp.Model;
 using Valsato.UI.Core;
 using log4net;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Unity;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using GalaSoft.MvvmLight.Messaging;
