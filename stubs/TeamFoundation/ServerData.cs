@@ -274,10 +274,19 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			return System.Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>
+		/// The first item whose reference name, else whose name, is the given one (in any case); null
+		/// when there is none.
+		/// </summary>
+		internal static T ByName<T>(IEnumerable<T> items, string name, Func<T, string> referenceName, Func<T, string> displayName) where T : class
+		{
+			return items.FirstOrDefault(item => string.Equals(referenceName(item), name, StringComparison.OrdinalIgnoreCase))
+				?? items.FirstOrDefault(item => string.Equals(displayName(item), name, StringComparison.OrdinalIgnoreCase));
+		}
+
 		public FieldDef FindField(string name)
 		{
-			FieldDef def = Fields.FirstOrDefault(f => string.Equals(f.RefName, name, StringComparison.OrdinalIgnoreCase))
-				?? Fields.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+			FieldDef def = ByName(Fields, name, f => f.RefName, f => f.Name);
 			if (def == null)
 				throw new ArgumentException("TF26027: A field definition " + name + " in the work item type definition file does not exist.");
 			return def;

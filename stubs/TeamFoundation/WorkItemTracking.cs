@@ -292,28 +292,39 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 	}
 
-	public class NodeCollection : IEnumerable
+	/// <summary>
+	/// What the client's collection types share here: a read-only list with Count and enumeration.
+	/// </summary>
+	public abstract class ItemList<T> : IEnumerable
 	{
-		readonly List<Node> _nodes;
+		internal readonly List<T> Items;
 
-		internal NodeCollection(List<Node> nodes)
+		internal ItemList(List<T> items)
 		{
-			_nodes = nodes;
+			Items = items;
 		}
 
 		public int Count
 		{
-			get { return _nodes.Count; }
-		}
-
-		public Node this[int index]
-		{
-			get { return _nodes[index]; }
+			get { return Items.Count; }
 		}
 
 		public IEnumerator GetEnumerator()
 		{
-			return _nodes.GetEnumerator();
+			return Items.GetEnumerator();
+		}
+	}
+
+	public class NodeCollection : ItemList<Node>
+	{
+		internal NodeCollection(List<Node> nodes)
+			: base(nodes)
+		{
+		}
+
+		public Node this[int index]
+		{
+			get { return Items[index]; }
 		}
 	}
 
@@ -340,18 +351,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		public bool IsSaved { get; private set; }
 	}
 
-	public class StoredQueryCollection : IEnumerable
+	public class StoredQueryCollection : ItemList<StoredQuery>
 	{
-		readonly List<StoredQuery> _queries;
-
 		internal StoredQueryCollection(List<StoredQuery> queries)
+			: base(queries)
 		{
-			_queries = queries;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _queries.GetEnumerator();
 		}
 	}
 
@@ -400,18 +404,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 	}
 
-	public class WorkItemTypeCollection : IEnumerable
+	public class WorkItemTypeCollection : ItemList<WorkItemType>
 	{
-		readonly List<WorkItemType> _types;
-
 		internal WorkItemTypeCollection(IEnumerable<WorkItemType> types)
+			: base(types.ToList())
 		{
-			_types = types.ToList();
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _types.GetEnumerator();
 		}
 	}
 
@@ -480,13 +477,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 	}
 
-	public class FieldDefinitionCollection : IEnumerable
+	public class FieldDefinitionCollection : ItemList<FieldDefinition>
 	{
-		readonly List<FieldDefinition> _definitions;
-
 		internal FieldDefinitionCollection(IEnumerable<FieldDefinition> definitions)
+			: base(definitions.ToList())
 		{
-			_definitions = definitions.ToList();
 		}
 
 		/// <summary>
@@ -494,36 +489,18 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		/// </summary>
 		internal FieldDefinition Find(string name)
 		{
-			FieldDefinition definition = _definitions.FirstOrDefault(d => string.Equals(d.ReferenceName, name, StringComparison.OrdinalIgnoreCase))
-				?? _definitions.FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+			FieldDefinition definition = ServerData.ByName(Items, name, d => d.ReferenceName, d => d.Name);
 			if (definition == null)
 				throw new ArgumentException("TF51005: The query references a field that does not exist: " + name + ".");
 			return definition;
 		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _definitions.GetEnumerator();
-		}
 	}
 
-	public class AllowedValuesCollection : IEnumerable
+	public class AllowedValuesCollection : ItemList<string>
 	{
-		readonly List<string> _values;
-
 		internal AllowedValuesCollection(List<string> values)
+			: base(values ?? new List<string>())
 		{
-			_values = values ?? new List<string>();
-		}
-
-		public int Count
-		{
-			get { return _values.Count; }
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _values.GetEnumerator();
 		}
 	}
 
@@ -539,64 +516,38 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		public SortType SortType { get; private set; }
 	}
 
-	public class WorkItemCollection : IEnumerable
+	public class WorkItemCollection : ItemList<WorkItem>
 	{
-		readonly List<WorkItem> _items;
-
 		internal WorkItemCollection(List<WorkItem> items, List<FieldDefinition> displayFields, List<SortField> sortFields)
+			: base(items)
 		{
-			_items = items;
 			DisplayFields = new DisplayFieldList(displayFields);
 			SortFields = new SortFieldList(sortFields);
 		}
 
-		public int Count
-		{
-			get { return _items.Count; }
-		}
-
 		public WorkItem this[int index]
 		{
-			get { return _items[index]; }
+			get { return Items[index]; }
 		}
 
 		public DisplayFieldList DisplayFields { get; private set; }
 
 		public SortFieldList SortFields { get; private set; }
-
-		public IEnumerator GetEnumerator()
-		{
-			return _items.GetEnumerator();
-		}
 	}
 
-	public class DisplayFieldList : IEnumerable
+	public class DisplayFieldList : ItemList<FieldDefinition>
 	{
-		readonly List<FieldDefinition> _fields;
-
 		internal DisplayFieldList(List<FieldDefinition> fields)
+			: base(fields)
 		{
-			_fields = fields;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _fields.GetEnumerator();
 		}
 	}
 
-	public class SortFieldList : IEnumerable
+	public class SortFieldList : ItemList<SortField>
 	{
-		readonly List<SortField> _fields;
-
 		internal SortFieldList(List<SortField> fields)
+			: base(fields)
 		{
-			_fields = fields;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _fields.GetEnumerator();
 		}
 	}
 
@@ -705,18 +656,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 	}
 
-	public class FieldCollection : IEnumerable
+	public class FieldCollection : ItemList<Field>
 	{
-		readonly List<Field> _fields;
-
 		internal FieldCollection(List<Field> fields)
+			: base(fields)
 		{
-			_fields = fields;
-		}
-
-		public int Count
-		{
-			get { return _fields.Count; }
 		}
 
 		/// <summary>
@@ -726,8 +670,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		{
 			get
 			{
-				Field field = _fields.FirstOrDefault(f => string.Equals(f.ReferenceName, name, StringComparison.OrdinalIgnoreCase))
-					?? _fields.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+				Field field = ServerData.ByName(Items, name, f => f.ReferenceName, f => f.Name);
 				if (field == null)
 					throw new ArgumentException("TF26027: The field '" + name + "' does not exist.");
 				return field;
@@ -736,12 +679,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 		public Field GetById(int id)
 		{
-			return _fields.FirstOrDefault(f => f.FieldDefinition.Id == id);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _fields.GetEnumerator();
+			return Items.FirstOrDefault(f => f.FieldDefinition.Id == id);
 		}
 	}
 
@@ -780,18 +718,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 	}
 
-	public class RevisionCollection : IEnumerable
+	public class RevisionCollection : ItemList<Revision>
 	{
-		readonly List<Revision> _revisions;
-
 		internal RevisionCollection(List<Revision> revisions)
+			: base(revisions)
 		{
-			_revisions = revisions;
-		}
-
-		public int Count
-		{
-			get { return _revisions.Count; }
 		}
 
 		/// <summary>
@@ -799,12 +730,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		/// </summary>
 		public Revision this[int index]
 		{
-			get { return _revisions[index]; }
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _revisions.GetEnumerator();
+			get { return Items[index]; }
 		}
 	}
 

@@ -268,23 +268,11 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		public int TargetId { get; private set; }
 	}
 
-	public class WorkItemLinkCollection : IEnumerable
+	public class WorkItemLinkCollection : ItemList<WorkItemLink>
 	{
-		readonly List<WorkItemLink> _links;
-
 		internal WorkItemLinkCollection(List<WorkItemLink> links)
+			: base(links)
 		{
-			_links = links;
-		}
-
-		public int Count
-		{
-			get { return _links.Count; }
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _links.GetEnumerator();
 		}
 	}
 

@@ -67,43 +67,19 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
 		}
 	}
 
-	public class DisplayFieldCollection : IEnumerable
+	public class DisplayFieldCollection : ItemList<DisplayField>
 	{
-		readonly List<DisplayField> _fields;
-
 		internal DisplayFieldCollection(List<DisplayField> fields)
+			: base(fields)
 		{
-			_fields = fields;
-		}
-
-		public int Count
-		{
-			get { return _fields.Count; }
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _fields.GetEnumerator();
 		}
 	}
 
-	public class SortFieldCollection : IEnumerable
+	public class SortFieldCollection : ItemList<SortField>
 	{
-		readonly List<SortField> _fields;
-
 		internal SortFieldCollection(List<SortField> fields)
+			: base(fields)
 		{
-			_fields = fields;
-		}
-
-		public int Count
-		{
-			get { return _fields.Count; }
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _fields.GetEnumerator();
 		}
 	}
 }
