@@ -117,21 +117,6 @@ namespace Valsato.Tests
 				.First(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(target, arguments);
 		}
 
-		/// <summary>
-		/// The text of the message box the program shows, which is then closed.
-		/// </summary>
-		string CloseMessageBox()
-		{
-			Form box = null;
-			_program.WaitFor(() => (box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm")) != null);
-			return _program.Run(() =>
-			{
-				string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
-				box.Close();
-				return text;
-			});
-		}
-
 		WorkItemSourceForm OpenActiveBugs()
 		{
 			ProjectToolStripMenuItem alpha = _program.ProjectMenu("Alpha");
@@ -206,9 +191,9 @@ namespace Valsato.Tests
 			enter(" 2 ");
 			_program.WaitFor(() => Application.OpenForms.OfType<WorkItemForm>().Any(f => f.WorkItem.Id == 2));
 			enter("999");
-			Assert.Equal("Unknown Workitem", CloseMessageBox());
+			Assert.Equal("Unknown Workitem", AnswerMessageBox("OK"));
 			enter("no such words");
-			Assert.Equal("No work item found", CloseMessageBox());
+			Assert.Equal("No work item found", AnswerMessageBox("OK"));
 			enter("crash");
 			_program.WaitFor(() => Application.OpenForms.OfType<WorkItemSourceForm>().Any(f => f.Text == "Search result: 'crash'"));
 			WorkItemSourceForm results = _program.OpenForm<WorkItemSourceForm>();
