@@ -112,6 +112,29 @@ namespace Valsato.Tests
 			main.BeginInvoke((MethodInvoker)(() => Control<Button>(main, "btnSaveModelFile").PerformClick()));
 		}
 
+		static void SetNamespace(Valsato.Model.BuilderUI.MainForm main)
+		{
+			On(main, () =>
+			{
+				TextBox ns = Control<TextBox>(main, "tbNamespace");
+				ns.Text = "Alpha.Model";
+				ns.DataBindings[0].WriteValue();
+			});
+		}
+
+		/// <summary>
+		/// Answers the save dialog of the first save with the test's model file.
+		/// </summary>
+		void ChooseTheModelFile()
+		{
+			Form dialog = WaitForm<Form>(form => form.Text == "Save As");
+			On(dialog, () =>
+			{
+				dialog.Controls.OfType<ComboBox>().Single(box => box.Text == "Alpha").Text = _model;
+				dialog.Controls.OfType<Button>().Single(button => button.Text == "Save").PerformClick();
+			});
+		}
+
 		[Fact]
 		public void MakesANewModelSavesItAndOpensItAgain()
 		{
@@ -132,19 +155,9 @@ namespace Valsato.Tests
 				grid.Rows.Cast<DataGridViewRow>().Select(row => (Valsato.Model.BuilderUI.PropertyInfo)row.DataBoundItem).Single(p => p.Name == "Title").PropertyName = "Summary";
 				Control<Button>(properties, "btnClose").PerformClick();
 			});
-			On(main, () =>
-			{
-				TextBox ns = Control<TextBox>(main, "tbNamespace");
-				ns.Text = "Alpha.Model";
-				ns.DataBindings[0].WriteValue();
-			});
+			SetNamespace(main);
 			Save(main);
-			Form dialog = WaitForm<Form>(form => form.Text == "Save As");
-			On(dialog, () =>
-			{
-				dialog.Controls.OfType<ComboBox>().Single(box => box.Text == "Alpha").Text = _model;
-				dialog.Controls.OfType<Button>().Single(button => button.Text == "Save").PerformClick();
-			});
+			ChooseTheModelFile();
 			Wait(() => File.Exists(_model) ? _model : null);
 			Assert.Equal("Model Builder - " + _model, (string)main.Invoke(new Func<string>(() => main.Text)));
 			On(main, main.Close);
@@ -171,20 +184,10 @@ namespace Valsato.Tests
 			Valsato.Model.BuilderUI.MainForm main = NewModelOfAlpha();
 			Save(main);
 			Assert.Equal("Invalid namespace", CloseMessageBox());
-			On(main, () =>
-			{
-				TextBox ns = Control<TextBox>(main, "tbNamespace");
-				ns.Text = "Alpha.Model";
-				ns.DataBindings[0].WriteValue();
-			});
+			SetNamespace(main);
 			Types(main)[1].ClassName = "Not a name";
 			Save(main);
-			Form dialog = WaitForm<Form>(form => form.Text == "Save As");
-			On(dialog, () =>
-			{
-				dialog.Controls.OfType<ComboBox>().Single(box => box.Text == "Alpha").Text = _model;
-				dialog.Controls.OfType<Button>().Single(button => button.Text == "Save").PerformClick();
-			});
+			ChooseTheModelFile();
 			Assert.Equal("Informations for 'Task' are not valid", CloseMessageBox());
 			Assert.False(File.Exists(_model));
 		}
