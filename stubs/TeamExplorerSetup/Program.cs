@@ -1,9 +1,12 @@
 // Stand-in for a Team Explorer installation, which this machine lacks: writes into Mono's registry what
 // the installation leaves there (Visual Studio InstallDir and the Team Explorer product key for
 // Visual Studio 2005, 2008 and 2010), puts the stand-in client assemblies in InstallDir\PrivateAssemblies,
-// registers the stand-in server's URL and points the URL at its data file. Not Microsoft code.
+// registers the stand-in server's URL and points the URL at its data file, and writes the user's
+// TeamExplorer.config with that collection and its projects. Not Microsoft code.
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Microsoft.Win32;
 
 namespace TeamExplorerSetup
@@ -42,6 +45,17 @@ namespace TeamExplorerSetup
 			}
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Valsato\TeamFoundationStandIn"))
 				key.SetValue(url, dataFile);
+
+			// Team Explorer 2010's per-user list of servers, their collections and the projects chosen there:
+			// here the collection with every project of the data file.
+			Uri collection = new Uri(url);
+			var config = new XElement("servers", new XElement("server", new XAttribute("url", new Uri(collection, ".").ToString()),
+				new XElement("collection", new XAttribute("url", collection.ToString()),
+					XDocument.Load(dataFile).Root.Elements("Project").Select(project => new XElement("project",
+						new XAttribute("projectUri", "vstfs:///Classification/TeamProject/" + (string)project.Attribute("id")))))));
+			string configFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Microsoft", "VisualStudio", "10.0", "Team Explorer", "TeamExplorer.config");
+			Directory.CreateDirectory(Path.GetDirectoryName(configFile));
+			config.Save(configFile);
 			Console.WriteLine("Team Explorer stand-in: {0} serves {1}", url, dataFile);
 			return 0;
 		}

@@ -31,6 +31,8 @@ namespace Valsato.TrayApp.Shell {
 			if (viewModel != null) {
 				viewModel.Cleanup();
 			}
+			// A view model shown again (the debug log) must not close this closed window.
+			UnregisterEvents();
 			Program.Application.RemoveFromWindowList(this);
 		}
 

@@ -2,6 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Interop;
+using System.Runtime.InteropServices;
 
 namespace Valsato.TrayApp.View
 {
@@ -48,7 +50,16 @@ namespace Valsato.TrayApp.View
             menu.PlacementTarget = this;
             menu.Placement = PlacementMode.MousePoint;
             menu.IsOpen = true;
+            // The menu closes on a click elsewhere only while its window is the foreground window.
+            var source = PresentationSource.FromVisual(menu) as HwndSource;
+            if (source != null)
+            {
+                SetForegroundWindow(source.Handle);
+            }
         }
+
+        [DllImport("user32.dll")]
+        private static extern bool SetForegroundWindow(IntPtr hWnd);
 
         private void Application_Exit(object sender, ExitEventArgs e)
         {

@@ -382,13 +382,9 @@ namespace Valsato.TrayApp.ViewModel
 
         public override void Cleanup()
         {
-            // Disposes the query model, so this view model must not be used after cleanup.
+            // The query model is not disposed: it belongs to the project's query tree, and the next
+            // window of this query shows it again and needs its change messages.
             base.Cleanup();
-
-            if (_model != null)
-            {
-                _model.Dispose();
-            }
         }
 
         #endregion Disposing
