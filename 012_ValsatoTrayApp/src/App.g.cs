@@ -91,7 +91,7 @@ namespace Valsato.TrayApp {
             }
 
             var existing = GetShellWindows<WorkItemViewModel>()
-                .FirstOrDefault(t => t.Item2.WorkItemModel.Id.Equals(message.WorkItem.Id));
+                .FirstOrDefault(t => Equals(t.Item2.WorkItemModel.Id, message.WorkItem.Id));
             if (existing == null)
             {
                 var shell = new RibbonShell();

@@ -61,6 +61,8 @@ namespace Valsato.TrayApp.ViewModel
             Messenger m = UnityRepository.Container.Resolve<Messenger>();
             // Listens only for state messages tagged with this project's collection address.
             m.Register<TPCStateMessage>(this, projectModel.TFSUri, HandleStateMessage);
+            // A favourite set or removed here or in the other menu of the same project.
+            m.Register<NotificationMessage>(this, ProjectModel.ProjectModelMessageToken, message => RefreshFavorite());
             // Registration comes first so a state change is not missed while the submenu builds.
             this.FillSubmenu();
         }
@@ -182,7 +184,7 @@ namespace Valsato.TrayApp.ViewModel
             if(this._setAsFavoriteMenuItem == null)
             { 
                 // The toggles are built once and reused across rebuilds; Visible is set at
-                // creation here and on each toggle.
+                // creation here and on each favourite change.
                 this._setAsFavoriteMenuItem = new SimpleMenuItem()
                 {
                     Header = "Set as favorite",
@@ -218,8 +220,16 @@ namespace Valsato.TrayApp.ViewModel
         private void DoSetAsFavorite()
         {
             this.ProjectModel.IsFavorite = true;
-            this._setAsFavoriteMenuItem.Visible = false;
-            this._removeAsFavoriteMenuItem.Visible = true;
+            this.RaisePropertyChangedSafe(() => ShowFavorite);
+        }
+
+        /// <summary>
+        /// The favourite toggles and the star follow the project's favourite status.
+        /// </summary>
+        private void RefreshFavorite()
+        {
+            this._setAsFavoriteMenuItem.Visible = !IsFavorite;
+            this._removeAsFavoriteMenuItem.Visible = IsFavorite;
             this.RaisePropertyChangedSafe(() => ShowFavorite);
         }
 
@@ -229,8 +239,6 @@ namespace Valsato.TrayApp.ViewModel
         private void RemoveAsFavorite()
         {
             this.ProjectModel.IsFavorite = false;
-            this._setAsFavoriteMenuItem.Visible = true;
-            this._removeAsFavoriteMenuItem.Visible = false;
             this.RaisePropertyChangedSafe(() => ShowFavorite);
         }
 
