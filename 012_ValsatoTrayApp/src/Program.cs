@@ -44,8 +44,8 @@ namespace Valsato.TrayApp
 		private static void InitializeMVVMLight()
 		{
 			var messenger = new Messenger();
-			// ViewModelBase.Cleanup unregisters from Messenger.Default: made this messenger, so a
-			// closed window's view model leaves no handler behind.
+			// MVVM Light's ViewModelBase.Cleanup unregisters from Messenger.Default; with this
+			// messenger as the default, a closed window's view model leaves no handler behind.
 			Messenger.OverrideDefault(messenger);
 			// Initialized on the STA main thread so dispatcher calls marshal to the thread that
 			// later runs the WPF app.
