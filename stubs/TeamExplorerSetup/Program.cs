@@ -7,6 +7,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Microsoft.TeamFoundation.Client;
 using Microsoft.Win32;
 
 namespace TeamExplorerSetup
@@ -48,9 +49,9 @@ namespace TeamExplorerSetup
 
 			// Team Explorer 2010's per-user list of servers, their collections and the projects chosen there:
 			// here the collection with every project of the data file.
-			Uri collection = new Uri(url);
-			var config = new XElement("servers", new XElement("server", new XAttribute("url", new Uri(collection, ".").ToString()),
-				new XElement("collection", new XAttribute("url", collection.ToString()),
+			var collection = new TfsTeamProjectCollection(new Uri(url));
+			var config = new XElement("servers", new XElement("server", new XAttribute("url", collection.ConfigurationServer.Uri.ToString()),
+				new XElement("collection", new XAttribute("url", collection.Uri.ToString()),
 					XDocument.Load(dataFile).Root.Elements("Project").Select(project => new XElement("project",
 						new XAttribute("projectUri", "vstfs:///Classification/TeamProject/" + (string)project.Attribute("id")))))));
 			string configFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Microsoft", "VisualStudio", "10.0", "Team Explorer", "TeamExplorer.config");

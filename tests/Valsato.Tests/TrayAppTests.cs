@@ -75,6 +75,14 @@ namespace Valsato.Tests
 			return query;
 		}
 
+		/// <summary>
+		/// The work item as the server has it now, read by a store of its own.
+		/// </summary>
+		Tfs.WorkItem OnServer(int id)
+		{
+			return new Tfs.WorkItemStore(TPCRepository.Current[_app.StandIn.Url]).GetWorkItem(id);
+		}
+
 		static int[] Ids(IEnumerable<IHierarchicalGridDataSourceItem> items)
 		{
 			return items.Cast<QueryModel.QueryModelItem>().Select(item => item.WorkItemModel.Id.Id).ToArray();
@@ -138,7 +146,7 @@ namespace Valsato.Tests
 			var columns = bugs.GetColumnInfoList();
 			Assert.Equal(new[] { "ID", "Title", "State", "Assigned To" }, columns.Select(c => c.PropertyName).ToArray());
 			Assert.Equal(new ListSortDirection?[] { ListSortDirection.Ascending, null, null, null }, columns.Select(c => c.SortDirection).ToArray());
-			Assert.Equal(new Tfs.WorkItemStore(TPCRepository.Current[_app.StandIn.Url]).GetWorkItem(1).Title, bugs.GetItems()[0].GetPropertyValue("Title"));
+			Assert.Equal(OnServer(1).Title, bugs.GetItems()[0].GetPropertyValue("Title"));
 
 			int modified = 0;
 			_app.Messenger.Register<QueryResultModifiedMessage>(this, bugs.Id, message => modified++);
@@ -150,7 +158,7 @@ namespace Valsato.Tests
 
 			bugs.SaveAll();
 			Assert.False(bugs.IsModified);
-			Assert.Equal("Edited in the tray", new Tfs.WorkItemStore(TPCRepository.Current[_app.StandIn.Url]).GetWorkItem(7).Title);
+			Assert.Equal("Edited in the tray", OnServer(7).Title);
 		}
 
 		[Fact]
@@ -175,10 +183,10 @@ namespace Valsato.Tests
 			Assert.True(task.CanBeSaved);
 			WorkItemModel.Save(new[] { task });
 			Assert.False(task.IsNew);
-			Assert.Equal("Made in the tray", new Tfs.WorkItemStore(TPCRepository.Current[_app.StandIn.Url]).GetWorkItem(task.Id.Id).Title);
+			Assert.Equal("Made in the tray", OnServer(task.Id.Id).Title);
 
 			WorkItemModel two = WorkItemModel.Get(2, _app.Collection);
-			Tfs.WorkItem other = new Tfs.WorkItemStore(TPCRepository.Current[_app.StandIn.Url]).GetWorkItem(2);
+			Tfs.WorkItem other = OnServer(2);
 			other.Title = "Changed meanwhile";
 			other.Save();
 			two.WorkItem.Title = "Lost";
