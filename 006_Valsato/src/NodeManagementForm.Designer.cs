@@ -194,10 +194,8 @@ namespace Valsato
             this.listView.UseCompatibleStateImageBehavior = false;
             this.listView.View = System.Windows.Forms.View.Details;
             this.listView.DoubleClick += new System.EventHandler(this.ListView_DoubleClick);
-            this.listView.MouseUp += new System.Windows.Forms.MouseEventHandler(this.ListView_MouseUp);
             this.listView.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.ListView_ColumnClick);
-            this.listView.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ListView_MouseMove);
-            this.listView.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ListView_MouseDown);
+            this.listView.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.ListView_ItemDrag);
             // 
             // NodeManagementForm
             // 

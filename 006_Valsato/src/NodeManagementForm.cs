@@ -26,7 +26,6 @@ namespace Valsato
         private Project _project;
         private WorkItemQuery _currentQuery;
         private Node _currentNode;
-        private Rectangle _dragBoxFromMouseDown;
 
         /// <summary>
         /// コンストラクタ
@@ -334,60 +333,25 @@ namespace Valsato
         }
 
         /// <summary>
-        /// マウスのボタンが押されたときは、準備しておいて、OS標準の挙動と設定に基づいてDragを判定する
+        /// ListViewが検知したDragを引き受ける
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ListView_MouseDown(object sender, MouseEventArgs e)
+        private void ListView_ItemDrag(object sender, ItemDragEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
+            // The list raises ItemDrag once, when the pointer leaves the system drag box with a
+            // button pressed on a row.
+            var wiList = new List<WorkItem>();
+            foreach (ListViewItem item in listView.SelectedItems)
             {
-                Size dragSize = SystemInformation.DragSize;
-
-                // The box is centred on the press point. For example, with a 4x4 drag size, a
-                // press at (100,50) gives a box from (98,48), 4 wide and 4 high.
-                _dragBoxFromMouseDown = new Rectangle(new Point(e.X - (dragSize.Width/2),
-                                                                e.Y - (dragSize.Height/2)), 
-                                    dragSize);
+                WorkItem wi = item.Tag as WorkItem;
+                if (wi != null)
+                    wiList.Add(wi);
             }
-            else
-                _dragBoxFromMouseDown = Rectangle.Empty;
-        }
 
-        /// <summary>
-        /// MouseDDownが検知したDragを引き受ける
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void ListView_MouseMove(object sender, MouseEventArgs e)
-        {
-            // A drag starts only after the pointer leaves that box with the left button pressed.
-            // MouseUp empties the box so plain moves do nothing.
-            if ((_dragBoxFromMouseDown != Rectangle.Empty) &&
-                !_dragBoxFromMouseDown.Contains(e.Location)) // really moved?
-            {
-                var wiList = new List<WorkItem>();
-                foreach (ListViewItem item in listView.SelectedItems)
-                {
-                    WorkItem wi = item.Tag as WorkItem;
-                    if (wi != null)
-                        wiList.Add(wi);
-                }
-
-                // The payload type must match the List<WorkItem> that DragOver and DragDrop
-                // request. An empty selection sends an empty list, which they reject.
-                listView.DoDragDrop(wiList, DragDropEffects.Move);
-            }
-        }
-
-        /// <summary>
-        /// マウスボタンの処理後は状態を元に戻しておく
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void ListView_MouseUp(object sender, MouseEventArgs e)
-        {
-            _dragBoxFromMouseDown = Rectangle.Empty;
+            // The payload type must match the List<WorkItem> that DragOver and DragDrop
+            // request. An empty selection sends an empty list, which they reject.
+            listView.DoDragDrop(wiList, DragDropEffects.Move);
         }
 
 

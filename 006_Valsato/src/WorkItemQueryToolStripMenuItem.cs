@@ -217,7 +217,8 @@ namespace Valsato
         /// <param name="e">Ignored args</param>
         private void RebuildQueryMenuEvent(object sender, EventArgs e)
         {
-            RebuildMenu();
+            // Synchronize runs the query again and raises WorkItemQueryUpdated, which rebuilds the menu.
+            _query.Synchronize();
         }
 
         #endregion

@@ -1040,7 +1040,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 					changes.Add(value.Key, value.Value);
 			}
 			ItemData item = _store.Data.Save(Id, _project.Name, _type.Name, _rev, changes, _store.UserName);
-			Load(item, item.Revisions.Count);
+			LoadLatest(item);
 		}
 
 		/// <summary>
@@ -1051,8 +1051,23 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			if (_item == null)
 				return;
 			_store.Data.Refresh();
-			ItemData item = _store.Data.FindItem(Id);
+			LoadLatest(_store.Data.FindItem(Id));
+		}
+
+		/// <summary>
+		/// Reads the item's latest revision, and tells FieldChanged of each field whose value it changed.
+		/// </summary>
+		void LoadLatest(ItemData item)
+		{
+			Dictionary<string, object> before = _values;
 			Load(item, item.Revisions.Count);
+			foreach (Field field in Fields)
+			{
+				object value;
+				before.TryGetValue(field.ReferenceName, out value);
+				if (!object.Equals(value, field.Value) && FieldChanged != null)
+					FieldChanged(this, new WorkItemEventArgs(field));
+			}
 		}
 
 		/// <summary>

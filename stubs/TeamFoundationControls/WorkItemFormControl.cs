@@ -104,7 +104,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
 					editor.Dock = DockStyle.Fill;
 					editor.Enabled = !_readOnly && field.IsEditable;
 					_editors.Add(editor, field);
-					table.Controls.Add(new Label { Text = entry.Key, AutoSize = true, Anchor = AnchorStyles.Left });
+					table.Controls.Add(new Label { Text = entry.Key, AutoSize = true, Anchor = AnchorStyles.Left | AnchorStyles.Top, Margin = new Padding(3, 6, 3, 0) });
 					table.Controls.Add(editor);
 					editor.TextChanged += Editor_TextChanged;
 				}

@@ -106,6 +106,14 @@ namespace Valsato.Tests
 			Assert.Equal(1, form.WorkItem.Id);
 			Assert.StartsWith("Bug #1: ", _program.Run(() => form.Text));
 			_program.Run(() => form.Close());
+
+			// Refresh Query runs the query again: a bug saved elsewhere is listed.
+			WorkItem added = _program.StandIn.Connect().GetProject("Alpha").Types.Single(t => t.Name == "Bug").NewWorkItem();
+			added.Title = "Saved elsewhere";
+			added["Priority"] = 2;
+			Assert.True(added.Save());
+			_program.Run(() => activeBugs.DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "Refresh Query").PerformClick());
+			Assert.Contains("#" + added.Id + " Saved elsewhere", Texts(activeBugs.DropDownItems));
 		}
 
 		/// <summary>
@@ -142,7 +150,7 @@ namespace Valsato.Tests
 		{
 			WorkItemSourceForm form = OpenActiveBugs();
 			WorkItemCollectionListControl list = _program.Run(() => ListOf(form));
-			Assert.Equal(2, _program.Run(() => list.VisibleWorkItemCount));
+			Assert.Equal(_program.StandIn.Connect().GetProject("Alpha").Queries.Single(q => q.Name == "Active Bugs").GetWorkItems().Length, _program.Run(() => list.VisibleWorkItemCount));
 			WorkItem shown = _program.Run(() => form.Controls.Find("workItemMasterDetailCollectionList", true).OfType<WorkItemMasterDetailCollectionListControl>().Single().DetailedWorkItem);
 			int revision = shown.Revision;
 			_program.Run(() => form.Controls.Find("System.Title", true).Single().Text = "Edited in the query window");
@@ -150,6 +158,7 @@ namespace Valsato.Tests
 			_program.Run(() => Button(form, "Save Current Work Item").PerformClick());
 			Assert.False(shown.IsModified);
 			Assert.Equal(revision + 1, shown.Revision);
+			Assert.Equal((revision + 1).ToString(), _program.Run(() => form.Controls.Find("System.Rev", true).Single().Text));
 			Assert.Equal("Edited in the query window", _program.StandIn.Connect().FindWorkItem(shown.Id).Title);
 			_program.Run(() => form.Close());
 		}
@@ -282,6 +291,7 @@ namespace Valsato.Tests
 			_program.Run(() => Item(form, "createToolStripButton").PerformClick());
 			Assert.False(second.IsNew);
 			Assert.Equal("Bug #" + second.Id + ": Recorded title", _program.Run(() => form.Text));
+			Assert.Equal(second.Id.ToString(), _program.Run(() => form.Controls.Find("System.Id", true).Single().Text));
 			_program.Run(() => form.Close());
 		}
 
