@@ -1,4 +1,4 @@
-# Sourced by run-tests.sh and start-valsato.sh from the repository root, once the solution is built.
+# Sourced by run-tests.sh and stubs/start-program.sh from the repository root, once the solution is built.
 # Registers the Team Explorer stand-in for http://localhost:8080/tfs with the server data file $1, builds
 # the shell stand-in (libshell32.so, found through LD_LIBRARY_PATH) and starts the SharePoint stand-in;
 # a SharePoint stand-in that already runs keeps serving. Calling stop_stand_ins stops the one started.

@@ -94,7 +94,6 @@ namespace Valsato.TeamSystem
 	/// </summary>
 	public enum OperationWithConflit
 	{
-		Save,
-		Synchronize
+		Save
 	}
 }

@@ -123,7 +123,7 @@ namespace Valsato.TeamSystem
             _workItem = workItem;
             // Baseline for the change check in Open(true); CoreSync refreshes it.
             _changedDate = _workItem.ChangedDate;
-            // Fixed at construction; saving does not clear it.
+            // CoreSync clears it once the item is saved.
             _isNew = isNew;
             _project = project;
             _isModified = false;

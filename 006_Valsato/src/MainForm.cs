@@ -17,11 +17,7 @@ namespace Valsato
         private MenuStrip mainMenuStrip;
         private ToolStripMenuItem valsatoToolStripMenuItem;
         private ToolStripMenuItem historyToolStripMenuItem;
-        private ToolStripSeparator exitToolStripSeparator;
-        private ToolStripMenuItem exitToolStripMenuItem;
         private ListBox messageListBox;
-        private StatusStrip statusStrip;
-        private ToolStripStatusLabel messageToolStripStatusLabel;
 
         private AsyncWorkPool _asyncWorkPool;
 
@@ -36,13 +32,8 @@ namespace Valsato
             this.mainMenuStrip = new System.Windows.Forms.MenuStrip();
             this.valsatoToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.historyToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.exitToolStripSeparator = new System.Windows.Forms.ToolStripSeparator();
-            this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.messageListBox = new System.Windows.Forms.ListBox();
-            this.statusStrip = new System.Windows.Forms.StatusStrip();
-            this.messageToolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.mainMenuStrip.SuspendLayout();
-            this.statusStrip.SuspendLayout();
             this.SuspendLayout();
             // 
             // mainMenuStrip
@@ -57,9 +48,7 @@ namespace Valsato
             // valsatoToolStripMenuItem
             // 
             this.valsatoToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.historyToolStripMenuItem,
-            this.exitToolStripSeparator,
-            this.exitToolStripMenuItem});
+            this.historyToolStripMenuItem});
             this.valsatoToolStripMenuItem.Name = "valsatoToolStripMenuItem";
             this.valsatoToolStripMenuItem.Text = "&Valsato";
             // 
@@ -70,12 +59,6 @@ namespace Valsato
             this.historyToolStripMenuItem.Text = "&History...";
             this.historyToolStripMenuItem.Click += new System.EventHandler(this.HistoryToolStripMenuItem_Click);
             // 
-            // exitToolStripMenuItem
-            // 
-            this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
-            this.exitToolStripMenuItem.Text = "E&xit";
-            this.exitToolStripMenuItem.Click += new System.EventHandler(this.ExitToolStripMenuItem_Click);
-            // 
             // messageListBox
             // 
             this.messageListBox.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -83,26 +66,12 @@ namespace Valsato
             this.messageListBox.Name = "messageListBox";
             this.messageListBox.TabIndex = 1;
             // 
-            // statusStrip
-            // 
-            this.statusStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.messageToolStripStatusLabel});
-            this.statusStrip.Name = "statusStrip";
-            this.statusStrip.TabIndex = 2;
-            // 
-            // messageToolStripStatusLabel
-            // 
-            this.messageToolStripStatusLabel.Name = "messageToolStripStatusLabel";
-            this.messageToolStripStatusLabel.Spring = true;
-            this.messageToolStripStatusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            // 
             // MainForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(640, 240);
             this.Controls.Add(this.messageListBox);
-            this.Controls.Add(this.statusStrip);
             this.Controls.Add(this.mainMenuStrip);
             this.Icon = GlobalRessources.TFS;
             this.MainMenuStrip = this.mainMenuStrip;
@@ -110,8 +79,6 @@ namespace Valsato
             this.Text = "Valsato";
             this.mainMenuStrip.ResumeLayout(false);
             this.mainMenuStrip.PerformLayout();
-            this.statusStrip.ResumeLayout(false);
-            this.statusStrip.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -134,7 +101,6 @@ namespace Valsato
             string message = string.Format("{0:T} {1}: {2}", DateTime.Now, type, text);
             messageListBox.Items.Add(message);
             messageListBox.TopIndex = messageListBox.Items.Count - 1;
-            messageToolStripStatusLabel.Text = message;
         }
 
         /// <summary>
@@ -149,7 +115,7 @@ namespace Valsato
                 TeamFoundationServer quickGotoServer = server;
                 ToolStripMenuItem quickGotoItem = new ToolStripMenuItem(string.Format("&Quick Goto on {0}...", server.Uri), GlobalRessources.blue_0_bis);
                 quickGotoItem.Click += delegate { QuickGotoForm.ShowQuickTask(quickGotoServer); };
-                valsatoToolStripMenuItem.DropDownItems.Insert(valsatoToolStripMenuItem.DropDownItems.IndexOf(exitToolStripSeparator), quickGotoItem);
+                valsatoToolStripMenuItem.DropDownItems.Add(quickGotoItem);
             }
             BuildProjectMenus();
         }
@@ -189,11 +155,6 @@ namespace Valsato
         private void HistoryToolStripMenuItem_Click(object sender, EventArgs e)
         {
             WorkItemSourceForm.ShowHistory();
-        }
-
-        private void ExitToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            Close();
         }
     }
 }

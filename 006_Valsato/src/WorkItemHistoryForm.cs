@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
 using Valsato.Lib;
 using Valsato.TeamSystem;
@@ -10,7 +9,7 @@ namespace Valsato
 {
     /// <summary>
     /// Revision history of a work item: the revisions on top, and below the field values of the
-    /// selected revision, the fields changed since the previous revision in bold.
+    /// selected revision.
     /// </summary>
     public class WorkItemHistoryForm : Form
     {
@@ -172,7 +171,6 @@ namespace Valsato
         private void ShowRevision(int position)
         {
             Revision revision = _revisions[position];
-            Revision previous = position > 0 ? _revisions[position - 1] : null;
             fieldListView.BeginUpdate();
             fieldListView.Items.Clear();
             foreach (WorkItemFieldDefinition definition in _workItem.Fields)
@@ -180,9 +178,6 @@ namespace Valsato
                 object value = revision.GetField(definition.ReferenceName).Value;
                 var item = new ListViewItem(definition.Name);
                 item.SubItems.Add(FormatValue(value));
-                // The first revision has nothing to compare with: no field is marked.
-                if (previous != null && !object.Equals(value, previous.GetField(definition.ReferenceName).Value))
-                    item.Font = new Font(fieldListView.Font, FontStyle.Bold);
                 fieldListView.Items.Add(item);
             }
             fieldListView.EndUpdate();

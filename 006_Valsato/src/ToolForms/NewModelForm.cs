@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 using System.Windows.Forms;
 using Valsato.Core;
 using Valsato.Lib;
@@ -128,16 +127,6 @@ namespace Valsato.ToolForms
             string name = nameTextBox.Text.Trim();
             if (name.Length == 0)
                 return;
-            // Models are stored by server, project and name, whatever their type: saving under a
-            // taken name would overwrite the other model.
-            if (WorkItemModel.GetModels(ValsatoApplication.Context, _project).Any(model => model.Name == name))
-            {
-                MessageBox.Show(this, string.Format("A model named '{0}' already exists in the project '{1}'.", name, _project.Name),
-                    Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                nameTextBox.Focus();
-                return;
-            }
-
             try
             {
                 WorkItemModel model = WorkItemModel.NewModel(ValsatoApplication.Context, _project, _workItem.WIType, name);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using Valsato.TeamSystem;
@@ -29,8 +28,8 @@ namespace Valsato.Core.Linq
     }
 
     /// <summary>
-    /// A query on the work items of a server, and its own provider: Where (chained) with ||, &amp;&amp;, !,
-    /// string.Contains and the comparisons between a [Field] property and a value. It runs each time it is enumerated.
+    /// A query on the work items of a server, and its own provider: one Where with || and string.Contains
+    /// on a [Field] property. It runs each time it is enumerated.
     /// </summary>
     internal sealed class WorkItemQueryable : IQueryable<WorkItem>, IQueryProvider
     {
@@ -89,23 +88,14 @@ namespace Valsato.Core.Linq
             throw new NotSupportedException("A work item query supports only Where and enumeration.");
         }
 
-        // The WIQL of a query: its Where conditions joined with AND, all the work items of the server when there is none.
+        // The WIQL of a query: its one Where on the work items of the server.
         internal static string ToWiql(Expression expression)
         {
-            string where = null;
-            while (!(expression is ConstantExpression && ((ConstantExpression)expression).Value is WorkItemQueryable))
-            {
-                if (!IsWhere(expression))
-                    throw Unsupported(expression);
-                MethodCallExpression call = (MethodCallExpression)expression;
-                LambdaExpression lambda = (LambdaExpression)((UnaryExpression)call.Arguments[1]).Operand;
-                if (lambda.Parameters.Count != 1)
-                    throw Unsupported(lambda);
-                string condition = Condition(lambda.Body, lambda.Parameters[0]);
-                where = where == null ? condition : condition + " AND " + where;
-                expression = call.Arguments[0];
-            }
-            return "SELECT [System.Id] FROM WorkItems" + (where == null ? string.Empty : " WHERE " + where) + " ORDER BY [System.Id]";
+            MethodCallExpression call = expression as MethodCallExpression;
+            if (!IsWhere(expression) || !(call.Arguments[0] is ConstantExpression))
+                throw Unsupported(expression);
+            LambdaExpression lambda = (LambdaExpression)((UnaryExpression)call.Arguments[1]).Operand;
+            return "SELECT [System.Id] FROM WorkItems WHERE " + Condition(lambda.Body, lambda.Parameters[0]) + " ORDER BY [System.Id]";
         }
 
         private static bool IsWhere(Expression expression)
@@ -116,55 +106,21 @@ namespace Valsato.Core.Linq
 
         private static string Condition(Expression e, ParameterExpression p)
         {
-            BinaryExpression b = e as BinaryExpression;
-            switch (e.NodeType)
+            if (e.NodeType == ExpressionType.OrElse)
             {
-                case ExpressionType.AndAlso:
-                case ExpressionType.And:
-                case ExpressionType.OrElse:
-                case ExpressionType.Or:
-                    string join = e.NodeType == ExpressionType.AndAlso || e.NodeType == ExpressionType.And ? " AND " : " OR ";
-                    return "(" + Condition(b.Left, p) + join + Condition(b.Right, p) + ")";
-                case ExpressionType.Not:
-                    return "NOT " + Condition(((UnaryExpression)e).Operand, p);
-                case ExpressionType.Equal: return Comparison(b, "=", p);
-                case ExpressionType.NotEqual: return Comparison(b, "<>", p);
-                case ExpressionType.LessThan: return Comparison(b, "<", p);
-                case ExpressionType.LessThanOrEqual: return Comparison(b, "<=", p);
-                case ExpressionType.GreaterThan: return Comparison(b, ">", p);
-                case ExpressionType.GreaterThanOrEqual: return Comparison(b, ">=", p);
-                case ExpressionType.Call:
-                    MethodCallExpression call = (MethodCallExpression)e;
-                    string field = call.Object == null ? null : FieldOf(call.Object, p);
-                    if (call.Method.DeclaringType == typeof(string) && call.Method.Name == "Contains" && field != null
-                        && !DependsOn(call.Arguments[0], p))
-                        return field + " CONTAINS " + Literal(Evaluate(call.Arguments[0]));
-                    break;
+                BinaryExpression b = (BinaryExpression)e;
+                return "(" + Condition(b.Left, p) + " OR " + Condition(b.Right, p) + ")";
             }
+            MethodCallExpression call = e as MethodCallExpression;
+            string field = call == null || call.Object == null ? null : FieldOf(call.Object, p);
+            if (field != null && call.Method.DeclaringType == typeof(string) && call.Method.Name == "Contains")
+                return field + " CONTAINS " + Literal(Evaluate(call.Arguments[0]));
             throw Unsupported(e);
-        }
-
-        private static string Comparison(BinaryExpression b, string op, ParameterExpression p)
-        {
-            string field = FieldOf(b.Left, p);
-            Expression value = b.Right;
-            if (field == null)
-            {
-                // value op field: the operator is turned round.
-                field = FieldOf(b.Right, p);
-                value = b.Left;
-                op = op == "<" ? ">" : op == ">" ? "<" : op == "<=" ? ">=" : op == ">=" ? "<=" : op;
-            }
-            if (field == null || DependsOn(value, p))
-                throw Unsupported(b);
-            return field + " " + op + " " + Literal(Evaluate(value));
         }
 
         // "[reference name]" when the expression is a [Field] property of the parameter, else null.
         private static string FieldOf(Expression e, ParameterExpression p)
         {
-            while (e.NodeType == ExpressionType.Convert || e.NodeType == ExpressionType.ConvertChecked)
-                e = ((UnaryExpression)e).Operand;
             MemberExpression member = e as MemberExpression;
             if (member == null || member.Expression != p)
                 return null;
@@ -172,47 +128,21 @@ namespace Valsato.Core.Linq
             return attribute == null ? null : "[" + attribute.ReferenceName + "]";
         }
 
-        private static bool DependsOn(Expression e, ParameterExpression p)
-        {
-            ParameterFinder finder = new ParameterFinder { Parameter = p };
-            finder.Visit(e);
-            return finder.Found;
-        }
-
         // The value of a sub-expression that does not use the parameter (a constant, a captured variable).
-        private static object Evaluate(Expression e)
+        private static string Evaluate(Expression e)
         {
-            return Expression.Lambda<Func<object>>(Expression.Convert(e, typeof(object))).Compile()();
+            return Expression.Lambda<Func<string>>(e).Compile()();
         }
 
-        // A WIQL literal: numbers bare, anything else (dates, text, a project or node by its core value) quoted.
-        private static string Literal(object value)
+        // A WIQL text literal.
+        private static string Literal(string text)
         {
-            IWorkItemCoreValueTranslator translator = value as IWorkItemCoreValueTranslator;
-            if (translator != null)
-                value = translator.GetWorkItemCoreValue();
-            if (value is int || value is long || value is short || value is byte || value is double || value is float || value is decimal)
-                return Convert.ToString(value, CultureInfo.InvariantCulture);
-            string text = value is DateTime ? ((DateTime)value).ToString("s", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
             return "'" + text.Replace("'", "''") + "'";
         }
 
         private static NotSupportedException Unsupported(Expression e)
         {
             return new NotSupportedException("The expression '" + e + "' cannot be translated into WIQL.");
-        }
-
-        private sealed class ParameterFinder : ExpressionVisitor
-        {
-            public ParameterExpression Parameter { get; set; }
-
-            public bool Found { get; private set; }
-
-            protected override Expression VisitParameter(ParameterExpression node)
-            {
-                Found = Found || node == Parameter;
-                return node;
-            }
         }
     }
 }
