@@ -55,11 +55,6 @@ namespace Microsoft.TeamFoundation.Client
 			get { return _uri; }
 		}
 
-		public string Name
-		{
-			get { return _uri.ToString(); }
-		}
-
 		public ICredentials Credentials
 		{
 			get { return _credentials ?? CredentialCache.DefaultCredentials; }
@@ -98,7 +93,7 @@ namespace Microsoft.TeamFoundation.Client
 			ServerData data = ServerData.Get(_uri);
 			if (serviceType == typeof(VersionControl.Client.VersionControlServer))
 				return new VersionControl.Client.VersionControlServer(data);
-			if (serviceType == typeof(Server.IRegistration) || serviceType == typeof(Server.ICommonStructureService))
+			if (serviceType == typeof(Server.IRegistration))
 				return new Server.ServerServices(data);
 			return null;
 		}
@@ -202,11 +197,6 @@ namespace Microsoft.TeamFoundation.Server
 		RegistrationEntry[] GetRegistrationEntries(string toolId);
 	}
 
-	public interface ICommonStructureService
-	{
-		ProjectInfo[] ListProjects();
-	}
-
 	public class RegistrationEntry
 	{
 		internal RegistrationEntry(ServiceInterface[] serviceInterfaces)
@@ -223,12 +213,7 @@ namespace Microsoft.TeamFoundation.Server
 		public string Url { get; internal set; }
 	}
 
-	public class ProjectInfo
-	{
-		public string Name { get; internal set; }
-	}
-
-	internal sealed class ServerServices : IRegistration, ICommonStructureService
+	internal sealed class ServerServices : IRegistration
 	{
 		readonly ServerData _data;
 
@@ -242,11 +227,6 @@ namespace Microsoft.TeamFoundation.Server
 			if (toolId != "Wss" || _data.Wss.Count == 0)
 				return new RegistrationEntry[0];
 			return new[] { new RegistrationEntry(_data.Wss.Select(w => new ServiceInterface { Name = w.Key, Url = w.Value }).ToArray()) };
-		}
-
-		public ProjectInfo[] ListProjects()
-		{
-			return _data.Projects.Select(p => new ProjectInfo { Name = p.Name }).ToArray();
 		}
 	}
 }

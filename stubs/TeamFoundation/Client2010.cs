@@ -1,5 +1,5 @@
 // Stand-in for the Team Foundation Server 2010 client: the project collection's sign-in, authorized
-// identity and services, the web access (TSWA) links and the cancelable asynchronous result, with only
+// identity and services, the web access (TSWA) links and the asynchronous result of a query, with only
 // the members the Valsato code calls, backed by the in-process server of ServerData.cs. Sign-in is a
 // plain stand-in that accepts the user of this process. Not Microsoft code.
 using System;
@@ -11,13 +11,10 @@ using Microsoft.TeamFoundation.WorkItemTracking.Client;
 namespace Microsoft.TeamFoundation.Client
 {
 	/// <summary>
-	/// An asynchronous call that can be cancelled (WorkItemTracking.Client.Query hands them out).
+	/// An asynchronous call of WorkItemTracking.Client.Query.
 	/// </summary>
 	public interface ICancelableAsyncResult : IAsyncResult
 	{
-		void Cancel();
-
-		bool IsCanceled { get; }
 	}
 
 	public partial class TfsTeamProjectCollection
@@ -96,7 +93,7 @@ namespace Microsoft.TeamFoundation.Client
 				return new TswaClientHyperlinkService(this);
 			if (serviceType == typeof(VersionControl.Client.VersionControlServer))
 				return new VersionControl.Client.VersionControlServer(ServerData.Get(_uri));
-			if (serviceType == typeof(Server.IRegistration) || serviceType == typeof(Server.ICommonStructureService))
+			if (serviceType == typeof(Server.IRegistration))
 				return new Server.ServerServices(ServerData.Get(_uri));
 			return null;
 		}

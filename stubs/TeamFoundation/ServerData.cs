@@ -200,7 +200,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				foreach (XElement q in e.Elements("Query"))
 				{
 					QueryScope scope = (string)q.Attribute("scope") == "Private" ? QueryScope.Private : QueryScope.Public;
-					project.Queries.Add(new StoredQuery(scope, (string)q.Attribute("name"), q.Value, (string)q.Attribute("description") ?? string.Empty, true));
+					project.Queries.Add(new StoredQuery(scope, (string)q.Attribute("name"), q.Value, true));
 				}
 				project.QueryRoot = QueryNode.Read(e, project.Name);
 				Projects.Add(project);

@@ -331,23 +331,21 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 	public class StoredQuery
 	{
 		public StoredQuery(QueryScope queryScope, string name, string queryText, string description)
-			: this(queryScope, name, queryText, description, false)
+			: this(queryScope, name, queryText, false)
 		{
 		}
 
-		internal StoredQuery(QueryScope queryScope, string name, string queryText, string description, bool isSaved)
+		internal StoredQuery(QueryScope queryScope, string name, string queryText, bool isSaved)
 		{
 			QueryScope = queryScope;
 			Name = name;
 			QueryText = queryText;
-			Description = description;
 			IsSaved = isSaved;
 		}
 
 		public QueryScope QueryScope { get; private set; }
 		public string Name { get; private set; }
 		public string QueryText { get; private set; }
-		public string Description { get; private set; }
 		public bool IsSaved { get; private set; }
 	}
 
@@ -380,7 +378,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			get { return _data.Description; }
 		}
 
-		public Project Project
+		internal Project Project
 		{
 			get { return _project; }
 		}
@@ -523,11 +521,6 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		{
 			DisplayFields = new DisplayFieldList(displayFields);
 			SortFields = new SortFieldList(sortFields);
-		}
-
-		public WorkItem this[int index]
-		{
-			get { return Items[index]; }
 		}
 
 		public DisplayFieldList DisplayFields { get; private set; }

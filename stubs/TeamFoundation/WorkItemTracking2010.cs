@@ -87,13 +87,13 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				{
 					workItem.Save(saveFlags);
 				}
-				catch (ItemAlreadyUpdatedOnServerException e)
+				catch (ItemAlreadyUpdatedOnServerException)
 				{
-					errors.Add(new BatchSaveError(workItem, e));
+					errors.Add(new BatchSaveError(workItem));
 				}
-				catch (InvalidOperationException e)
+				catch (InvalidOperationException)
 				{
-					errors.Add(new BatchSaveError(workItem, e));
+					errors.Add(new BatchSaveError(workItem));
 				}
 			}
 			return errors.ToArray();
@@ -181,15 +181,12 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 	public class BatchSaveError
 	{
-		internal BatchSaveError(WorkItem workItem, Exception exception)
+		internal BatchSaveError(WorkItem workItem)
 		{
 			WorkItem = workItem;
-			Exception = exception;
 		}
 
 		public WorkItem WorkItem { get; private set; }
-
-		public Exception Exception { get; private set; }
 	}
 
 	/// <summary>
@@ -238,7 +235,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 					foreach (KeyValuePair<string, int> end in WorkItemLinkData.Ends(_store.Data, Id))
 					{
 						if (_store.Data.FindItem(end.Value) != null)
-							links.Add(new WorkItemLink(Id, end.Value));
+							links.Add(new WorkItemLink(end.Value));
 					}
 				}
 				return new WorkItemLinkCollection(links);
@@ -257,13 +254,10 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 	public class WorkItemLink
 	{
-		internal WorkItemLink(int sourceId, int targetId)
+		internal WorkItemLink(int targetId)
 		{
-			SourceId = sourceId;
 			TargetId = targetId;
 		}
-
-		public int SourceId { get; private set; }
 
 		public int TargetId { get; private set; }
 	}
@@ -360,7 +354,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		/// </summary>
 		public QueryHierarchy QueryHierarchy
 		{
-			get { return new QueryHierarchy(this, _data.QueryRoot); }
+			get { return new QueryHierarchy(_data.QueryRoot); }
 		}
 	}
 
@@ -399,17 +393,14 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 	public class QueryFolder : QueryItem, IEnumerable<QueryItem>
 	{
-		readonly Project _project;
-
-		internal QueryFolder(Project project, QueryNode node)
+		internal QueryFolder(QueryNode node)
 			: base(node)
 		{
-			_project = project;
 		}
 
 		public IEnumerator<QueryItem> GetEnumerator()
 		{
-			return Node.Children.Select(child => child.Text == null ? (QueryItem)new QueryFolder(_project, child) : new QueryDefinition(_project, child)).GetEnumerator();
+			return Node.Children.Select(child => child.Text == null ? (QueryItem)new QueryFolder(child) : new QueryDefinition(child)).GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
@@ -420,20 +411,17 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 	public class QueryHierarchy : QueryFolder
 	{
-		internal QueryHierarchy(Project project, QueryNode node)
-			: base(project, node)
+		internal QueryHierarchy(QueryNode node)
+			: base(node)
 		{
 		}
 	}
 
 	public class QueryDefinition : QueryItem
 	{
-		readonly Project _project;
-
-		internal QueryDefinition(Project project, QueryNode node)
+		internal QueryDefinition(QueryNode node)
 			: base(node)
 		{
-			_project = project;
 		}
 
 		public string QueryText
@@ -461,11 +449,6 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				return !query.IsLinkQuery ? QueryType.List : query.Mode == "Recursive" ? QueryType.Tree : QueryType.OneHop;
 			}
 		}
-
-		public Project Project
-		{
-			get { return _project; }
-		}
 	}
 
 	/// <summary>
@@ -480,11 +463,6 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		readonly Wiql _query;
 
 		public event WorkItemAsyncEventHandler AsyncStateChanged;
-
-		public Query(WorkItemStore store, string wiql)
-			: this(store, wiql, null)
-		{
-		}
 
 		/// <summary>
 		/// Throws FormatException when the text is not WIQL.
@@ -528,7 +506,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		/// <summary>
 		/// The items of a flat query; throws InvalidOperationException for a link query.
 		/// </summary>
-		public WorkItemCollection RunQuery()
+		WorkItemCollection RunQuery()
 		{
 			return _store.Query(_wiql, _context);
 		}
@@ -554,8 +532,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 
 		/// <summary>
-		/// Raises Started, runs the query on a pool thread, then raises Completed (Canceled when the
-		/// result was cancelled meanwhile) and calls the callback.
+		/// Raises Started, runs the query on a pool thread, then raises Completed and calls the callback.
 		/// </summary>
 		ICancelableAsyncResult Begin(Func<object> run, AsyncCallback callback)
 		{
@@ -564,7 +541,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			ThreadPool.QueueUserWorkItem(delegate
 			{
 				result.Run(run);
-				OnAsyncStateChanged(result.IsCanceled ? CancelableActionState.Canceled : CancelableActionState.Completed);
+				OnAsyncStateChanged(CancelableActionState.Completed);
 				if (callback != null)
 					callback(result);
 			});
@@ -572,7 +549,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		}
 
 		/// <summary>
-		/// Waits for the query; throws what the query threw, or OperationCanceledException.
+		/// Waits for the query; throws what the query threw.
 		/// </summary>
 		object End(ICancelableAsyncResult asyncResult)
 		{
@@ -592,9 +569,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		sealed class AsyncResult : ICancelableAsyncResult
 		{
 			readonly ManualResetEvent _done = new ManualResetEvent(false);
-			readonly object _lock = new object();
 			bool _completed;
-			bool _canceled;
 			object _value;
 			ExceptionDispatchInfo _error;
 
@@ -607,47 +582,24 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 			public void Run(Func<object> run)
 			{
-				object value = null;
-				ExceptionDispatchInfo error = null;
 				try
 				{
-					value = run();
+					_value = run();
 				}
 				catch (Exception e)
 				{
-					error = ExceptionDispatchInfo.Capture(e);
+					_error = ExceptionDispatchInfo.Capture(e);
 				}
-				lock (_lock)
-				{
-					_value = value;
-					_error = error;
-					_completed = true;
-				}
+				_completed = true;
 				_done.Set();
 			}
 
 			public object Wait()
 			{
 				_done.WaitOne();
-				if (_canceled)
-					throw new OperationCanceledException("The query was cancelled.");
 				if (_error != null)
 					_error.Throw();
 				return _value;
-			}
-
-			public void Cancel()
-			{
-				lock (_lock)
-				{
-					if (!_completed)
-						_canceled = true;
-				}
-			}
-
-			public bool IsCanceled
-			{
-				get { return _canceled; }
 			}
 
 			public object AsyncState

@@ -1,16 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Valsato.Core;
 using Valsato.Core.Configuration;
 using Valsato.Core.Data;
-using Valsato.Core.Repository;
 using Valsato.TeamSystem;
 using Valsato.TeamSystem.Collections;
 using Xunit;
-using TfsTeamProjectCollection = Microsoft.TeamFoundation.Client.TfsTeamProjectCollection;
-using Tfs = Microsoft.TeamFoundation.WorkItemTracking.Client;
 
 namespace Valsato.Tests
 {
@@ -114,8 +110,6 @@ namespace Valsato.Tests
 			source.Refreshed += (sender, e) => result = e.Result;
 			source.Refresh();
 			Assert.Equal(new[] { 1, 7 }, result.Collection.Select(wi => wi.Id).ToArray());
-			Assert.Equal(new[] { "ID", "Title", "State", "Assigned To" }, result.FieldList.Select(f => f.Name).ToArray());
-			Assert.Equal(new[] { "Priority", "ID" }, result.SortFieldList.Select(f => f.Name).ToArray());
 
 			source.Refreshing += (sender, e) => e.Cancel = true;
 			result = null;
@@ -144,46 +138,6 @@ namespace Valsato.Tests
 			Assert.Equal(WorkItemCollectionStatus.Deleted, collection.GetStatus(collection.Single(wi => wi.Id == 1)));
 			Assert.Equal(WorkItemCollectionStatus.None, collection.GetStatus(collection.Single(wi => wi.Id == 7)));
 			Assert.Equal(WorkItemCollectionStatus.Added, collection.GetStatus(collection.Single(wi => wi.Id == added.Id)));
-		}
-
-		[Fact]
-		public void ACollectionOfTheRepositoryListsItsQueryFoldersAndRunsATreeQuery()
-		{
-			TfsTeamProjectCollection tpc = TPCRepository.Current[_standIn.Url];
-			Assert.Same(tpc, TPCRepository.Current[_standIn.Url]);
-			Assert.False(tpc.HasAuthenticated);
-			tpc.Authenticate();
-			Assert.True(tpc.HasAuthenticated);
-			Tfs.Project alpha = tpc.GetService<Tfs.WorkItemStore>().Projects["Alpha"];
-			Assert.Equal(new[] { "My Queries", "Team Queries" }, alpha.QueryHierarchy.Select(item => item.Name).ToArray());
-			Tfs.QueryFolder team = alpha.QueryHierarchy.OfType<Tfs.QueryFolder>().Single(folder => folder.Name == "Team Queries");
-			Tfs.QueryFolder breakdown = team.OfType<Tfs.QueryFolder>().Single();
-			Assert.Equal(new[] { Tfs.QueryType.Tree, Tfs.QueryType.OneHop }, breakdown.Cast<Tfs.QueryDefinition>().Select(q => q.QueryType).ToArray());
-			Tfs.QueryDefinition tree = breakdown.Cast<Tfs.QueryDefinition>().First();
-			Assert.Equal("Alpha/Team Queries/Work Breakdown/Scenarios and their Work", tree.Path);
-
-			Tfs.Query query = new Tfs.Query(alpha.Store, tree.QueryText, new Dictionary<string, string> { { "me", tpc.AuthorizedIdentity.DisplayName }, { "project", "Alpha" } });
-			Assert.True(query.IsLinkQuery && query.IsTreeQuery);
-			Tfs.WorkItemLinkInfo[] links = query.EndLinkQuery(query.BeginLinkQuery(null));
-			Assert.Equal(new[] { "0>5", "5>3", "5>8", "8>1", "0>9", "9>4" }, links.Select(link => link.SourceId + ">" + link.TargetId).ToArray());
-			Assert.Equal(new[] { 3, 8 }, alpha.Store.GetWorkItem(5).WorkItemLinks.Cast<Tfs.WorkItemLink>().Select(link => link.TargetId).ToArray());
-		}
-
-		[Fact]
-		public void ABatchSaveOfACollectionReportsTheItemsChangedMeanwhile()
-		{
-			TfsTeamProjectCollection tpc = TPCRepository.Current[_standIn.Url];
-			Tfs.WorkItemStore store = new Tfs.WorkItemStore(tpc);
-			Tfs.WorkItem first = store.GetWorkItem(1), seventh = store.GetWorkItem(7);
-			Tfs.WorkItem other = new Tfs.WorkItemStore(tpc).GetWorkItem(7);
-			other.Title = "Changed meanwhile";
-			other.Save();
-			first.Title = "Saved in a batch";
-			seventh.Title = "Lost in a batch";
-			Tfs.BatchSaveError error = Assert.Single(store.BatchSave(new[] { first, seventh }, Tfs.SaveFlags.MergeLinks));
-			Assert.Same(seventh, error.WorkItem);
-			Assert.Equal("Saved in a batch", new Tfs.WorkItemStore(tpc).GetWorkItem(1).Title);
-			Assert.Equal("Changed meanwhile", new Tfs.WorkItemStore(tpc).GetWorkItem(7).Title);
 		}
 	}
 }

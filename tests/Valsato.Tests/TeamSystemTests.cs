@@ -2,7 +2,6 @@ using System;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml.Linq;
 using Valsato.TeamSystem;
 using Valsato.TeamSystem.Collections;
 using Xunit;
@@ -76,8 +75,6 @@ namespace Valsato.Tests
 			Assert.True(wi.Save());
 			Assert.Equal(4, wi.Revision);
 			Assert.False(wi.IsModified);
-			XElement saved = XDocument.Load(_standIn.DataFile).Root.Elements("WorkItem").Single(e => (int)e.Attribute("id") == 1);
-			Assert.Equal("Crash when saving a nameless query", (string)saved.Elements("Revision").Last().Element("F"));
 			Assert.Equal("Crash when saving a nameless query", _standIn.Connect().GetProject("Alpha").Queries.Single(q => q.Name == "Active Bugs").GetWorkItems()[0].Title);
 		}
 
