@@ -87,11 +87,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				{
 					workItem.Save(saveFlags);
 				}
-				catch (ItemAlreadyUpdatedOnServerException)
-				{
-					errors.Add(new BatchSaveError(workItem));
-				}
-				catch (InvalidOperationException)
+				catch (Exception e) when (e is ItemAlreadyUpdatedOnServerException || e is InvalidOperationException)
 				{
 					errors.Add(new BatchSaveError(workItem));
 				}
@@ -569,7 +565,6 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		sealed class AsyncResult : ICancelableAsyncResult
 		{
 			readonly ManualResetEvent _done = new ManualResetEvent(false);
-			bool _completed;
 			object _value;
 			ExceptionDispatchInfo _error;
 
@@ -590,7 +585,6 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				{
 					_error = ExceptionDispatchInfo.Capture(e);
 				}
-				_completed = true;
 				_done.Set();
 			}
 
@@ -619,7 +613,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 			public bool IsCompleted
 			{
-				get { return _completed; }
+				get { return _done.WaitOne(0); }
 			}
 		}
 	}
