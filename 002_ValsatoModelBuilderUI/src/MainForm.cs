@@ -343,7 +343,14 @@ namespace Valsato.Model.BuilderUI
             var modelDef = CurrentModel.GenerateModelDefinition();
             var content = System.Windows.Markup.XamlWriter.Save(modelDef);
             // Once FileName is set, later saves overwrite the same file without asking again.
-            System.IO.File.WriteAllText(CurrentModel.FileName, content);
+            try
+            {
+                System.IO.File.WriteAllText(CurrentModel.FileName, content);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(String.Format("The model file could not be saved: {0}", ex.Message));
+            }
         }
 
         private bool ValidateNamespace(string modelNameSpace)

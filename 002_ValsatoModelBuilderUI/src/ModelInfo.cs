@@ -177,9 +177,8 @@ namespace Valsato.Model.BuilderUI
                         }
                         else
                         {
-                            // Only PropertyName comes from the saved definition; the other
-                            // attributes come from the server. IsNotNull is not read back, so it
-                            // is always false after loading.
+                            // PropertyName and IsNotNull come from the saved definition; the other
+                            // attributes come from the server.
                             fi = new PropertyInfo
                             {
                                 IsReadOnly = !fieldDef.IsEditable || fieldDef.IsComputed,
@@ -188,7 +187,7 @@ namespace Valsato.Model.BuilderUI
                                 TypeName = fieldDef.FieldType.FullName,
                                 PropertyName = frDef.PropertyName,
                                 Description = fieldDef.HelpText,
-                                IsNotNull = false,  // By default, accept null
+                                IsNotNull = frDef.IsNotNull,
                                 Selected = true
                             };
                         }

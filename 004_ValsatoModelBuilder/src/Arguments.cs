@@ -9,9 +9,10 @@ namespace Valsato.Model.Builder {
         public Arguments(string[] Args) {
             Parameters = new StringDictionary();
 
-            // Splits off a leading "-", "--" or "/" and one "=" or ":". The limit of 3 keeps later
-            // separators in the value: "-output:C:\x.cs" gives "", "output", "C:\x.cs".
-            Regex paramRegex = new Regex(@"^-{1,2}|^/|=|:", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            // Splits off a leading "-", "--" or "/" and the "=" or ":" right after the name, so later
+            // separators stay in the value: "-output:C:\x.cs" gives "", "output", "C:\x.cs". A value
+            // such as "C:\x.cs" or "/home/x.cs" is not split.
+            Regex paramRegex = new Regex(@"^-{1,2}|^/(?=\w+(?:[=:]|$))|(?<=^(?:-{1,2}|/)\w+)[=:]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
             // Strips one optional quote from each end of a value.
             Regex testRegex = new Regex(@"^['\""]?(.*?)['\""]?$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 

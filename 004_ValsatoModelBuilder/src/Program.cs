@@ -102,7 +102,7 @@ namespace Valsato.Model.Builder {
                 using(Stream s = File.OpenRead(ModelBuildFile)) {
                     modelDef = ModelDefinition.LoadFromStream(s);
                 }
-            } catch(FileLoadException) {
+            } catch(IOException) {
                 ShowErrorAndQuit("Cannont open the model file");
                 return;
             } catch {

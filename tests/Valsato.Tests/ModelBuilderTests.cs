@@ -107,9 +107,12 @@ namespace Valsato.Tests
 			Build("-model Sample.wimd");
 			Build("-model Sample.wimd -code vb -designer");
 			Build("-model Sample.wimd -output Named");
+			// A separate value may start with a slash or hold a colon.
+			Build("-model " + InFolder("Sample.wimd") + " -output Named:2");
 			Assert.True(File.Exists(InFolder("Sample.cs")));
 			Assert.True(File.Exists(InFolder("Sample.Designer.vb")));
 			Assert.True(File.Exists(InFolder("Named.cs")));
+			Assert.True(File.Exists(InFolder("Named:2.cs")));
 		}
 
 		[Fact]
@@ -126,7 +129,7 @@ namespace Valsato.Tests
 			};
 			Assert.All(results, result => Assert.Equal(255, result.Item1));
 			Assert.Equal(new[] { "Invalid provider: 'cpp'", "Model file is missing", "Invalid output extension '.txt'. It should be '.cs'",
-				"Cannont load the model file", "Cannont load the model file" }, results.Select(result => result.Item2.Trim()).ToArray());
+				"Cannont load the model file", "Cannont open the model file" }, results.Select(result => result.Item2.Trim()).ToArray());
 		}
 	}
 }

@@ -152,7 +152,9 @@ namespace Valsato.Tests
 			On(properties, () =>
 			{
 				DataGridView grid = Control<DataGridView>(properties, "dgvProperty");
-				grid.Rows.Cast<DataGridViewRow>().Select(row => (Valsato.Model.BuilderUI.PropertyInfo)row.DataBoundItem).Single(p => p.Name == "Title").PropertyName = "Summary";
+				Valsato.Model.BuilderUI.PropertyInfo title = grid.Rows.Cast<DataGridViewRow>().Select(row => (Valsato.Model.BuilderUI.PropertyInfo)row.DataBoundItem).Single(p => p.Name == "Title");
+				title.PropertyName = "Summary";
+				title.IsNotNull = true;
 				Control<Button>(properties, "btnClose").PerformClick();
 			});
 			SetNamespace(main);
@@ -175,7 +177,9 @@ namespace Valsato.Tests
 			types = Types(main);
 			Assert.Equal(new[] { true, true, false, false }, types.Select(type => type.Selected).ToArray());
 			Assert.Equal("Defect", types[0].ClassName);
-			Assert.Equal("Summary", types[1].PropertyInfoList.Single(p => p.ReferenceName == "System.Title").PropertyName);
+			Valsato.Model.BuilderUI.PropertyInfo reopened = types[1].PropertyInfoList.Single(p => p.ReferenceName == "System.Title");
+			Assert.Equal("Summary", reopened.PropertyName);
+			Assert.True(reopened.IsNotNull);
 		}
 
 		[Fact]
