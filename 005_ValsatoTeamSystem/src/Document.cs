@@ -50,8 +50,9 @@ namespace Valsato.TeamSystem
             get
             {
                 // Example: path "Specs/Old", name "a.doc" gives "<list UNC>\Specs\Old\a.doc"; the
-                // '/' separators are turned into backslashes for the file system form.
-                string fn = _docList.UncName + '\\' + _path.Replace('/', '\\') + '\\' + _name;
+                // '/' separators are turned into backslashes for the file system form. An empty path
+                // gives "<list UNC>\a.doc".
+                string fn = _docList.UncName + '\\' + (_path.Length > 0 ? _path.Replace('/', '\\') + '\\' : string.Empty) + _name;
                 return fn;
             }
         }
@@ -64,7 +65,7 @@ namespace Valsato.TeamSystem
             get
             {
                 // The URL form keeps '/' as it is, e.g. "<list URL>/Specs/Old/a.doc".
-                string fn = _docList.UrlName + '/' + _path + '/' + _name;
+                string fn = _docList.UrlName + '/' + (_path.Length > 0 ? _path + '/' : string.Empty) + _name;
                 return fn;
             }
         }
@@ -105,15 +106,15 @@ namespace Valsato.TeamSystem
 
             try
             {
-                // Fallback: open the UNC path through the shell. The "Edit" verb is used when the
-                // file type registers it, otherwise the default verb. All failures are swallowed,
-                // so Open never throws and gives no result.
+                // Fallback: open the UNC path through the shell. The "Edit" verb, in any letter case,
+                // is used when the file type registers it, otherwise the default verb. All failures
+                // are swallowed, so Open never throws and gives no result.
                 ProcessStartInfo psi = new ProcessStartInfo(UncName);
                 foreach (string verb in psi.Verbs)
                 {
-                    if (verb == "Edit")
+                    if (string.Equals(verb, "Edit", StringComparison.OrdinalIgnoreCase))
                     {
-                        psi.Verb = "Edit";
+                        psi.Verb = verb;
                         break;
                     }
                 }

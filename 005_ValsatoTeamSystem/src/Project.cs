@@ -104,6 +104,8 @@ namespace Valsato.TeamSystem
             if (_loaded)
 				return;
 
+            // Emptied first, so a Load that failed part way does not list its queries twice.
+            _queryList.Clear();
             foreach (StoredQuery query in _project.StoredQueries)
             {
                 _queryList.Add(new WorkItemQuery(query, this));
@@ -332,7 +334,7 @@ namespace Valsato.TeamSystem
 		public bool Equals(Project other)
 		{
 			// Two projects are equal when they have the same server URI and project name.
-			return _server.Uri == other._server.Uri && _name == other._name;
+			return other != null && _server.Uri == other._server.Uri && _name == other._name;
 		}
 
 		#endregion

@@ -77,6 +77,9 @@ namespace Valsato.TeamSystem
 			if (assemblyName.StartsWith(TFSASSEMBLYSTARTNAME))
 			{
 				string refPath = GetTFSAssemblyPath();
+				// Without the Visual Studio key there is no folder to load from.
+				if (refPath == null)
+					return null;
 				// Example: "Microsoft.TeamFoundation.Client" gives
 				// "<InstallDir>\PrivateAssemblies\Microsoft.TeamFoundation.Client.dll".
 				string path = Path.Combine(refPath, assemblyName) + ".dll";

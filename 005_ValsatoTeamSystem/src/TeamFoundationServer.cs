@@ -168,8 +168,8 @@ namespace Valsato.TeamSystem
 			{
 
 				// Only an authenticated server is disposed and dropped here; afterwards Uri
-				// returns null and Connected is false.
-				if (_tfsServer.HasAuthenticated == true)
+				// returns null, Connected is false and a new Connect returns false.
+				if (_tfsServer != null && _tfsServer.HasAuthenticated == true)
 				{
 					_tfsServer.Dispose();
 					_tfsServer = null;
@@ -317,8 +317,9 @@ namespace Valsato.TeamSystem
 		/// </summary>
 		public bool Equals(TeamFoundationServer other)
 		{
-			// Uses the server-URL comparer rather than Uri equality.
-			return TFComparer.CompareTFSUri(_tfsServer.Uri, other._tfsServer.Uri) == 0;
+			// Uses the server-URL comparer rather than Uri equality; a server whose failed
+			// connection dropped its Uri equals none.
+			return other != null && Uri != null && other.Uri != null && TFComparer.CompareTFSUri(Uri, other.Uri) == 0;
 		}
 		#endregion
 	}

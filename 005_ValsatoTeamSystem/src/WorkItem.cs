@@ -31,9 +31,11 @@ namespace Valsato.TeamSystem
                 List<WorkItem> wiList = new List<WorkItem>();
                 foreach (WeakReference<WorkItem> wiReference in _workItemTable.Values)
                 {
-                    if (wiReference.IsAlive && wiReference.Target.IsModified)
+                    // Target is read once: it can be collected between two reads.
+                    WorkItem wi = wiReference.Target;
+                    if (wi != null && wi.IsModified)
                     {
-                        wiList.Add(wiReference.Target);
+                        wiList.Add(wi);
                     }
                 }
                 return wiList;
@@ -94,23 +96,28 @@ namespace Valsato.TeamSystem
             // which also compares the server URI.
             string wiUri = workItem.Store.TeamFoundationServer.Uri.ToString() + "::" + workItem.Uri.ToString();
 
+            // The wrapper is held here until it is returned, so a collection cannot take it first.
+            WorkItem wi;
             WeakReference<WorkItem> wiRef;
             if (_workItemTable.TryGetValue(wiUri, out wiRef))
             {
                 // A collected entry is re-targeted in place rather than replaced, and entries are
                 // never removed from the table.
-                if (!wiRef.IsAlive)
+                wi = wiRef.Target;
+                if (wi == null)
                 {
-                    wiRef.Target = new WorkItem(workItem, project, false);
+                    wi = new WorkItem(workItem, project, false);
+                    wiRef.Target = wi;
                 }
             }
             else
             {
-                wiRef = new WeakReference<WorkItem>(new WorkItem(workItem, project, false));
+                wi = new WorkItem(workItem, project, false);
+                wiRef = new WeakReference<WorkItem>(wi);
                 _workItemTable.Add(wiUri, wiRef);
             }
 
-            return wiRef.Target;
+            return wi;
         }
 
         protected internal WorkItem(Microsoft.TeamFoundation.WorkItemTracking.Client.WorkItem workItem, TeamFoundationServer server)
@@ -136,10 +143,11 @@ namespace Valsato.TeamSystem
         public void Reset()
         {
             // The handler is detached during the rollback, so it does not set _isModified or raise
-            // WorkItemValueChanged. _isModified itself is left unchanged.
+            // WorkItemValueChanged. Nothing is left to send, so _isModified is cleared.
             _workItem.FieldChanged -= new WorkItemFieldChangeEventHandler(_workItem_FieldChanged);
             _workItem.Reset();
             _workItem.FieldChanged += new WorkItemFieldChangeEventHandler(_workItem_FieldChanged);
+            _isModified = false;
             
             if (WorkItemReseted != null)
                 WorkItemReseted(this, new WorkItemEventArgs(this, null));
@@ -159,8 +167,8 @@ namespace Valsato.TeamSystem
             object value = null;
             WorkItemFieldDefinition field = null;
 
-            // Any field or link change marks the wrapper as modified, and only CoreSync clears
-            // this flag.
+            // Any field or link change marks the wrapper as modified, and only CoreSync and Reset
+            // clear this flag.
             _isModified = true;
 
             LinkCollection links = e.Object as LinkCollection;
@@ -332,7 +340,8 @@ namespace Valsato.TeamSystem
                 {
                     string refName = field.ReferenceName;
 
-                    if (!modifiedFields.Any(wf => wf.Definition.ReferenceName == refName))
+                    // A revision holds every field: only those it changed count.
+                    if (field.IsChangedInRevision && !modifiedFields.Any(wf => wf.Definition.ReferenceName == refName))
                     {
                         modifiedFields.Add(new WorkItemField(this, field));
                     }
@@ -502,11 +511,17 @@ namespace Valsato.TeamSystem
                 _isModified = false;
                 _isNew = _workItem.IsNew;
             }
+            catch
+            {
+                // A failed save or sync announces nothing.
+                silent = true;
+                throw;
+            }
             finally
             {
                 // Every exit passes through here, including the returns of recursive calls. Silent
-                // calls skip it, so the _changedDate refresh and the events happen once, in the
-                // outermost call.
+                // calls and failures skip it, so the _changedDate refresh and the events happen
+                // once, in the outermost call, and only when it went through.
                 if (!silent)
                 {
                     // Refreshed here so that a later Open(true) compares against the state just

@@ -42,25 +42,30 @@ namespace Valsato.TeamSystem
             string key = workItem.Store.TeamFoundationServer.Uri.ToString() + "::" + workItem.Uri.ToString();
 
             WeakReference<WorkItemObject> wwi;
+            // Held here until it is returned, so a collection cannot take it first.
+            WorkItemObject wio;
 
             if (_workItemTable.TryGetValue(key, out wwi))
             {
                 // A dead entry is refilled in place, so the key stays in the table and the table
                 // never shrinks.
-                if (!wwi.IsAlive)
+                wio = wwi.Target;
+                if (wio == null)
                 {
-                    wwi.Target = new WorkItemObject(workItem, project, false);
+                    wio = new WorkItemObject(workItem, project, false);
+                    wwi.Target = wio;
                 }
             }
             else
             {
-                wwi = new WeakReference<WorkItemObject>(new WorkItemObject(workItem, project, false));
+                wio = new WorkItemObject(workItem, project, false);
+                wwi = new WeakReference<WorkItemObject>(wio);
                 _workItemTable.Add(key, wwi);
             }
 
             // Callers get the shared wrapper for this key, not necessarily one built from the
             // workItem passed in.
-            return wwi.Target;
+            return wio;
         }
 
         /// <summary>
@@ -74,9 +79,11 @@ namespace Valsato.TeamSystem
 
                 foreach (WeakReference<WorkItemObject> wwi in _workItemTable.Values)
                 {
-                    if (wwi.IsAlive && wwi.Target.IsModified)
+                    // Target is read once: it can be collected between two reads.
+                    WorkItemObject wio = wwi.Target;
+                    if (wio != null && wio.IsModified)
                     {
-                        objects.Add(wwi.Target);
+                        objects.Add(wio);
                     }
                 }
 
@@ -101,10 +108,11 @@ namespace Valsato.TeamSystem
         public void Reset()
         {
             // The handler is detached while the server object resets, so the reset does not raise
-            // WorkItemValueChanged or mark the wrapper as modified.
+            // WorkItemValueChanged; the local changes are gone, so the wrapper is no longer modified.
             _workItem.FieldChanged -= new WorkItemFieldChangeEventHandler(_workItem_FieldChanged);
             _workItem.Reset();
             _workItem.FieldChanged += new WorkItemFieldChangeEventHandler(_workItem_FieldChanged);
+            _isModified = false;
             if (WorkItemReseted != null)
                 WorkItemReseted(this, new WorkItemEventArgs(this, null));
         }

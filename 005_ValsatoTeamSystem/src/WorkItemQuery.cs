@@ -297,8 +297,15 @@ namespace Valsato.TeamSystem
         {
             lock (_syncRoot)
             {
-                // DoQuery builds new lists, so arrays handed out earlier keep their old contents.
-                DoQuery(out _queryList, out _fieldList, out _sortList);
+                // DoQuery builds new lists, so arrays handed out earlier keep their old contents;
+                // they replace the old ones only once filled, so a reader never sees them half built.
+                WorkItemCollection queryList;
+                List<WorkItemFieldDefinition> fieldList;
+                List<WorkItemSortField> sortList;
+                DoQuery(out queryList, out fieldList, out sortList);
+                _queryList = queryList;
+                _fieldList = fieldList;
+                _sortList = sortList;
                 
                 // Raised while the lock is held. A handler that calls Synchronize on the same
                 // thread re-enters the lock, while other threads wait.
@@ -327,9 +334,9 @@ namespace Valsato.TeamSystem
         public bool Equals(WorkItemQuery other)
         {
             // Equality uses only the project and the query name, so two queries with the same name
-            // but different WIQL are equal.
+            // but different WIQL are equal. A query without a project equals only another one.
             if (other == null) return false;
-            return _project.Equals(other._project) && _query.Name == other._query.Name;
+            return (_project == null ? other._project == null : _project.Equals(other._project)) && _query.Name == other._query.Name;
         }
 
         #endregion

@@ -549,15 +549,18 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		readonly WorkItem _workItem;
 		readonly FieldRule _rule;
 		readonly Dictionary<string, object> _values;
+		readonly Dictionary<string, object> _previous;
 
 		/// <summary>
-		/// A field of the item's current values, or of a revision's values when values is given.
+		/// A field of the item's current values, or of a revision's values when values is given
+		/// (previous: the revision before it, null for the first).
 		/// </summary>
-		internal Field(WorkItem workItem, FieldRule rule, Dictionary<string, object> values)
+		internal Field(WorkItem workItem, FieldRule rule, Dictionary<string, object> values, Dictionary<string, object> previous = null)
 		{
 			_workItem = workItem;
 			_rule = rule;
 			_values = values;
+			_previous = previous;
 		}
 
 		public WorkItem WorkItem
@@ -621,6 +624,20 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 			get { return _values == null && !object.Equals(Value, OriginalValue); }
 		}
 
+		/// <summary>
+		/// A revision's field whose value differs from the revision before (any set value of the first).
+		/// </summary>
+		public bool IsChangedInRevision
+		{
+			get
+			{
+				object previous = null;
+				if (_previous != null)
+					_previous.TryGetValue(ReferenceName, out previous);
+				return _values != null && !object.Equals(Value, previous);
+			}
+		}
+
 		public bool HasAllowedValuesList
 		{
 			get { return _rule.Allowed != null; }
@@ -681,12 +698,14 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		readonly WorkItem _workItem;
 		readonly int _number;
 		readonly Dictionary<string, object> _values;
+		readonly Dictionary<string, object> _previous;
 
-		internal Revision(WorkItem workItem, int number, Dictionary<string, object> values)
+		internal Revision(WorkItem workItem, int number, Dictionary<string, object> values, Dictionary<string, object> previous)
 		{
 			_workItem = workItem;
 			_number = number;
 			_values = values;
+			_previous = previous;
 		}
 
 		/// <summary>
@@ -702,7 +721,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 		/// </summary>
 		public FieldCollection Fields
 		{
-			get { return new FieldCollection(_workItem.TypeData.Fields.Select(r => new Field(_workItem, r, _values)).ToList()); }
+			get { return new FieldCollection(_workItem.TypeData.Fields.Select(r => new Field(_workItem, r, _values, _previous)).ToList()); }
 		}
 
 		public string GetTagLine()
@@ -949,7 +968,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 				if (_item != null)
 				{
 					for (int i = 0; i < _rev; i++)
-						revisions.Add(new Revision(this, i + 1, _item.Revisions[i].Values));
+						revisions.Add(new Revision(this, i + 1, _item.Revisions[i].Values, i == 0 ? null : _item.Revisions[i - 1].Values));
 				}
 				return new RevisionCollection(revisions);
 			}

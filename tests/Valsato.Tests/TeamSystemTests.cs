@@ -40,6 +40,20 @@ namespace Valsato.Tests
 			TeamFoundationServer server = TeamFoundationServer.Create(new Uri("http://localhost:8080/nowhere"), null, false);
 			Assert.False(server.Connect());
 			Assert.False(server.Connected);
+
+			// A connection that fails after signing in, tried again.
+			TeamFoundationServer.TeamFoundationServerEventHandler fail = opened => { throw new InvalidOperationException(); };
+			TeamFoundationServer.ConnectionOpened += fail;
+			try
+			{
+				server = TeamFoundationServer.Create(_standIn.Url, null, false);
+				Assert.False(server.Connect());
+			}
+			finally
+			{
+				TeamFoundationServer.ConnectionOpened -= fail;
+			}
+			Assert.False(server.Connect());
 		}
 
 		[Fact]
@@ -52,6 +66,9 @@ namespace Valsato.Tests
 			Assert.Equal(new[] { "ID", "Title", "State", "Assigned To" }, query.Fields.Select(f => f.Name).ToArray());
 			Assert.Equal(SortFieldEnum.Ascending, query.SortFields[0].SortType);
 			Assert.Equal("Priority", query.SortFields[0].Name);
+			WorkItemQuery adHoc = new WorkItemQuery(alpha.Server, null, query.Name, query.WIQL, null);
+			Assert.False(adHoc.Equals(query));
+			Assert.False(query.Equals(adHoc));
 		}
 
 		[Fact]
@@ -76,6 +93,13 @@ namespace Valsato.Tests
 			Assert.Equal(4, wi.Revision);
 			Assert.False(wi.IsModified);
 			Assert.Equal("Crash when saving a nameless query", _standIn.Connect().GetProject("Alpha").Queries.Single(q => q.Name == "Active Bugs").GetWorkItems()[0].Title);
+
+			// A save that fails announces nothing.
+			WorkItem former = wi.GetAtRevision(1);
+			bool announced = false;
+			former.WorkItemSaved += (sender, e) => announced = true;
+			Assert.Throws<InvalidOperationException>(() => former.Save());
+			Assert.False(announced);
 		}
 
 		[Fact]
@@ -105,6 +129,7 @@ namespace Valsato.Tests
 			List<FieldConflictItem> conflicts = new List<FieldConflictItem>();
 			wi.FieldConflictResolving += (sender, e) => { conflicts.AddRange(e.Items); e.KeepAllLocal(); };
 			wi.Title = "Local title";
+			wi["Microsoft.VSTS.Common.Priority"] = 3;
 			Assert.True(wi.Save());
 
 			FieldConflictItem conflict = Assert.Single(conflicts);
@@ -114,6 +139,7 @@ namespace Valsato.Tests
 			Assert.Equal(5, latest.Rev);
 			Assert.Equal("Local title", latest.Title);
 			Assert.Equal("Carol Petit", latest["System.AssignedTo"]);
+			Assert.Equal(3, latest["Microsoft.VSTS.Common.Priority"]);
 		}
 
 		[Fact]

@@ -420,7 +420,9 @@ namespace Valsato.Tests
 			Assert.Equal(new[] { "Empty" }, Texts(child(shared, 0).DropDownItems));
 			Assert.Equal(new[] { "Archive", "Query window.doc" }, Texts(child(shared, 1).DropDownItems));
 			Assert.Equal(new[] { "Query window draft.doc" }, Texts(child(child(shared, 1), 0).DropDownItems));
-			Assert.IsType<Document>(_program.Run(() => child(shared, 2).Tag));
+			Document vision = Assert.IsType<Document>(_program.Run(() => child(shared, 2).Tag));
+			Assert.EndsWith("/Shared Documents/Vision.txt", vision.UrlName);
+			Assert.EndsWith("\\Shared Documents\\Vision.txt", vision.UncName);
 		}
 
 		[Fact]

@@ -80,8 +80,9 @@ namespace Valsato.TeamSystem.Collections {
         /// Ajoute un WI et son status à la collection
         /// </summary>
         public void Add(WorkItem item, WorkItemCollectionStatus status) {
-            _workItemList.Add(item);
+            // The status goes first: an item that already has one throws before it is listed twice.
             _statusDictionnary.Add(item, status);
+            _workItemList.Add(item);
         }
 
         public void Clear() {
