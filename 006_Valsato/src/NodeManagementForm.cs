@@ -442,16 +442,21 @@ namespace Valsato
 
             foreach (WorkItem wi in wiList)
             {
-                // Each item is set and saved on its own. A failure on one is swallowed and the
+                // Each item is set and saved on its own. A failure on one is reported and the
                 // rest still proceed.
+                string error = null;
                 try
                 {
                     wi[fieldDef.Name] = node.Id;
-                    wi.Save();
+                    if (!wi.Save())
+                        wi.Validate(out error);
                 }
-                catch
+                catch (Exception exc)
                 {
+                    error = exc.Message;
                 }
+                if (error != null)
+                    MessageBox.Show(string.Format("Work item {0} was not moved: {1}", wi.Id, error), "Move", MessageBoxButtons.OK);
             }
 
             // The query is run again, so moved items drop out of the current node's list.
@@ -491,7 +496,8 @@ namespace Valsato
 
                     ListViewGroup group = null;
 
-                    String fieldValue = wi[fieldName].ToString();
+                    // An empty field groups under an empty header.
+                    String fieldValue = Convert.ToString(wi[fieldName]);
                     groupMap.TryGetValue(fieldValue, out group);
 
                     if (group == null)

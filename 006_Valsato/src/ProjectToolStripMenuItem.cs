@@ -110,6 +110,10 @@ namespace Valsato
                 QueryNodeMenuItem root = new QueryNodeMenuItem(string.Empty);
                 foreach (WorkItemQuery query in _project.Queries)
                 {
+                    //Filter authorized queries, by the same rule as the flat list
+                    if (_configuration.FilterQueries && !Array.Exists(queryRows, queryRow => queryRow.QueryName == query.Name && queryRow.IsTeamQuery == query.IsTeamQuery))
+                        continue;
+
                     //Treat name and tree
                     string[] queryNameTree = query.Name.Split(new char[] { _configuration.QueryTreeSeparator[0] }, StringSplitOptions.RemoveEmptyEntries);
                     if (queryNameTree == null || queryNameTree.Length == 0)

@@ -211,15 +211,17 @@ namespace Valsato
                 UpdateTitle();
                 UpdateWorkItemInfo();
             }
-            // Saved items already entered History when opened, so only a first save adds here.
-            if (wasNew)
+            // Saved items already entered History when opened, so only a first save that went
+            // through adds here.
+            if (wasNew && resCheckin)
                 History.Add(_workItem);
         }
 
         private void SaveCloseToolStripButton_Click(object sender, EventArgs e)
         {
             if (ValidateChildren() == false) return; // Focused control is not valid for this control !
-            _workItem.Save();
+            // A save that fails keeps the window, and its changes, open.
+            if (!_workItem.Save()) return;
             History.Add(_workItem);
             Close();
         }
@@ -241,7 +243,8 @@ namespace Valsato
             if (ValidateChildren() == false) return; // Focused control is not valid for this control !
             // Recording is switched off before the next item is created and stays off for it.
             recordToolStripMenuItem.Checked = false;
-            _workItem.Save();
+            // A save that fails keeps the item, and its changes, in the window.
+            if (!_workItem.Save()) return;
             History.Add(_workItem);
             // Save locked field
             WorkItem oldWorkItem = _workItem;

@@ -55,7 +55,8 @@ namespace Valsato
              IComparable compare2 = y[_field.Name] as IComparable;
              // The ascending result is built first and negated below for a descending sort, so
              // Field and CompareAscending can change independently.
-             int retVal = compare1.CompareTo(compare2);
+             // An empty value sorts before any other.
+             int retVal = compare1 == null ? (compare2 == null ? 0 : -1) : compare1.CompareTo(compare2);
              if (!_compareAscending) return retVal * -1;
 
              return retVal;

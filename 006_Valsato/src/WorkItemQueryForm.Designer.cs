@@ -133,7 +133,7 @@ namespace Valsato
             // 
             // saveCurrentWIToolStripButton
             // 
-            this.saveCurrentWIToolStripButton.CheckOnClick = true;
+            this.saveCurrentWIToolStripButton.CheckOnClick = false;
             this.saveCurrentWIToolStripButton.Enabled = false;
             this.saveCurrentWIToolStripButton.Image = GlobalRessources.save;
             this.saveCurrentWIToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;

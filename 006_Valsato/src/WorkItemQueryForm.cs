@@ -395,6 +395,7 @@ namespace Valsato
             dataGridView.DataSource = _queryTable;
 
             dataGridView.ResumeLayout();
+            updateQueryCountLabel();
 
             RefreshAllWorkItemStyle();
         }
@@ -596,23 +597,26 @@ namespace Valsato
 
         private void saveAllWI_Click(object sender, EventArgs e)
         {
-            // A failure on one item is caught so that the others are still saved.
+            // A failure on one item is caught so that the others are still saved; an item that
+            // was not saved stays modified and counted.
             foreach (WorkItemStateInfo info in _wiStateDictionary.Values)
             {
                 if (info.modified && info.wi.Validate())
                 {
                     try
                     {
-                        info.wi.Save();
-                        info.modified = false;
-                        updateWorkItemGridRow(info.wi.Id);
+                        if (info.wi.Save())
+                        {
+                            info.modified = false;
+                            _wiToSaveCount--;
+                            updateWorkItemGridRow(info.wi.Id);
+                        }
                     }
                     catch { }
                 }
             }
-            _wiToSaveCount = 0;
             saveCurrentWIToolStripButton.Enabled = false;
-            SaveAllWIToolStripButton.Enabled = false;
+            SaveAllWIToolStripButton.Enabled = _wiToSaveCount > 0;
             RefreshAllWorkItemStyle();
         }
 

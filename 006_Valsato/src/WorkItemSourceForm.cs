@@ -29,6 +29,9 @@ namespace Valsato
         private ToolStripStatusLabel tsslQueryCount;
         protected override void Dispose(bool disposing)
         {
+            // The source (History's) may outlive this window.
+            if (disposing)
+                _displayedSource.Refreshed -= new EventHandler<WorkItemCollectionSourceRefreshedEventArgs>(_displayedSource_Refreshed);
             if (disposing && (components != null))
             {
                 components.Dispose();

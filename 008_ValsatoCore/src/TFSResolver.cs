@@ -73,9 +73,10 @@ namespace Valsato.Core
             // normal failure path.
             if (assemblyName.StartsWith(TFSASSEMBLYSTARTNAME))
             {
-                // A null path from a missing registry key goes into Path.Combine, which throws
-                // ArgumentNullException inside the resolve event.
+                // A missing registry key gives no path, and the assembly is not found here.
                 string vs2010AssemblyPath = GetTFSAssemblyPath();
+                if (vs2010AssemblyPath == null)
+                    return null;
 
                 // For example "Microsoft.TeamFoundation.Client" resolves to
                 // "<InstallDir>\PrivateAssemblies\Microsoft.TeamFoundation.Client.dll".

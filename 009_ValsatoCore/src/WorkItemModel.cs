@@ -86,6 +86,8 @@ namespace Valsato.Core
             }
             catch (Exception exc)
             {
+                // A partly read model is read again on the next call.
+                _fieldDictionary = null;
                 throw new Exception("Error while reading model values", exc);
             }
         }
@@ -126,6 +128,8 @@ namespace Valsato.Core
 
         public void SaveModel()
         {
+            // The stored fields are read before their rows are replaced.
+            FillFieldDictionaryIfN();
             var row = GetModelRow(_context);
 
             if (row == null)

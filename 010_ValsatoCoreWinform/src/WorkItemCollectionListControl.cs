@@ -286,6 +286,9 @@ namespace Valsato.Core.Winform
                 Size size = TextRenderer.MeasureText("Fg", this.workItemListView.Font);
                 this.workItemListView.Columns.Clear();
                 this.workItemListView.Groups.Clear();
+                // Before the first refresh there are no fields to show.
+                if (_sourceResult == null)
+                    return;
                 foreach (var fieldDefinition in this._sourceResult.FieldList)
                 {
                     var columnHeader = new ColumnHeader();
@@ -571,6 +574,8 @@ namespace Valsato.Core.Winform
             // item keeps its old font.
             if (font.Style != item.Font.Style)
                 item.Font = font;
+            else
+                font.Dispose();
 
             if (this._backgroundPainter != null)
             {

@@ -144,10 +144,6 @@ namespace Valsato.Core.Winform
             get { return _workItem; }
             set
             {
-                // Null is ignored, so the current item stays bound and subscribed; the property
-                // cannot be used to clear it.
-                if (value == null) return;
-
                 // Detach from the previous item first; otherwise its changes and saves would keep
                 // reaching this panel alongside the new item's.
                 if (_workItem != null)
@@ -158,6 +154,8 @@ namespace Valsato.Core.Winform
                 }
 
                 _workItem = value;
+                // Null only lets go of the previous item (as Dispose does); nothing is bound.
+                if (value == null) return;
 
                 // Only items that already exist on the server are opened; a new item has nothing
                 // to load. SyncOnOpen is passed along to Open.

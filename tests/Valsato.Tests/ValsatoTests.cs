@@ -85,7 +85,9 @@ namespace Valsato.Tests
 		[Fact]
 		public void QueriesMakeATreeOnTheSeparator()
 		{
-			ProjectToolStripMenuItem menu = ConfiguredMenu(false, false, " ");
+			ProjectToolStripMenuItem menu = ConfiguredMenu(true, false, " ");
+			Assert.Equal(new[] { "Active", "New Bug ..." }, Texts(menu.DropDownItems).Take(2).ToArray());
+			menu = ConfiguredMenu(false, false, " ");
 			Assert.Equal(new[] { "Active", "All", "UI", "My", "New Bug ..." }, Texts(menu.DropDownItems).Take(5).ToArray());
 			ToolStripMenuItem work = (ToolStripMenuItem)_program.Run(() => ((ToolStripMenuItem)menu.DropDownItems[1]).DropDownItems[0]);
 			Assert.Equal("Work", work.Text);
@@ -105,6 +107,11 @@ namespace Valsato.Tests
 			WorkItemForm form = _program.OpenForm<WorkItemForm>();
 			Assert.Equal(1, form.WorkItem.Id);
 			Assert.StartsWith("Bug #1: ", _program.Run(() => form.Text));
+			// Save & Close keeps the window when the save fails.
+			Edit(form, "System.Title", "");
+			_program.Run(() => Item(form, "saveCloseToolStripButton").PerformClick());
+			Assert.True(_program.Run(() => form.Visible));
+			_program.Run(() => form.WorkItem.Reset());
 			_program.Run(() => form.Close());
 
 			// Refresh Query runs the query again: a bug saved elsewhere is listed.
@@ -229,6 +236,9 @@ namespace Valsato.Tests
 				history.Close();
 				Application.OpenForms.OfType<WorkItemForm>().Single(f => f.WorkItem.Id == 3).Close();
 			});
+			// The closed windows' editors let go of the item.
+			Delegate changed = (Delegate)typeof(WorkItem).GetField("WorkItemValueChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
+			Assert.True(changed == null || changed.GetInvocationList().All(handler => !(handler.Target is WorkItemtUserControl)));
 		}
 
 		static ToolStripItem Item(Form form, string name)
@@ -276,6 +286,11 @@ namespace Valsato.Tests
 			Edit(form, "Microsoft.VSTS.Common.Priority", "2");
 			Assert.Equal("Priority, Title", _program.Run(() => form.Controls.OfType<StatusStrip>().Single().Items["lockedFieldToolStripStatusLabel"].Text));
 			WorkItem first = form.WorkItem;
+			// A save that fails keeps the item in the window.
+			Edit(form, "System.Title", "");
+			_program.Run(() => Item(form, "createNewToolStripButton").PerformClick());
+			Assert.Same(first, form.WorkItem);
+			Edit(form, "System.Title", "Recorded title");
 			_program.Run(() => Item(form, "createNewToolStripButton").PerformClick());
 			Assert.False(first.IsNew);
 			Assert.Equal("Recorded title", _program.StandIn.Connect().FindWorkItem(first.Id).Title);
@@ -370,13 +385,29 @@ namespace Valsato.Tests
 
 			TreeNode server = node("Database");
 			Point drop = _program.Run(() => tree.PointToScreen(new Point(server.Bounds.X + 2, server.Bounds.Y + 2)));
-			_program.Run(() =>
+			WorkItem seven = _program.Run(() => (WorkItem)list.Items.Cast<ListViewItem>().Single(r => r.Text == "7").Tag);
+			Action dragSeven = () => _program.Run(() =>
 			{
 				ListViewItem row = list.Items.Cast<ListViewItem>().Single(r => r.Text == "7");
 				row.Selected = true;
 				DataObject data = new DataObject(new System.Collections.Generic.List<WorkItem> { (WorkItem)row.Tag });
 				Program.MainForm.BeginInvoke((MethodInvoker)delegate { Call(form, "NodeTreeView_DragDrop", tree, new DragEventArgs(data, 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move)); });
 			});
+			// An unassigned item groups under an empty header; an item that can't be saved is not moved, and says so.
+			_program.Run(() =>
+			{
+				seven.Title = "";
+				seven["System.AssignedTo"] = null;
+				form.Controls.OfType<ToolStrip>().SelectMany(strip => strip.Items.OfType<ToolStripComboBox>()).Single(box => box.Name == "groupByToolStripComboBox").SelectedItem = "Assigned To";
+			});
+			Assert.Equal(new[] { "" }, _program.Run(() => list.Groups.Cast<ListViewGroup>().Select(group => group.Header).ToArray()));
+			dragSeven();
+			Assert.Equal("Move the selected work item to 'Database'?", AnswerMessageBox("Yes"));
+			Assert.Equal("Work item 7 was not moved: Field 'Title': Field must not be empty", AnswerMessageBox("OK"));
+			_program.Run(() => seven.Reset());
+			_program.Run(() => tree.SelectedNode = node("Database"));
+			_program.Run(() => tree.SelectedNode = node("Server"));
+			dragSeven();
 			Assert.Equal("Move the selected work item to 'Database'?", AnswerMessageBox("Yes"));
 			_program.WaitFor(() => list.Items.Cast<ListViewItem>().All(row => row.Text != "7"));
 			Assert.Equal(106, _program.StandIn.Connect().FindWorkItem(7)["System.AreaId"]);

@@ -14,7 +14,7 @@ namespace Valsato.Lib
     internal struct SHFILEINFO
     {
         public IntPtr HIcon;
-        public IntPtr IIcon;
+        public int IIcon;
         public uint DWAttributes;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
         public string SZDisplayName;
