@@ -231,7 +231,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 					foreach (KeyValuePair<string, int> end in WorkItemLinkData.Ends(_store.Data, Id))
 					{
 						if (_store.Data.FindItem(end.Value) != null)
-							links.Add(new WorkItemLink(end.Value));
+							links.Add(new WorkItemLink(end.Key, end.Value));
 					}
 				}
 				return new WorkItemLinkCollection(links);
@@ -250,12 +250,28 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
 	public class WorkItemLink
 	{
-		internal WorkItemLink(int targetId)
+		internal WorkItemLink(string linkTypeEnd, int targetId)
 		{
+			LinkTypeEnd = new WorkItemLinkTypeEnd(linkTypeEnd);
 			TargetId = targetId;
 		}
 
+		public WorkItemLinkTypeEnd LinkTypeEnd { get; private set; }
+
 		public int TargetId { get; private set; }
+	}
+
+	/// <summary>
+	/// One end of a link type, e.g. System.LinkTypes.Hierarchy-Forward (the link to a child).
+	/// </summary>
+	public class WorkItemLinkTypeEnd
+	{
+		internal WorkItemLinkTypeEnd(string immutableName)
+		{
+			ImmutableName = immutableName;
+		}
+
+		public string ImmutableName { get; private set; }
 	}
 
 	public class WorkItemLinkCollection : ItemList<WorkItemLink>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using Unity;
+using Valsato.Core.Configuration;
 using Valsato.Core.Repository;
 using Valsato.TrayApp.Lib;
 using Valsato.TrayApp.Messages;
@@ -122,16 +123,20 @@ namespace Valsato.Tests
 			int notices = 0;
 			_app.Messenger.Register<NotificationMessage>(this, ProjectModel.ProjectModelMessageToken, message => notices++);
 			Alpha.IsFavorite = true;
+			ProjectConfiguration configuration = ConfigurationRepository.Current.Configuration.GetFavoriteProjects().Single();
 			try
 			{
 				Assert.Equal(1, notices);
+				// Shown under an alias of its own, linked by its server name.
+				configuration.Alias = "Our Alpha";
 				ProjectModel favourite = Assert.Single(ProjectModel.GetFavoriteProjects());
-				Assert.Equal("Alpha", favourite.Name);
+				Assert.Equal("Our Alpha", favourite.Name);
 				Assert.True(favourite.IsConnected);
 				Assert.Contains(favourite.QueryRootFolder.SubFolderList, folder => folder.Name == "Team Queries");
 			}
 			finally
 			{
+				configuration.Alias = string.Empty;
 				Alpha.IsFavorite = false;
 				_app.Messenger.Unregister<NotificationMessage>(this);
 			}
@@ -172,6 +177,8 @@ namespace Valsato.Tests
 			Assert.Equal(new[] { 3, 8 }, Ids(underFive));
 			Assert.Equal(new[] { 1 }, Ids(underFive[1].GetSubItems()));
 			Assert.False(underFive[0].HasSubItems);
+			// Sorted by its title, the title still carries the tree.
+			Assert.Equal(ColumnType.Hierarchical, RunQuery("Work Breakdown", "Scenarios and their Work by Title").GetColumnInfoList().Single(c => c.PropertyName == "Title").Type);
 		}
 
 		[Fact]

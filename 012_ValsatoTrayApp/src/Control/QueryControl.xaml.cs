@@ -125,8 +125,8 @@ namespace Valsato.TrayApp.Control
 
             if (this.hg.SelectedItems != null)
             {
-                // The cast throws if the grid holds selected items that are not query rows.
-                var qmi = this.hg.SelectedItems.Cast<QueryModel.QueryModelItem>();
+                // Selected items that are not query rows are left out.
+                var qmi = this.hg.SelectedItems.OfType<QueryModel.QueryModelItem>();
                 // A new list is built on every selection change, so bindings see a changed
                 // reference each time.
                 this.SelectedWorkItems = qmi.Select(qi => qi.WorkItemModel).ToList();

@@ -118,13 +118,21 @@ namespace Valsato.TrayApp.Control
             // An empty Option is assigned once here, before any work item reaches the state
             // control.
             stateControl.OptionData = new TFSWorkflowControl.Common.Option();
+            Loaded += WorkItemControl_Loaded;
             Unloaded += WorkItemControl_Unloaded;
+        }
+
+        void WorkItemControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Loading again adds back the FieldChanged handler that Unloaded dropped, once: it is
+            // removed first.
+            UnregisterEvents();
+            RegisterEvents();
         }
 
         void WorkItemControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Unloading drops the FieldChanged handler, but loading again does not add it back
-            // until WorkItemModel changes.
+            // Unloading drops the FieldChanged handler; Loaded adds it back.
             UnregisterEvents();
         }
 
@@ -193,9 +201,9 @@ namespace Valsato.TrayApp.Control
             }
             else
             {
-                // conflictPanel is left as it was when there is no model.
                 stateControl.Visibility = Visibility.Collapsed;
                 errorPanel.Visibility = Visibility.Collapsed;
+                conflictPanel.Visibility = Visibility.Collapsed;
             }
         }
     }

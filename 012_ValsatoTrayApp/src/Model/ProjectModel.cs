@@ -184,7 +184,7 @@ namespace Valsato.TrayApp.Model
             }
 
             // A configuration-only project finds its server project by matching the saved server
-            // name against the collection's project list.
+            // name (not the display alias) against the collection's project list.
             TPCModel tpcModel = TPCModel.Get(_configuration.TFSUri);
             if (tpcModel == null)
             {
@@ -192,7 +192,7 @@ namespace Valsato.TrayApp.Model
             }
 
             ProjectModel projectModel = 
-                tpcModel.ProjectList.Where<ProjectModel>(pm => pm.TFSName == _configuration.Name).FirstOrDefault();
+                tpcModel.ProjectList.Where<ProjectModel>(pm => pm.TFSName == _configuration.TFSName).FirstOrDefault();
 
             // Get relevant project
             if(projectModel != null)

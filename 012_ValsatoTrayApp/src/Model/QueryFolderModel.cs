@@ -67,8 +67,9 @@ namespace Valsato.TrayApp.Model {
 						Separator
 					);
 				} else {
-					// A named folder without a parent gets its bare name, with no separator added.
-					FullName = Name;
+					// A named folder without a parent gets its name and a separator, so its
+					// subfolders' full names stay separated: "Shared/" gives "Shared/Sub/".
+					FullName = Name + Separator;
 				}
 			} else {
 				Name = string.Empty;

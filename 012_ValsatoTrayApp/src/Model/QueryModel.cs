@@ -405,7 +405,10 @@ namespace Valsato.TrayApp.Model
                         column.SortDirection = ListSortDirection.Descending;
                     }
                 }
-                else if ((_query.IsLinkQuery || _query.IsTreeQuery) && field.FieldName == "Title")
+
+                // The title of a link or tree query carries the hierarchy, sorted by or not, named
+                // or given by its reference name.
+                if ((_query.IsLinkQuery || _query.IsTreeQuery) && (field.FieldName == "Title" || field.FieldName == "System.Title"))
                 {
                     column.Type = ColumnType.Hierarchical;
                 }

@@ -100,22 +100,23 @@ namespace Valsato.TrayApp.Model
 
             WeakReference<WorkItemModel> weakWorkItem = null;
             _modelDictionary.TryGetValue(wmid, out weakWorkItem);
+            // Target is read once and held, so the collector cannot clear it before it is returned.
+            WorkItemModel workItemModel = weakWorkItem == null ? null : weakWorkItem.Target;
 
-            // Create a new workItem within the TrayApp or by clicking the DropDown
-            if (weakWorkItem == null || weakWorkItem.IsAlive == false)
+            // Create a new workItem within the TrayApp or by clicking the DropDown; another new
+            // work item than the one cached under the shared key gets a model of its own.
+            if (workItemModel == null || (workItem.IsNew && workItemModel.WorkItem != workItem))
             {
-                WorkItemModel workItemModel = new WorkItemModel(workItem, tpcModel);
+                workItemModel = new WorkItemModel(workItem, tpcModel);
                 weakWorkItem = new WeakReference<WorkItemModel>(workItemModel);
                 _modelDictionary[wmid] = weakWorkItem;
             }
-            else if (weakWorkItem.Target.IsModified == false && workItem.Revision > weakWorkItem.Target.WorkItem.Revision)
+            else if (workItemModel.IsModified == false && workItem.Revision > workItemModel.WorkItem.Revision)
             {
-                weakWorkItem.Target.Refresh();
+                workItemModel.Refresh();
             }
 
-            // The reference was checked as alive just above, so Target is expected to be non-null
-            // here, though the collector could still clear it between the check and this read.
-            return weakWorkItem.Target;
+            return workItemModel;
         }
 
         /// <summary>
@@ -142,27 +143,29 @@ namespace Valsato.TrayApp.Model
 
             WeakReference<WorkItemModel> weakWorkItem = null;
             _modelDictionary.TryGetValue(wmid, out weakWorkItem);
+            // Target is read once and held, so the collector cannot clear it before it is returned.
+            WorkItemModel workItemModel = weakWorkItem == null ? null : weakWorkItem.Target;
 
             // Create a new workItem within the TrayApp or by clicking the DropDown
-            if (weakWorkItem == null || weakWorkItem.IsAlive == false)
+            if (workItemModel == null)
             {
                 // Each cache miss opens a new WorkItemStore on the collection and makes one server
                 // round trip per id.
                 WorkItemStore workItemStore = new WorkItemStore(tpcModel.TPC);
                 WorkItem workItem = workItemStore.GetWorkItem(id);
-                WorkItemModel workItemModel = new WorkItemModel(workItem, tpcModel);
+                workItemModel = new WorkItemModel(workItem, tpcModel);
                 weakWorkItem = new WeakReference<WorkItemModel>(workItemModel);
                 _modelDictionary[wmid] = weakWorkItem;
             }
-            else if (weakWorkItem.Target.IsModified == false)
+            else if (workItemModel.IsModified == false)
             {
                 // Makes a call to the server and if the workItem revision is not the latest,
                 // it synchronizes with the latest.
                 // Remember that a workItem for this id could be already there -> so sync to latest!
-                weakWorkItem.Target.WorkItem.SyncToLatest();
+                workItemModel.WorkItem.SyncToLatest();
             }
 
-            return weakWorkItem.Target;
+            return workItemModel;
         }
 
         /// <summary>
@@ -316,8 +319,9 @@ namespace Valsato.TrayApp.Model
 
         public string GetErrors()
         {
+            // Each invalid field with its status, e.g. "Title: InvalidEmpty".
             var invalids = _workItem.Validate();
-            return  invalids.ToString();
+            return string.Join("; ", invalids.Cast<Field>().Select(field => string.Format("{0}: {1}", field.Name, field.Status)).ToArray());
         }
 
         public void Reset()
@@ -445,9 +449,11 @@ namespace Valsato.TrayApp.Model
         /// <returns></returns>
         public WorkItemModel[] GetChilds()
         {
-            // Every link target is loaded through Get, so each child is shared with the cache and
-            // may be null when the collection is not authenticated.
+            // Every child link's target is loaded through Get, so each child is shared with the
+            // cache and may be null when the collection is not authenticated. Parent and related
+            // links are no children.
             var childWorkItems = _workItem.WorkItemLinks.Cast<WorkItemLink>()
+                .Where(link => link.LinkTypeEnd.ImmutableName == "System.LinkTypes.Hierarchy-Forward")
                 .Select<WorkItemLink, WorkItemModel>(delegate(WorkItemLink link)
                 {
                     return Get(link.TargetId, _tpcModel);
