@@ -142,7 +142,8 @@ namespace Valsato.TeamSystem
 				VersionControlServer vcs = (VersionControlServer)_tfsServer.GetService(typeof(VersionControlServer));
 				TeamProject[] projects = vcs.GetAllTeamProjects(true);
 
-				// Create liste of Project object
+				// Create liste of Project object; a new Connect lists them anew
+				_projectList.Clear();
 				foreach (TeamProject p in projects)
 				{
 					WorkItemStore store = _globalStore;

@@ -205,8 +205,8 @@ namespace ValsatoLib
 			get
 			{
 				// Slashes become backslashes, e.g. path "Specs/Old" and name "a.doc" give the
-				// library UNC followed by "\Specs\Old\a.doc".
-				string ret = _docList.UncName + '\\' + _path.Replace('/', '\\') + '\\' + _name;
+				// library UNC followed by "\Specs\Old\a.doc"; an empty path gives "\a.doc".
+				string ret = _docList.UncName + '\\' + (_path.Length > 0 ? _path.Replace('/', '\\') + '\\' : string.Empty) + _name;
 				return ret;
 			}
 		}
@@ -215,7 +215,7 @@ namespace ValsatoLib
 		{
 			get
 			{
-				string ret = _docList.UrlName + '/' + _path + '/' + _name;
+				string ret = _docList.UrlName + '/' + (_path.Length > 0 ? _path + '/' : string.Empty) + _name;
 				return ret;
 			}
 		}

@@ -176,7 +176,9 @@ namespace ValsatoLib
 				// get all projects
 				Microsoft.TeamFoundation.Server.ProjectInfo[] projInfoList = _commonStructureService.ListProjects();
 
-				// create project structures for all project infos we receive
+				// create project structures for all project infos we receive; a new Connect lists them
+				// anew
+				_projectList.Clear();
 				foreach (Microsoft.TeamFoundation.WorkItemTracking.Client.Project wp in tfsProjects)
 				{
 					Microsoft.TeamFoundation.Server.ProjectInfo tfsProject = null;
@@ -207,8 +209,8 @@ namespace ValsatoLib
 			catch
 			{
 				// The inner server is released only if it had authenticated; after that Uri
-				// returns null.
-				if (_tfsServer.HasAuthenticated)
+				// returns null, Connected is false and a new Connect returns false.
+				if (_tfsServer != null && _tfsServer.HasAuthenticated)
 				{
 					_tfsServer.Dispose();
 					_tfsServer = null;
@@ -236,7 +238,7 @@ namespace ValsatoLib
 		public bool Connected
 		{
 			[DebuggerStepThrough]
-			get { return _tfsServer.HasAuthenticated; }
+			get { return _tfsServer != null && _tfsServer.HasAuthenticated; }
 		}
 
         /// <summary>
@@ -256,7 +258,9 @@ namespace ValsatoLib
 
 		public void Dispose()
 		{
-			_tfsServer.Dispose();
+			// A failed Connect may have released the inner server already.
+			if (_tfsServer != null)
+				_tfsServer.Dispose();
 		}
 
 		// internal

@@ -291,6 +291,10 @@ namespace ValsatoLib
                 // Get the fresh information
                 DoQuery(out tempWIList, out fieldList, out sortList);
 
+                // Before a first GetWorkItems nothing was listed, so every item is inserted.
+                if (_queryList == null)
+                    _queryList = new List<WorkItemObject>();
+
                 // Removed work items
                 removedList = _queryList.FindAll(delegate(WorkItemObject wi)
                 {

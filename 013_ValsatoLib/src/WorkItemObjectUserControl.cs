@@ -101,10 +101,6 @@ namespace ValsatoLib
 			get { return _workItem; }
 			set
 			{
-				// Assigning null does nothing; the current item and its handlers stay attached.
-				if (value == null)
-					return;
-
 				// Detach from the previous item first so its changes no longer reach this
 				// control's events.
 				if (_workItem != null)
@@ -114,6 +110,9 @@ namespace ValsatoLib
 				}
 
 				_workItem = value;
+				// Assigning null (as Dispose does) only lets go of the previous item.
+				if (value == null)
+					return;
 				// Open runs before the handlers are attached, so any events raised while opening
 				// are not forwarded.
 				if (!_workItem.IsNew)
