@@ -398,7 +398,7 @@ namespace Valsato.Tests
 			{
 				seven.Title = "";
 				seven["System.AssignedTo"] = null;
-				form.Controls.OfType<ToolStrip>().SelectMany(strip => strip.Items.OfType<ToolStripComboBox>()).Single(box => box.Name == "groupByToolStripComboBox").SelectedItem = "Assigned To";
+				((ToolStripComboBox)Item(form, "groupByToolStripComboBox")).SelectedItem = "Assigned To";
 			});
 			Assert.Equal(new[] { "" }, _program.Run(() => list.Groups.Cast<ListViewGroup>().Select(group => group.Header).ToArray()));
 			dragSeven();
