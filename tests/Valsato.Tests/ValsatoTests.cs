@@ -418,10 +418,14 @@ namespace Valsato.Tests
 		public void AWindowOpensWhereItWasLeft()
 		{
 			WorkItemSourceForm form = OpenActiveBugs();
-			// The X server's own placement of a new window reaches it shortly after it shows.
+			// The X server's own placement of a new window reaches it shortly after it shows, at
+			// times even after a move: the window is moved again until it stays.
 			System.Threading.Thread.Sleep(1000);
-			_program.Run(() => form.Location = new Point(123, 77));
-			System.Threading.Thread.Sleep(500);
+			for (int tries = 0; tries < 20 && _program.Run(() => form.Location) != new Point(123, 77); tries++)
+			{
+				_program.Run(() => form.Location = new Point(123, 77));
+				System.Threading.Thread.Sleep(1000);
+			}
 			_program.Run(() => form.Close());
 			form = OpenActiveBugs();
 			System.Threading.Thread.Sleep(1000);
