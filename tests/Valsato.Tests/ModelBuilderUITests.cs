@@ -24,7 +24,7 @@ namespace Valsato.Tests
 		public void Dispose()
 		{
 			Form main = OpenForms().OfType<Valsato.Model.BuilderUI.MainForm>().SingleOrDefault();
-			if (main != null && main.IsHandleCreated)
+			if (main != null && main.IsHandleCreated && main.InvokeRequired)
 				main.Invoke((MethodInvoker)main.Close);
 			_thread.Join(30000);
 			_standIn.Dispose();
@@ -60,9 +60,14 @@ namespace Valsato.Tests
 			}
 		}
 
+		/// <summary>
+		/// Waits for a window whose Invoke runs on the program's thread: Mono raises Load (and so shows
+		/// a dialog opened there) while it creates the handle, before it records the thread, and until
+		/// then Invoke runs on the caller's thread.
+		/// </summary>
 		static T WaitForm<T>(Func<T, bool> condition = null) where T : Form
 		{
-			return Wait(() => OpenForms().OfType<T>().FirstOrDefault(form => form.IsHandleCreated && (condition == null || (bool)form.Invoke(new Func<bool>(() => condition(form))))));
+			return Wait(() => OpenForms().OfType<T>().FirstOrDefault(form => form.IsHandleCreated && form.InvokeRequired && (condition == null || (bool)form.Invoke(new Func<bool>(() => condition(form))))));
 		}
 
 		static void On(Control control, Action action)
@@ -107,9 +112,13 @@ namespace Valsato.Tests
 				Control<DataGridView>(main, "dgvWorkItem").Rows.Cast<DataGridViewRow>().Select(row => (WorkItemInfo)row.DataBoundItem).ToList()));
 		}
 
-		void Save(Valsato.Model.BuilderUI.MainForm main)
+		/// <summary>
+		/// Clicks Save; the click ends once its dialogs are answered. Until then a call to the program may
+		/// run in a closed dialog's message loop, where closing the main window leaves the program running.
+		/// </summary>
+		IAsyncResult Save(Valsato.Model.BuilderUI.MainForm main)
 		{
-			main.BeginInvoke((MethodInvoker)(() => Control<Button>(main, "btnSaveModelFile").PerformClick()));
+			return main.BeginInvoke((MethodInvoker)(() => Control<Button>(main, "btnSaveModelFile").PerformClick()));
 		}
 
 		static void SetNamespace(Valsato.Model.BuilderUI.MainForm main)
@@ -146,7 +155,7 @@ namespace Valsato.Tests
 			types[3].Selected = false;
 			// The properties of Task, renamed in their own window.
 			On(main, () => Control<DataGridView>(main, "dgvWorkItem").CurrentCell = Control<DataGridView>(main, "dgvWorkItem").Rows[1].Cells[1]);
-			main.BeginInvoke((MethodInvoker)(() => typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
+			IAsyncResult doubleClick = main.BeginInvoke((MethodInvoker)(() => typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
 				.Invoke(Control<DataGridView>(main, "dgvWorkItem"), new object[] { EventArgs.Empty })));
 			PropertySelectionForm properties = WaitForm<PropertySelectionForm>();
 			On(properties, () =>
@@ -157,10 +166,11 @@ namespace Valsato.Tests
 				title.IsNotNull = true;
 				Control<Button>(properties, "btnClose").PerformClick();
 			});
+			main.EndInvoke(doubleClick);
 			SetNamespace(main);
-			Save(main);
+			IAsyncResult saving = Save(main);
 			ChooseTheModelFile();
-			Wait(() => File.Exists(_model) ? _model : null);
+			main.EndInvoke(saving);
 			Assert.Equal("Model Builder - " + _model, (string)main.Invoke(new Func<string>(() => main.Text)));
 			On(main, main.Close);
 			_thread.Join(30000);
@@ -186,13 +196,15 @@ namespace Valsato.Tests
 		public void SavingChecksTheNamespaceAndTheNames()
 		{
 			Valsato.Model.BuilderUI.MainForm main = NewModelOfAlpha();
-			Save(main);
+			IAsyncResult saving = Save(main);
 			Assert.Equal("Invalid namespace", CloseMessageBox());
+			main.EndInvoke(saving);
 			SetNamespace(main);
 			Types(main)[1].ClassName = "Not a name";
-			Save(main);
+			saving = Save(main);
 			ChooseTheModelFile();
 			Assert.Equal("Informations for 'Task' are not valid", CloseMessageBox());
+			main.EndInvoke(saving);
 			Assert.False(File.Exists(_model));
 		}
 

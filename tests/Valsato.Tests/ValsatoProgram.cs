@@ -30,7 +30,9 @@ namespace Valsato.Tests
 			_thread = new Thread(() => typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] }));
 			_thread.SetApartmentState(ApartmentState.STA);
 			_thread.Start();
-			if (!SpinWait.SpinUntil(() => Program.MainForm != null && Program.MainForm.IsHandleCreated, 60000))
+			// Mono raises Load while it creates the handle, and records the window's thread, which Invoke
+			// needs, only after.
+			if (!SpinWait.SpinUntil(() => Program.MainForm != null && Program.MainForm.IsHandleCreated && Program.MainForm.InvokeRequired, 60000))
 				throw new TimeoutException("Valsato did not start");
 			// A first start writes the configuration once the project menus are built.
 			WaitFor(() => File.Exists(ConfigurationFile));
