@@ -3,4 +3,4 @@
 # .wimd model to open.
 cd "$(dirname "$0")"
 . stubs/start-program.sh
-start_program 002_ValsatoModelBuilderUI/Valsato.Model.BuilderUI.csproj 002_ValsatoModelBuilderUI/bin/Debug/net48/Valsato.Model.BuilderUI.exe "$@"
+start_program Valsato.Model.BuilderUI/Valsato.Model.BuilderUI.csproj Valsato.Model.BuilderUI/bin/Debug/net48/Valsato.Model.BuilderUI.exe "$@"
