@@ -1,7 +1,7 @@
 // Stand-in for the third-party TFSWorkflowControl (TFSWorkflowControl.TeamExplorer.WPF.WIStateControl
 // and TFSWorkflowControl.Common.Option), which cannot be had: a plain control showing the state of
-// the work item it is given. 003's Valsato.Core.WPF.WIStateControl does the same job on a
-// Valsato.TeamSystem.WorkItem, not on the TFS WorkItem that 012 hands over. Not third-party code.
+// the work item it is given. Valsato.Core.WPF's WIStateControl does the same job on a
+// Valsato.TeamSystem.WorkItem, not on the TFS WorkItem that the tray program hands over. Not third-party code.
 using System.Windows.Controls;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 

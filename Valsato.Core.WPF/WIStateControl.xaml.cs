@@ -53,10 +53,9 @@ namespace Valsato.Core.WPF
 		}
 
 		/// <summary>
-		/// Entry in the grouping combo box; distinct from the display GroupInfo of the same name
-		/// outside this class.
+		/// Entry in the grouping combo box: a field the history can be grouped by.
 		/// </summary>
-		public class GroupInfo {
+		public class GroupingField {
 			public String Name { get; set; }
 			public String Reference { get; set; }
 
@@ -65,20 +64,20 @@ namespace Valsato.Core.WPF
 		/// Iteration path comes first, then editable, non-computed fields with allowed values
 		/// sorted by name; State and Reason are excluded. Throws on null.
 		/// </summary>
-		IList<GroupInfo> GetAvailableGroupsFromWorkItem(WorkItem wi)
+		IList<GroupingField> GetAvailableGroupsFromWorkItem(WorkItem wi)
 		{
 			if (wi == null) throw new ArgumentNullException("wi");
-			List<GroupInfo> result = new List<GroupInfo>();
+			List<GroupingField> result = new List<GroupingField>();
 
 			WorkItemFieldDefinition iterationField = wi.Fields.Where(field => String.Compare(field.ReferenceName, "System.IterationPath", false) == 0).FirstOrDefault();
 			if (iterationField != null)
-				result.Add(new GroupInfo { Name = iterationField.Name, Reference = iterationField.ReferenceName });
+				result.Add(new GroupingField { Name = iterationField.Name, Reference = iterationField.ReferenceName });
 
-			IEnumerable<GroupInfo> table = from field in wi.Fields where field.HasAllowedValues && 
+			IEnumerable<GroupingField> table = from field in wi.Fields where field.HasAllowedValues && 
 				String.Compare(field.ReferenceName, "System.IterationPath", false) != 0 &&
 				field.IsEditable &&
 				String.Compare(field.ReferenceName, "System.State", false) != 0 &&
-				String.Compare(field.ReferenceName, "System.Reason", false) != 0 && !(field.IsComputed)  orderby field.Name select new GroupInfo { Name = field.Name, Reference = field.ReferenceName };
+				String.Compare(field.ReferenceName, "System.Reason", false) != 0 && !(field.IsComputed)  orderby field.Name select new GroupingField { Name = field.Name, Reference = field.ReferenceName };
 
 			result.AddRange(table);
 			return result;
@@ -120,7 +119,7 @@ namespace Valsato.Core.WPF
 		{
 			if (e.AddedItems.Count == 0)
 				return;
-			GroupInfo item = e.AddedItems[0] as GroupInfo;
+			GroupingField item = e.AddedItems[0] as GroupingField;
 			if( item == null )
 				return;
 			// Assigning SelectedValue in Refresh raises this event; the match check avoids a
