@@ -8,7 +8,7 @@ using System.IO;
 namespace Valsato.Model.Builder {
     class Program {
         private const string MODEL_FILE_PARAM_NAME = "model";
-        private const string CODE_PARAN_NAME = "code";
+        private const string CODE_PARAM_NAME = "code";
         private const string OUTPUT_PARAM_NAME = "output";
         private const string DESIGNER_NAMEMODE = "designer";
 
@@ -35,7 +35,7 @@ namespace Valsato.Model.Builder {
             }
 
             // CodeModel stays "cs" unless "-code" is given.
-            prms.TryGetParam(CODE_PARAN_NAME, ref CodeModel);
+            prms.TryGetParam(CODE_PARAM_NAME, ref CodeModel);
 
             string defaultExt = null;
             CodeDomProvider cdp;
@@ -132,8 +132,7 @@ namespace Valsato.Model.Builder {
         }
 
         static void ShowErrorAndQuit(string msg) {
-            int exitCode = -1;
-            ShowErrorAndQuit(msg, exitCode);
+            ShowErrorAndQuit(msg, -1);
         }
 
         static void ShowError(string msg) {

@@ -14,7 +14,7 @@ namespace Valsato.Model.Builder {
             // such as "C:\x.cs" or "/home/x.cs" is not split.
             Regex paramRegex = new Regex(@"^-{1,2}|^/(?=\w+(?:[=:]|$))|(?<=^(?:-{1,2}|/)\w+)[=:]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
             // Strips one optional quote from each end of a value.
-            Regex testRegex = new Regex(@"^['\""]?(.*?)['\""]?$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            Regex unquoteRegex = new Regex(@"^['\""]?(.*?)['\""]?$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
             string ArgParam = null;
 
@@ -28,7 +28,7 @@ namespace Valsato.Model.Builder {
                     if (ArgParam != null) {
                         // Only the first value for a name is kept; later duplicates are ignored.
                         if (!Parameters.ContainsKey(ArgParam)) {
-                            Splitted[0] = testRegex.Replace(Splitted[0], "$1");
+                            Splitted[0] = unquoteRegex.Replace(Splitted[0], "$1");
                             Parameters.Add(ArgParam, Splitted[0]);
                         }
 
@@ -50,7 +50,7 @@ namespace Valsato.Model.Builder {
                     ArgParam = Splitted[1];
                     if (Splitted.Length == 3) {
                         if (!Parameters.ContainsKey(ArgParam)) {
-                            Splitted[2] = testRegex.Replace(Splitted[2], "$1");
+                            Splitted[2] = unquoteRegex.Replace(Splitted[2], "$1");
                             Parameters.Add(ArgParam, Splitted[2]);
                         }
                         ArgParam = null;
