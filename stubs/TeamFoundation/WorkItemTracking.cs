@@ -59,7 +59,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 	}
 
 	/// <summary>
-	/// The links of a work item as 005 names them (no member is called); the links the server keeps
+	/// The links of a work item as Valsato.TeamSystem names them (no member is called); the links the server keeps
 	/// are read through WorkItem.WorkItemLinks (WorkItemTracking2010.cs).
 	/// </summary>
 	public class LinkCollection

@@ -210,8 +210,7 @@ namespace Valsato.TeamSystem {
 			foreach(object valeur in this._fieldDefinition.AllowedValues){
 				try {
 					// Values that fail the cast are left out instead of failing the call.
-					T valeurTypee = (T)valeur;
-                    listeRetour.Add(valeurTypee);
+                    listeRetour.Add((T)valeur);
 				} catch {
 				}
 			}

@@ -14,7 +14,7 @@ namespace Valsato.TeamSystem
 		/// Names of the hidden tree roots; Name shows the project name instead of these.
 		/// </summary>
 		internal const string AreaRootNodeName = "Project Structure";
-		internal const string IteratorRootNodeName = "Project Iteration";
+		internal const string IterationRootNodeName = "Project Iteration";
 
 		private Project _project;
 		private Microsoft.TeamFoundation.WorkItemTracking.Client.Node _node;
@@ -120,7 +120,7 @@ namespace Valsato.TeamSystem
 				if (_node != null)
 				{
 					if (_node.Name == AreaRootNodeName ||
-						_node.Name == IteratorRootNodeName)
+						_node.Name == IterationRootNodeName)
 					{
 						return _project.Name;
 					}

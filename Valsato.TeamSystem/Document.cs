@@ -52,8 +52,7 @@ namespace Valsato.TeamSystem
                 // Example: path "Specs/Old", name "a.doc" gives "<list UNC>\Specs\Old\a.doc"; the
                 // '/' separators are turned into backslashes for the file system form. An empty path
                 // gives "<list UNC>\a.doc".
-                string fn = _docList.UncName + '\\' + (_path.Length > 0 ? _path.Replace('/', '\\') + '\\' : string.Empty) + _name;
-                return fn;
+                return _docList.UncName + '\\' + (_path.Length > 0 ? _path.Replace('/', '\\') + '\\' : string.Empty) + _name;
             }
         }
 
@@ -65,8 +64,7 @@ namespace Valsato.TeamSystem
             get
             {
                 // The URL form keeps '/' as it is, e.g. "<list URL>/Specs/Old/a.doc".
-                string fn = _docList.UrlName + '/' + (_path.Length > 0 ? _path + '/' : string.Empty) + _name;
-                return fn;
+                return _docList.UrlName + '/' + (_path.Length > 0 ? _path + '/' : string.Empty) + _name;
             }
         }
 
@@ -94,9 +92,9 @@ namespace Valsato.TeamSystem
             {
                 // First try the SharePoint editing control by URL. A false return or any exception
                 // falls through to the shell fallback below.
-                COWSNewDocumentClass oATLX = new COWSNewDocumentClass();
+                COWSNewDocumentClass documentEditor = new COWSNewDocumentClass();
 
-                if (oATLX.EditDocument(UrlName, null))
+                if (documentEditor.EditDocument(UrlName, null))
                     return;
             }
             catch
@@ -246,7 +244,7 @@ namespace Valsato.TeamSystem
                 foreach (System.Data.DataRow dr in ds.Tables["row"].Rows)
                 {
                     string virtualFileName = dr["ows_LinkFilename"].ToString();
-                    string virtualFileRef = dr["ows_FileRef"].ToString().Split('#')[1].ToString();
+                    string virtualFileRef = dr["ows_FileRef"].ToString().Split('#')[1];
 
                     // A non-empty DocIcon marks a file; rows without it are taken as folders and
                     // are recursed into.

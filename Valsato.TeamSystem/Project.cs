@@ -60,11 +60,11 @@ namespace Valsato.TeamSystem
 				nsmgr.AddNamespace("base", res.NamespaceURI);
 				// Keeps only the document library lists of the site.
 				System.Xml.XmlNodeList docNameList = res.SelectNodes("base:List[@BaseType='1' and @ServerTemplate='101']", nsmgr);
-				int ong;
+				int index;
 
-				for (ong = 0; ong < docNameList.Count; ong++)
+				for (index = 0; index < docNameList.Count; index++)
 				{
-					string listName = docNameList[ong].Attributes["Title"].Value;
+					string listName = docNameList[index].Attributes["Title"].Value;
 					{
 						// Unlike GetListCollection, failures here and in building the folder tree
 						// are not caught and reach the caller.
@@ -156,7 +156,7 @@ namespace Valsato.TeamSystem
 				Microsoft.TeamFoundation.WorkItemTracking.Client.Node node = _project.IterationRootNodes[0];
 				node = node.ParentNode;
 				// Same shape as for areas, using the "Project Iteration" name.
-				if (node.Name == Valsato.TeamSystem.Node.IteratorRootNodeName && node.ParentNode != null)
+				if (node.Name == Valsato.TeamSystem.Node.IterationRootNodeName && node.ParentNode != null)
 				{
 					node = node.ParentNode;
 					_iterationNodeList.Add(new Node(this, node, Node.BuildNodeList(this, _project.IterationRootNodes)));

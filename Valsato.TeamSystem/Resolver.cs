@@ -60,9 +60,7 @@ namespace Valsato.TeamSystem
 		{
 			// Only the simple name is used; the requested version, culture and key are ignored.
 			AssemblyName aName = new AssemblyName(args.Name);
-			Assembly a = LoadTFSAssembly(aName.Name);
-
-			return a;
+			return LoadTFSAssembly(aName.Name);
 		}
 
         /// <summary>
@@ -85,8 +83,7 @@ namespace Valsato.TeamSystem
 				string path = Path.Combine(refPath, assemblyName) + ".dll";
 				if (File.Exists(path))
 				{
-					Assembly ass = Assembly.LoadFile(path);
-					return ass;
+					return Assembly.LoadFile(path);
 				}
 			}
 			return null;

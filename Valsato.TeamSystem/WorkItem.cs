@@ -196,7 +196,7 @@ namespace Valsato.TeamSystem
         public string Title
         {
             set { _workItem.Title = value; }
-            get { return (string)_workItem.Title; }
+            get { return _workItem.Title; }
         }
 
         /// <summary>
@@ -974,7 +974,7 @@ namespace Valsato.TeamSystem
         [Model.Field("System.Description")]
         public string Description
         {
-            get { return (string)_workItem.Description; }
+            get { return _workItem.Description; }
         }
 
         /// <summary>
@@ -984,7 +984,7 @@ namespace Valsato.TeamSystem
         [Model.Field("System.History")]
         public string History
         {
-            get { return (string)_workItem.History; }
+            get { return _workItem.History; }
         }
 
         /// <summary>

@@ -69,8 +69,7 @@ namespace Valsato.TeamSystem
                     Field field = _revision.Fields["System.ChangedDate"];
                     if (field == null)
                         return null;
-                    DateTime changeDate = (DateTime)field.Value;
-                    return changeDate;
+                    return (DateTime)field.Value;
                 }
                 catch
                 { return null; }

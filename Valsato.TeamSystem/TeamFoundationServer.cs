@@ -146,10 +146,9 @@ namespace Valsato.TeamSystem
 				_projectList.Clear();
 				foreach (TeamProject p in projects)
 				{
-					WorkItemStore store = _globalStore;
 					// Only team projects that the work-item store also returns are listed; others
 					// are skipped.
-					Microsoft.TeamFoundation.WorkItemTracking.Client.Project tfsProject = store.Projects[p.Name];
+					Microsoft.TeamFoundation.WorkItemTracking.Client.Project tfsProject = _globalStore.Projects[p.Name];
 					if (tfsProject != null)
 					{
 						Project project = new Project(this, tfsProject);
