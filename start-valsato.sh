@@ -3,4 +3,4 @@
 # the program (e.g. /discovery).
 cd "$(dirname "$0")"
 . stubs/start-program.sh
-start_program 006_Valsato/Valsato.csproj 006_Valsato/bin/Debug/net48/Valsato.exe "$@"
+start_program Valsato/Valsato.csproj Valsato/bin/Debug/net48/Valsato.exe "$@"

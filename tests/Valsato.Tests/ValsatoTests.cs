@@ -280,7 +280,7 @@ namespace Valsato.Tests
 			_program.Run(() =>
 			{
 				((ToolStripButton)Item(form, "showLockedFieldToolStripButton")).PerformClick();
-				Item(form, "recordToolStripMenuItem").PerformClick();
+				Item(form, "recordToolStripButton").PerformClick();
 			});
 			Edit(form, "System.Title", "Recorded title");
 			Edit(form, "Microsoft.VSTS.Common.Priority", "2");
@@ -317,7 +317,7 @@ namespace Valsato.Tests
 			_program.Run(() =>
 			{
 				((ToolStripButton)Item(form, "showLockedFieldToolStripButton")).PerformClick();
-				Item(form, "recordToolStripMenuItem").PerformClick();
+				Item(form, "recordToolStripButton").PerformClick();
 			});
 			Edit(form, "Microsoft.VSTS.Common.Severity", "1 - Critical");
 			Edit(form, "System.Title", "From a model");

@@ -136,9 +136,9 @@ namespace Valsato
                 if (_configuration.FilterWorkItems)
                 {
                     bool isAuthorized = false;
-                    foreach (ConfigurationDataSet.WITypeTableRow rowCount in workItemTypesRows)
+                    foreach (ConfigurationDataSet.WITypeTableRow typeRow in workItemTypesRows)
                     {
-                        if (rowCount.WITypeName == type.Name)
+                        if (typeRow.WITypeName == type.Name)
                         {
                             isAuthorized = true;
                             break;

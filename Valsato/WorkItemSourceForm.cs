@@ -193,8 +193,7 @@ namespace Valsato
             var form = _openedForms.Find(item => item.Source is Valsato.Lib.History.WorkItemHistoryCollectionSource);
             if (form == null)
             {
-                var title = "History";
-                form = new WorkItemSourceForm(History.HistorySource, title);
+                form = new WorkItemSourceForm(History.HistorySource, "History");
                 form.FormClosed += FormClosedHandler;
                 _openedForms.Add(form);
             }
@@ -489,7 +488,6 @@ namespace Valsato
             Valsato.Lib.History.Add(e.WorkItem);
             if (e.WorkItem == workItemMasterDetailCollectionList.DetailedWorkItem)
             {
-                saveCurrentWIToolStripButton.Enabled =
                 saveCurrentWIToolStripButton.Enabled = e.WorkItem.IsModified && e.WorkItem.IsValid;
             }
             SaveAllWIToolStripButton.Enabled = true;

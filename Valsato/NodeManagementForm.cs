@@ -60,9 +60,7 @@ namespace Valsato
         /// </summary>
         private TreeNode CreateTreeNodeObjectFromTFSNode(Node node)
         {
-            var treeNode = new TreeNode(node.Name) { Tag = node };
-
-            return treeNode;
+            return new TreeNode(node.Name) { Tag = node };
         }
 
         /// <summary>

@@ -77,8 +77,7 @@ namespace Valsato
                 byte[] buff = ProtectedData.Unprotect(encBuff, _aditionalEntropy,DataProtectionScope.CurrentUser);
 
                 // Convert decrypted data byte array to string.
-                string strDecrypted = UTF8Encoding.BigEndianUnicode.GetString(buff);
-                return strDecrypted;
+                return UTF8Encoding.BigEndianUnicode.GetString(buff);
 
             }
             catch { return null; }

@@ -108,8 +108,7 @@ namespace Valsato.Lib
 
         public void WindowsGetProperties(Form form)
         {
-            var name = form.Text;
-            WindowsGetProperties(form, name);
+            WindowsGetProperties(form, form.Text);
         }
         public void WindowsGetProperties(Form form, string name)
         {
@@ -166,8 +165,7 @@ namespace Valsato.Lib
 
         public void WindowsSetProperties(Form form)
         {
-            var name = form.Text;
-            WindowsSetProperties(form, name);
+            WindowsSetProperties(form, form.Text);
         }
 
     }

@@ -15,7 +15,7 @@ namespace Valsato
         /// <summary>
         /// ASync task to load the work item query menu.
         /// </summary>
-        private class QueryMenuLoadASyncTack : IAsyncWorkTask
+        private class QueryMenuLoadAsyncTask : IAsyncWorkTask
         {
             #region Private members
 
@@ -30,10 +30,10 @@ namespace Valsato
             #region Constructors
 
             /// <summary>
-            /// Creates an instance of QueryMenuLoadASyncTack
+            /// Creates an instance of QueryMenuLoadAsyncTask
             /// </summary>
             /// <param name="queryMenuItem">Query menu item</param>
-            public QueryMenuLoadASyncTack(WorkItemQueryToolStripMenuItem queryMenuItem)
+            public QueryMenuLoadAsyncTask(WorkItemQueryToolStripMenuItem queryMenuItem)
             {
                 _queryMenuItem = queryMenuItem;
             }
@@ -105,7 +105,7 @@ namespace Valsato
 
             // Pushed last, because the task reads _query and _queryName, which must already be
             // set.
-            Program.MainForm.AsyncWorkPool.Push(new QueryMenuLoadASyncTack(this));
+            Program.MainForm.AsyncWorkPool.Push(new QueryMenuLoadAsyncTask(this));
         }
 
         /// <summary>

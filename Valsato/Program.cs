@@ -98,7 +98,7 @@ namespace Valsato
             {
                 // Discovery mode needs exactly one argument equal to "/discovery", compared
                 // case-sensitively. Any other arguments run normally.
-                _discoveryMode = args[0].ToString() == "/discovery";
+                _discoveryMode = args[0] == "/discovery";
             }
 
             //Initialize the application configuration and the context

@@ -150,7 +150,7 @@ namespace Valsato
                     this.Text = _originalTitle + " (modified)";
             }
             // We record the new locked fields
-            if (recordToolStripMenuItem.Checked && e.Field != null)
+            if (recordToolStripButton.Checked && e.Field != null)
             {
                 // index tracks the position in _selectableList, which is the binding source's
                 // list, so ResetItem(index) refreshes the matching grid row. Only the first row
@@ -242,7 +242,7 @@ namespace Valsato
         {
             if (ValidateChildren() == false) return; // Focused control is not valid for this control !
             // Recording is switched off before the next item is created and stays off for it.
-            recordToolStripMenuItem.Checked = false;
+            recordToolStripButton.Checked = false;
             // A save that fails keeps the item, and its changes, in the window.
             if (!_workItem.Save()) return;
             History.Add(_workItem);
@@ -278,9 +278,7 @@ namespace Valsato
 
         private List<string> GetSelectedFieldList()
         {
-            List<string> fieldList = null;
-            fieldList = _selectableList.Where(field => field.Selected).Select(field => field.FieldName).ToList();
-            return fieldList;
+            return _selectableList.Where(field => field.Selected).Select(field => field.FieldName).ToList();
         }
 
         private void UpdateLockedFieldInfo()
@@ -298,7 +296,7 @@ namespace Valsato
             }
         }
 
-        private void ToolStripButton1_CheckedChanged(object sender, EventArgs e)
+        private void ShowLockedFieldToolStripButton_CheckedChanged(object sender, EventArgs e)
         {
             // Window width follows the side panel. When hiding, the delta is the panel's width
             // before it collapses. When showing, it is the width after it expands. With the
@@ -307,7 +305,7 @@ namespace Valsato
             if (!splitContainer.Panel1Collapsed)
                 delta = -splitContainer.Panel1.Width;
             splitContainer.Panel1Collapsed = !showLockedFieldToolStripButton.Checked;
-            recordToolStripMenuItem.Visible = showLockedFieldToolStripButton.Checked;
+            recordToolStripButton.Visible = showLockedFieldToolStripButton.Checked;
             saveAsModel.Visible = showLockedFieldToolStripButton.Checked;
             if (!splitContainer.Panel1Collapsed)
                 delta = splitContainer.Panel1.Width;
@@ -321,7 +319,7 @@ namespace Valsato
             hf.Show(this);
         }
 
-        private void FieldDataGridView_CellClick(object sender, MouseEventArgs e)
+        private void FieldDataGridView_MouseUp(object sender, MouseEventArgs e)
         {
             // Ends the edit on mouse up so a checkbox click reaches Selected at once, and through
             // CurrentItemChanged the locked-field label too, instead of waiting for the cell to

@@ -73,7 +73,7 @@ namespace Valsato.QuickTasks
             this.closePictureBox.Size = new Size(16, 16);
             this.closePictureBox.TabIndex = 2;
             this.closePictureBox.TabStop = false;
-            this.closePictureBox.Click += new EventHandler(this.PictureBox1_Click);
+            this.closePictureBox.Click += new EventHandler(this.ClosePictureBox_Click);
             // 
             // toolTip
             // 
@@ -228,7 +228,7 @@ namespace Valsato.QuickTasks
             WorkItemSourceForm.ShowWorkItemCollection(result, string.Format("Search result: '{0}'", searchText));
         }
 
-        private void PictureBox1_Click(object sender, EventArgs e)
+        private void ClosePictureBox_Click(object sender, EventArgs e)
         {
             Close();
         }

@@ -40,7 +40,7 @@ namespace Valsato
             this.historyToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.showLockedFieldToolStripButton = new System.Windows.Forms.ToolStripButton();
-            this.recordToolStripMenuItem = new System.Windows.Forms.ToolStripButton();
+            this.recordToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.saveAsModel = new System.Windows.Forms.ToolStripButton();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.projectToolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
@@ -75,7 +75,7 @@ namespace Valsato
             this.historyToolStripButton,
             this.toolStripSeparator1,
             this.showLockedFieldToolStripButton,
-            this.recordToolStripMenuItem,
+            this.recordToolStripButton,
             this.saveAsModel});
             this.toolStrip.Location = new System.Drawing.Point(0, 0);
             this.toolStrip.Name = "toolStrip";
@@ -160,18 +160,18 @@ namespace Valsato
             this.showLockedFieldToolStripButton.Name = "showLockedFieldToolStripButton";
             this.showLockedFieldToolStripButton.Size = new System.Drawing.Size(57, 22);
             this.showLockedFieldToolStripButton.Text = "&Fields";
-            this.showLockedFieldToolStripButton.CheckedChanged += new System.EventHandler(this.ToolStripButton1_CheckedChanged);
+            this.showLockedFieldToolStripButton.CheckedChanged += new System.EventHandler(this.ShowLockedFieldToolStripButton_CheckedChanged);
             // 
-            // recordToolStripMenuItem
+            // recordToolStripButton
             // 
-            this.recordToolStripMenuItem.CheckOnClick = true;
-            this.recordToolStripMenuItem.Image = GlobalRessources.RecordHS;
-            this.recordToolStripMenuItem.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.recordToolStripMenuItem.Name = "recordToolStripMenuItem";
-            this.recordToolStripMenuItem.Size = new System.Drawing.Size(64, 22);
-            this.recordToolStripMenuItem.Text = "&Record";
-            this.recordToolStripMenuItem.ToolTipText = "Record Changes as locked fields";
-            this.recordToolStripMenuItem.Visible = false;
+            this.recordToolStripButton.CheckOnClick = true;
+            this.recordToolStripButton.Image = GlobalRessources.RecordHS;
+            this.recordToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.recordToolStripButton.Name = "recordToolStripButton";
+            this.recordToolStripButton.Size = new System.Drawing.Size(64, 22);
+            this.recordToolStripButton.Text = "&Record";
+            this.recordToolStripButton.ToolTipText = "Record Changes as locked fields";
+            this.recordToolStripButton.Visible = false;
             // 
             // saveAsModel
             // 
@@ -282,7 +282,7 @@ namespace Valsato
             this.fieldDataGridView.ShowEditingIcon = false;
             this.fieldDataGridView.Size = new System.Drawing.Size(167, 100);
             this.fieldDataGridView.TabIndex = 0;
-            this.fieldDataGridView.MouseUp += new System.Windows.Forms.MouseEventHandler(this.FieldDataGridView_CellClick);
+            this.fieldDataGridView.MouseUp += new System.Windows.Forms.MouseEventHandler(this.FieldDataGridView_MouseUp);
             // 
             // Selected
             // 
@@ -366,7 +366,7 @@ namespace Valsato
 		private System.Windows.Forms.ToolStripButton showLockedFieldToolStripButton;
 		private System.Windows.Forms.DataGridViewCheckBoxColumn Selected;
 		private System.Windows.Forms.DataGridViewTextBoxColumn fieldNameDataGridViewTextBoxColumn;
-		private System.Windows.Forms.ToolStripButton recordToolStripMenuItem;
+		private System.Windows.Forms.ToolStripButton recordToolStripButton;
 		private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
 		private System.Windows.Forms.ToolStripButton historyToolStripButton;
 		private System.Windows.Forms.ToolStripButton saveAsModel;

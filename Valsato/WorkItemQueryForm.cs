@@ -453,7 +453,7 @@ namespace Valsato
                         // for an empty cell.
                         dataRow.Row[field.Name] = value ?? DBNull.Value;
                     }
-                    DataGridViewCellStyle currentRowCellStyle = this.GenerateStyleFormWorkItem(info);
+                    DataGridViewCellStyle currentRowCellStyle = this.GenerateStyleFromWorkItem(info);
                     gridRow.DefaultCellStyle = currentRowCellStyle;
                     break;
                 }
@@ -564,12 +564,12 @@ namespace Valsato
                 if (info == null)
                     return;
 
-                DataGridViewCellStyle currentRowCellStyle = this.GenerateStyleFormWorkItem(info);
+                DataGridViewCellStyle currentRowCellStyle = this.GenerateStyleFromWorkItem(info);
                 gridRow.DefaultCellStyle = currentRowCellStyle;
             }            
         }
 
-        private DataGridViewCellStyle GenerateStyleFormWorkItem(WorkItemStateInfo info)
+        private DataGridViewCellStyle GenerateStyleFromWorkItem(WorkItemStateInfo info)
         {
             DataGridViewCellStyle result = null;
 
