@@ -86,8 +86,7 @@ namespace Valsato.Core
                     _log.DebugFormat("Loading TFS assembly '{0}' at '{1}'", assemblyName, fileName);
                     // LoadFile loads from this exact path and does not probe for dependencies;
                     // those come back through this same handler.
-                    Assembly assembly = Assembly.LoadFile(fileName);
-                    return assembly;
+                    return Assembly.LoadFile(fileName);
                 }
                 else
                 {
@@ -135,8 +134,7 @@ namespace Valsato.Core
                         throw new InvalidOperationException("VS2010: invalid configuration");
                     }
 
-                    string vs2010AssemblyPath = Path.Combine(vs2010Path, "PrivateAssemblies");
-                    return vs2010AssemblyPath;
+                    return Path.Combine(vs2010Path, "PrivateAssemblies");
                 }
             }
 

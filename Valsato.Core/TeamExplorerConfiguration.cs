@@ -74,19 +74,17 @@ namespace Valsato.Core
             // Matching is exact string comparison on Uri.ToString(), so a difference such as a
             // trailing slash means no match.
             string url = server.Uri.ToString();
-            var serverNode = (from element in _config.Root.Elements("server")
-                              where element.Attribute("url").Value == url
-                              select element).FirstOrDefault();
-            return serverNode;
+            return (from element in _config.Root.Elements("server")
+                    where element.Attribute("url").Value == url
+                    select element).FirstOrDefault();
         }
 
         private XElement FindTPCElement(XElement serverElement, TfsTeamProjectCollection tpc)
         {
             string url = tpc.Uri.ToString();
-            var tpcElement = (from element in serverElement.Elements("collection")
-                              where element.Attribute("url").Value == url
-                              select element).FirstOrDefault();
-            return tpcElement;
+            return (from element in serverElement.Elements("collection")
+                    where element.Attribute("url").Value == url
+                    select element).FirstOrDefault();
         }
 
         /// <summary>
@@ -109,9 +107,8 @@ namespace Valsato.Core
                     return null;
                 }
 
-                var list = (from element in tpcElement.Elements("project")
-                            select new Uri(element.Attribute("projectUri").Value)).ToList();
-                return list;
+                return (from element in tpcElement.Elements("project")
+                        select new Uri(element.Attribute("projectUri").Value)).ToList();
             }
             catch (Exception ex)
             {

@@ -55,11 +55,9 @@ namespace Valsato.Core.Configuration
         {
             // Matches on the server-side name, not the alias; returns null when no row has that
             // name.
-            ProjectConfiguration pc = (from p in _dataRow.GetProjectRows()
-                                       where p.Name == tfsProjectName
-                                       select new ProjectConfiguration(_globalConfiguration, p)).FirstOrDefault();
-
-            return pc;
+            return (from p in _dataRow.GetProjectRows()
+                    where p.Name == tfsProjectName
+                    select new ProjectConfiguration(_globalConfiguration, p)).FirstOrDefault();
         }
 
         public bool Equals(TPCConfiguration other)

@@ -18,11 +18,11 @@ namespace Valsato.Core.Configuration
         private static readonly ILog _log = LogManager.GetLogger(typeof (GlobalConfiguration));
 
         private ConfigurationDataSet _data;
-        private List<TPCConfiguration> _TCPList;
+        private List<TPCConfiguration> _tpcList;
 
         public List<TPCConfiguration> TPCList
         {
-            get { return _TCPList; }
+            get { return _tpcList; }
         }
 
         /// <summary>
@@ -34,22 +34,17 @@ namespace Valsato.Core.Configuration
             var list = from registeredTPC in RegisteredTfsConnections.GetProjectCollections()
                        select new { rpc = registeredTPC, tpc = GetTPC(registeredTPC.Uri) };
 
-            var result = (from tpc in list 
-                          where tpc.tpc == null 
-                          select AddTPCConfiguration(tpc.rpc.Uri, autoConnect)).ToList();
-
-            return result;
+            return (from tpc in list 
+                    where tpc.tpc == null 
+                    select AddTPCConfiguration(tpc.rpc.Uri, autoConnect)).ToList();
         }
 
         public TPCConfiguration GetTPC(Uri uri)
         {
-            TPCConfiguration result = null;
-
             // Uri equality, so it is not plain string comparison.
-            result = (from ctpc in _TCPList
-                      where ctpc.Uri == uri
-                      select ctpc).FirstOrDefault();
-            return result;
+            return (from ctpc in _tpcList
+                    where ctpc.Uri == uri
+                    select ctpc).FirstOrDefault();
         }
 
         public ProjectConfiguration CreateProjectConfiguration(Uri tpcUri, string projectName)
@@ -63,15 +58,15 @@ namespace Valsato.Core.Configuration
                 throw new ArgumentException("projectName is null or empty.", "projectName");
             }
 
-            var tcpRow = _data.TPC.FindByUri(tpcUri.ToString());
-            if (tcpRow == null)
+            var tpcRow = _data.TPC.FindByUri(tpcUri.ToString());
+            if (tpcRow == null)
             {
                 throw new ArgumentException("tpcUri '" + tpcUri + "' not registered in configuration");
             }
 
             // The project name also becomes its initial alias; both flags start false, so the
             // project is not yet a favourite.
-            var projectRow = _data.Project.AddProjectRow(projectName, tcpRow, false, false, projectName);
+            var projectRow = _data.Project.AddProjectRow(projectName, tpcRow, false, false, projectName);
             return new ProjectConfiguration(this, projectRow);
         }
 
@@ -103,7 +98,7 @@ namespace Valsato.Core.Configuration
             _data = data;
             // Wrapper objects are built once here; rows added later to the table directly, not
             // through AddTPCConfiguration, will not show up in TPCList.
-            _TCPList = _data.TPC.Select(tcpRow => new TPCConfiguration(this, tcpRow)).ToList();
+            _tpcList = _data.TPC.Select(tpcRow => new TPCConfiguration(this, tpcRow)).ToList();
         }
 
         public void Save(Stream stream)
@@ -130,8 +125,7 @@ namespace Valsato.Core.Configuration
 
 
            
-            var c = new GlobalConfiguration(confData);
-            return c;
+            return new GlobalConfiguration(confData);
         }
 
         public TPCConfiguration AddTPCConfiguration(Uri uri, bool autoconnect)
@@ -140,7 +134,7 @@ namespace Valsato.Core.Configuration
             // calling this.
             ConfigurationDataSet.TPCRow tpcRow = _data.TPC.AddTPCRow(uri.ToString(), autoconnect);
             TPCConfiguration tpc = new TPCConfiguration(this, tpcRow);
-            _TCPList.Add(tpc);
+            _tpcList.Add(tpc);
             return tpc;
         }
 
