@@ -58,7 +58,7 @@ namespace Valsato.Core
             return (typeEnum.FirstOrDefault());
         }
 
-        private void FillFieldDictionaryIfN()
+        private void FillFieldDictionaryIfNeeded()
         {
             try
             {
@@ -94,7 +94,7 @@ namespace Valsato.Core
 
         public TeamSystem.WorkItem CreateWorkItem()
         {
-            FillFieldDictionaryIfN();
+            FillFieldDictionaryIfNeeded();
             var type = GetWorkItemType();
             if (type == null)
                 return null;
@@ -122,14 +122,14 @@ namespace Valsato.Core
 
             foreach (var fieldName in fields)
             {
-                _fieldDictionary.Add(fieldName, (object)workItem[fieldName]);
+                _fieldDictionary.Add(fieldName, workItem[fieldName]);
             }
         }
 
         public void SaveModel()
         {
             // The stored fields are read before their rows are replaced.
-            FillFieldDictionaryIfN();
+            FillFieldDictionaryIfNeeded();
             var row = GetModelRow(_context);
 
             if (row == null)
@@ -163,13 +163,11 @@ namespace Valsato.Core
 
         private ConfigurationDataSet.WIModelRow GetModelRow(Context context)
         {
-            var modelRow = (from modelData in context.Configuration.WIModel
-                            where modelData.TFSUri == _project.Server.Uri.ToString()
-                                && modelData.TFSProjectName == _project.Name
-                                && modelData.ModelName == _modelName
-                            select modelData).FirstOrDefault();
-
-            return modelRow;
+            return (from modelData in context.Configuration.WIModel
+                    where modelData.TFSUri == _project.Server.Uri.ToString()
+                        && modelData.TFSProjectName == _project.Name
+                        && modelData.ModelName == _modelName
+                    select modelData).FirstOrDefault();
         }
 
         public static List<WorkItemModel> GetModels(Context context, TeamSystem.Project project)
@@ -196,12 +194,12 @@ namespace Valsato.Core
                 throw new ArgumentNullException("wi");
 
 
-            var typeEnum = from project in context.Configuration.ProjectTable
-                            where project.TFSUri == wi.Project.Server.Uri.ToString()
-                                && project.TFSProjectName == wi.Project.Name
-                            select project;
+            var projectEnum = from project in context.Configuration.ProjectTable
+                              where project.TFSUri == wi.Project.Server.Uri.ToString()
+                                  && project.TFSProjectName == wi.Project.Name
+                              select project;
 
-            return (typeEnum.Count() > 0);
+            return (projectEnum.Count() > 0);
         }
 
         public string Name
