@@ -18,7 +18,7 @@ namespace Valsato.Core.Winform.CollectionStyle
         /// <summary>
         /// Callers must handle null, which means no custom backgrounds.
         /// </summary>
-        public override IWorkItemListBackgroundPainter GetBackgroundPrinter()
+        public override IWorkItemListBackgroundPainter GetBackgroundPainter()
         {
             return null;
         }

@@ -28,7 +28,7 @@ namespace Valsato.Core.Winform.CollectionStyle
         /// Each call returns a new painter, and the painter reads the colour properties on every
         /// lookup. Colour changes made after this call still take effect.
         /// </summary>
-        public override IWorkItemListBackgroundPainter GetBackgroundPrinter()
+        public override IWorkItemListBackgroundPainter GetBackgroundPainter()
         {
             return new Painter(this);
         }

@@ -17,7 +17,7 @@ namespace Valsato.Core.Winform.CollectionStyle
         /// <summary>
         /// The painter of the rows' backgrounds, or null for none.
         /// </summary>
-        public abstract IWorkItemListBackgroundPainter GetBackgroundPrinter();
+        public abstract IWorkItemListBackgroundPainter GetBackgroundPainter();
 
         /// <summary>
         /// The source the list reads, built on the given source.

@@ -91,7 +91,7 @@ namespace Valsato.Core.Winform
 
         #region Private Attributes
 
-        [Category("Work Items")]
+        [Category(ComponantConstantData.PropertyCategory)]
         [Browsable(true)]
         [Description("Used to filter worktitem result")]
         public event EventHandler<QueryVisibilityFilterEventArgs> QueryVisibilityFilter;
@@ -104,16 +104,12 @@ namespace Valsato.Core.Winform
         {
             get
             {
-                var all1 = workItemListView.SelectedItems.Cast<ListViewItem>();
-
-                var all2 = all1.Select(listViewItem => new { listViewItem, wi = listViewItem.Tag as WorkItem });
-
-                // Rows whose Tag is not a WorkItem are left out.
-                var all = all2.Where(e => e.wi != null);
-
-                var all4 = all.Select(e => e.wi);
-
-                return all4.ToList();
+                return workItemListView.SelectedItems.Cast<ListViewItem>()
+                    .Select(listViewItem => new { listViewItem, wi = listViewItem.Tag as WorkItem })
+                    // Rows whose Tag is not a WorkItem are left out.
+                    .Where(e => e.wi != null)
+                    .Select(e => e.wi)
+                    .ToList();
             }
         }
 
@@ -191,7 +187,7 @@ namespace Valsato.Core.Winform
             {
                 // The painter is replaced only when a style is set. Without a style, a painter
                 // given through SetBackgroundPainter stays in use.
-                _backgroundPainter = _style.GetBackgroundPrinter();
+                _backgroundPainter = _style.GetBackgroundPainter();
                 _source = _style.GetWorkItemCollectionSource(_originalSource);
             }
 
@@ -503,15 +499,11 @@ namespace Valsato.Core.Winform
             if (wi == null)
                 return null;
 
-            var all1 = workItemListView.Items.Cast<ListViewItem>();
-
-            var all2 = all1.Select(item => new { item, wiInList = item.Tag as WorkItem });
-
-            var all3 = all2.Where((e) => wi.Equals(e.wiInList));
-
-            var all4 = all3.Select(e => e.item);
-
-            return all4.FirstOrDefault();
+            return workItemListView.Items.Cast<ListViewItem>()
+                .Select(item => new { item, wiInList = item.Tag as WorkItem })
+                .Where((e) => wi.Equals(e.wiInList))
+                .Select(e => e.item)
+                .FirstOrDefault();
         }
 
         /// <summary>

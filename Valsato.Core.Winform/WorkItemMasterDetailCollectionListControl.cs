@@ -14,11 +14,11 @@ namespace Valsato.Core.Winform
         }
 
         [Browsable(true)]
-        [Category("Work Items")]
+        [Category(ComponantConstantData.PropertyCategory)]
         public WorkItemCollectionListControl WorkItemCollectionList { get { return this.workItemCollectionList; } }
 
         [Browsable(true)]
-        [Category("Work Items")]
+        [Category(ComponantConstantData.PropertyCategory)]
         public WorkItemtUserControl WorkItemObjectUserControl { get { return this.workItemObjectUserControl; } }
 
         private void WorkItemCollectionList_SelectedWorkItemChanged(object sender, EventArgs e)
