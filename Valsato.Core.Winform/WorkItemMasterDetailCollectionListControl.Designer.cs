@@ -30,7 +30,7 @@ namespace Valsato.Core.Winform
         {
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.workItemCollectionList = new Valsato.Core.Winform.WorkItemCollectionListControl();
-            this.workItemObjectUserControl = new Valsato.Core.Winform.WorkItemtUserControl();
+            this.workItemObjectUserControl = new Valsato.Core.Winform.WorkItemObjectUserControl();
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
             this.splitContainer1.SuspendLayout();
@@ -97,6 +97,6 @@ namespace Valsato.Core.Winform
 
         private System.Windows.Forms.SplitContainer splitContainer1;
         private WorkItemCollectionListControl workItemCollectionList;
-        private WorkItemtUserControl workItemObjectUserControl;
+        private WorkItemObjectUserControl workItemObjectUserControl;
     }
 }

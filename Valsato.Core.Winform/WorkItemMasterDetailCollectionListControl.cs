@@ -19,7 +19,7 @@ namespace Valsato.Core.Winform
 
         [Browsable(true)]
         [Category(ComponantConstantData.PropertyCategory)]
-        public WorkItemtUserControl WorkItemObjectUserControl { get { return this.workItemObjectUserControl; } }
+        public WorkItemObjectUserControl WorkItemObjectUserControl { get { return this.workItemObjectUserControl; } }
 
         private void WorkItemCollectionList_SelectedWorkItemChanged(object sender, EventArgs e)
         {

@@ -53,7 +53,7 @@ namespace Valsato
             this.Selected = new System.Windows.Forms.DataGridViewCheckBoxColumn();
             this.fieldNameDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.fieldBindingSource = new System.Windows.Forms.BindingSource(this.components);
-            this.workItemObjectUserControl = new Valsato.Core.Winform.WorkItemtUserControl();
+            this.workItemObjectUserControl = new Valsato.Core.Winform.WorkItemObjectUserControl();
             this.toolStrip.SuspendLayout();
             this.statusStrip.SuspendLayout();
             this.splitContainer.Panel1.SuspendLayout();
@@ -346,7 +346,7 @@ namespace Valsato
 
 		#endregion
 
-		private Core.Winform.WorkItemtUserControl workItemObjectUserControl;
+		private Core.Winform.WorkItemObjectUserControl workItemObjectUserControl;
 		private System.Windows.Forms.ToolStrip toolStrip;
 		private System.Windows.Forms.ToolStripButton saveToolStripButton;
 		private System.Windows.Forms.ToolStripButton saveCloseToolStripButton;

@@ -33,7 +33,7 @@ namespace Valsato
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(WorkItemQueryForm));
             this.splitContainer = new System.Windows.Forms.SplitContainer();
             this.dataGridView = new System.Windows.Forms.DataGridView();
-            this.workItemObjectUserControl = new Valsato.Core.Winform.WorkItemtUserControl();
+            this.workItemObjectUserControl = new Valsato.Core.Winform.WorkItemObjectUserControl();
             this.toolStrip = new System.Windows.Forms.ToolStrip();
             this.saveCurrentWIToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.SaveAllWIToolStripButton = new System.Windows.Forms.ToolStripButton();
@@ -231,7 +231,7 @@ namespace Valsato
 
         private System.Windows.Forms.SplitContainer splitContainer;
         private System.Windows.Forms.DataGridView dataGridView;
-        private Valsato.Core.Winform.WorkItemtUserControl workItemObjectUserControl;
+        private Valsato.Core.Winform.WorkItemObjectUserControl workItemObjectUserControl;
         private System.Windows.Forms.ToolStrip toolStrip;
         private System.Windows.Forms.StatusStrip statusStrip;
         private System.Windows.Forms.ToolStripButton saveCurrentWIToolStripButton;

@@ -238,7 +238,7 @@ namespace Valsato.Tests
 			});
 			// The closed windows' editors let go of the item.
 			Delegate changed = (Delegate)typeof(WorkItem).GetField("WorkItemValueChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
-			Assert.True(changed == null || changed.GetInvocationList().All(handler => !(handler.Target is WorkItemtUserControl)));
+			Assert.True(changed == null || changed.GetInvocationList().All(handler => !(handler.Target is WorkItemObjectUserControl)));
 		}
 
 		static ToolStripItem Item(Form form, string name)

@@ -5,7 +5,7 @@ using Valsato.TeamSystem;
 
 namespace Valsato.Core.Winform
 {
-    public class WorkItemtUserControl : UserControl
+    public class WorkItemObjectUserControl : UserControl
     {
         /// <summary>
         /// This uses the same system colour as the form's UserActionRequiredBackColor, so error
@@ -14,7 +14,7 @@ namespace Valsato.Core.Winform
         private readonly Color ErrorColor = SystemColors.Info;
         private readonly Color InfoColor = Color.White;
 
-        public WorkItemtUserControl()
+        public WorkItemObjectUserControl()
         {
             // Matches the DefaultValue(true) on SyncOnOpen and overrides the false field
             // initializer.
