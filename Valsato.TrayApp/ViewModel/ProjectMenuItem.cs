@@ -131,20 +131,17 @@ namespace Valsato.TrayApp.ViewModel
             // Subfolders are listed before queries at every level.
             foreach (QueryFolderModel subFolder in folder.SubFolderList)
             {
-                SimpleMenuItem folderMenuItem = new SimpleMenuItem()
+                menuItemList.Add(new SimpleMenuItem()
                 {
                     Header = subFolder.Name,
                     Icon = Program.Application.Folder16Image,
                     Items = this.ProcessQueryFolder(subFolder)
-                };
-
-                menuItemList.Add(folderMenuItem);
+                });
             }
 
             foreach (QueryModel query in folder.QueryList)
             {
-                QueryMenuItem queryMenuItem = new QueryMenuItem(query);
-                menuItemList.Add(queryMenuItem);
+                menuItemList.Add(new QueryMenuItem(query));
             }
 
             return menuItemList;
@@ -164,8 +161,7 @@ namespace Valsato.TrayApp.ViewModel
             {
                 if (ProjectModel.QueryRootFolder != null)
                 {
-                    List<IMenuItem> queryItemList = this.ProcessQueryFolder(ProjectModel.QueryRootFolder);
-                    itemList.AddRange(queryItemList);
+                    itemList.AddRange(this.ProcessQueryFolder(ProjectModel.QueryRootFolder));
                     itemList.Add(new SeparatorMenuItem());
                 }
 

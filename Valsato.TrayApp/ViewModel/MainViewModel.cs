@@ -101,11 +101,11 @@ namespace Valsato.TrayApp.ViewModel
 
       // Deferred query; ToList below creates the TPCMenuItem objects exactly once, so the Servers
       // submenu keeps stable instances.
-      var tcpMenuItemSource = tpcModels.Select(tcpModel => new TPCMenuItem(tcpModel, this));
+      var tpcMenuItemSource = tpcModels.Select(tpcModel => new TPCMenuItem(tpcModel, this));
 
 
       _serversMenuItem = new SimpleMenuItem { Header = "Servers", Icon = Program.Application.TFS16Image };
-      _serversMenuItem.Items = tcpMenuItemSource.ToList();
+      _serversMenuItem.Items = tpcMenuItemSource.ToList();
       _staticCommandsMenuItems.Add(_serversMenuItem);
 
       _staticCommandsMenuItems.Add(new SeparatorMenuItem());
@@ -184,7 +184,7 @@ namespace Valsato.TrayApp.ViewModel
     /// </summary>
     private void ProcessNotification(NotificationMessage notification)
     {
-      if (notification.Notification == "FavoriteStatusChangedNotification")
+      if (notification.Notification == ProjectModel.FavoriteStatusChangedNotification)
       {
         // The message may arrive from a background thread, and the menu lists feed the UI, so
         // rebuilding is marshalled to the UI thread.
@@ -200,9 +200,9 @@ namespace Valsato.TrayApp.ViewModel
     private void InitializeEvents()
     {
       var messenger = UnityRepository.Container.Resolve<Messenger>();
-      // Registered with a token, so only messages sent with "ProjectModelMessageToken" reach this
+      // Registered with a token, so only messages sent with ProjectModelMessageToken reach this
       // handler.
-      messenger.Register<NotificationMessage>(this, "ProjectModelMessageToken",
+      messenger.Register<NotificationMessage>(this, ProjectModel.ProjectModelMessageToken,
                                               ProcessNotification);
     }
 
@@ -221,16 +221,14 @@ namespace Valsato.TrayApp.ViewModel
     private void DoShowDebugWindow()
     {
       var messenger = UnityRepository.Container.Resolve<Messenger>();
-      var message = new ShowDebugWindowMessage();
-      messenger.Send<ShowDebugWindowMessage>(message);
+      messenger.Send<ShowDebugWindowMessage>(new ShowDebugWindowMessage());
     }
 
 
     private void DoShowAboutValsatoWindow()
     {
       var messenger = UnityRepository.Container.Resolve<Messenger>();
-      var message = new ShowAboutWindowMessage();
-      messenger.Send<ShowAboutWindowMessage>(message);
+      messenger.Send<ShowAboutWindowMessage>(new ShowAboutWindowMessage());
     }
 
 

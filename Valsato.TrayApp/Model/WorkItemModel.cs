@@ -51,10 +51,7 @@ namespace Valsato.TrayApp.Model
         /// <returns></returns>
         public static WorkItemModel Create(WorkItemTypeModel typeModel)
         {
-            WorkItem workItem = typeModel.Type.NewWorkItem();
-
-            WorkItemModel newModel = new WorkItemModel(workItem, typeModel.ProjectModel.TPCModel);
-            return newModel;
+            return new WorkItemModel(typeModel.Type.NewWorkItem(), typeModel.ProjectModel.TPCModel);
         }
 
         public static WorkItemModel Get(WorkItemModelId wmid)
@@ -377,9 +374,7 @@ namespace Valsato.TrayApp.Model
             if (invalids.Count == 0)
                 return string.Empty;
 
-            // Validate returns a non-generic collection, hence the cast before iterating it as
-            // fields.
-            foreach (Field field in (IEnumerable)invalids)
+            foreach (Field field in invalids)
             {
                 string description;
 
@@ -423,8 +418,7 @@ namespace Valsato.TrayApp.Model
                 }
                 #endregion
 
-                var fieldError = string.Format("Field '{0}': {1}", field.Name, description);
-                lstMessages.Add(fieldError);
+                lstMessages.Add(string.Format("Field '{0}': {1}", field.Name, description));
             }
 
             // Example output: "Field 'Title': Field must not be empty; Field 'State': Invalid
@@ -452,14 +446,13 @@ namespace Valsato.TrayApp.Model
             // Every child link's target is loaded through Get, so each child is shared with the
             // cache and may be null when the collection is not authenticated. Parent and related
             // links are no children.
-            var childWorkItems = _workItem.WorkItemLinks.Cast<WorkItemLink>()
+            return _workItem.WorkItemLinks.Cast<WorkItemLink>()
                 .Where(link => link.LinkTypeEnd.ImmutableName == "System.LinkTypes.Hierarchy-Forward")
                 .Select<WorkItemLink, WorkItemModel>(delegate(WorkItemLink link)
                 {
                     return Get(link.TargetId, _tpcModel);
-                });
-
-            return childWorkItems.ToArray();
+                })
+                .ToArray();
         }
 
         /// <summary>

@@ -26,8 +26,7 @@ namespace Valsato.TrayApp.Lib {
 			if (workItemModelId == null) {
 				return null;
 			}
-			var workItemModel = WorkItemModel.Get(workItemModelId);
-			return workItemModel;
+			return WorkItemModel.Get(workItemModelId);
 		}
 
 		/// <summary>

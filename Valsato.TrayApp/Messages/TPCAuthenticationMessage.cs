@@ -14,16 +14,14 @@ namespace Valsato.TrayApp.Messages
         /// <param name="hasAuthenticated">Whether a model has authenticated or not.</param>
         public TPCAuthenticationMessage(TPCModel model, bool hasAuthenticated)
         {
-            // The property name TCPModel is kept as declared, although the type and parameter use
-            // TPC.
-            this.TCPModel = model;
+            this.TPCModel = model;
             this.HasAuthenticated = hasAuthenticated;
         }
 
         /// <summary>
         /// Gets the model involved.
         /// </summary>
-        internal TPCModel TCPModel { get; private set; }
+        internal TPCModel TPCModel { get; private set; }
 
         /// <summary>
         /// Gets whether the TPC has authenticated or not.

@@ -124,13 +124,13 @@ namespace Valsato.TrayApp.Model
         /// <summary>
         /// A private method to fill query hierarchy core
         /// </summary>
-        /// <param name="vmFolder">
-        /// The VM folder.
+        /// <param name="modelFolder">
+        /// The model folder.
         /// </param>
         /// <param name="tfsFolder">
         /// The TFS folder.
         /// </param>
-        private void FillQueryHierarchyCore(QueryFolderModel vmFolder, QueryFolder tfsFolder)
+        private void FillQueryHierarchyCore(QueryFolderModel modelFolder, QueryFolder tfsFolder)
         {
             // Depth-first walk: each subfolder is added to its parent before its own children are
             // filled, so the model tree mirrors the server tree in server order.
@@ -139,9 +139,9 @@ namespace Valsato.TrayApp.Model
                 QueryFolder itemAsQueryFolder = item as QueryFolder;
                 if (itemAsQueryFolder != null)
                 {
-                    QueryFolderModel subFolder = new QueryFolderModel(this, itemAsQueryFolder, vmFolder);
-                    vmFolder.SubFolderList.Add(subFolder);
-                    FillQueryHierarchyCore(subFolder, item as QueryFolder);
+                    QueryFolderModel subFolder = new QueryFolderModel(this, itemAsQueryFolder, modelFolder);
+                    modelFolder.SubFolderList.Add(subFolder);
+                    FillQueryHierarchyCore(subFolder, itemAsQueryFolder);
                 }
                 else
                 {
@@ -152,8 +152,7 @@ namespace Valsato.TrayApp.Model
                     {
                         // Each query takes the full name of the folder it sits in, so its place in
                         // the tree is known without walking parents.
-                        QueryModel query = new QueryModel(queryDefinition, this, vmFolder.FullName);
-                        vmFolder.QueryList.Add(query);
+                        modelFolder.QueryList.Add(new QueryModel(queryDefinition, this, modelFolder.FullName));
                     }
                 }
             }

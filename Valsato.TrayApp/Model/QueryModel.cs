@@ -231,8 +231,7 @@ namespace Valsato.TrayApp.Model
             {
                 // The id is derived from the server uri, the project name and the query path, so
                 // two models for the same saved query share one id and one messenger token.
-                string id = string.Format("{0},{1},{2}", ProjectModel.TFSUri, ProjectModel.TFSName, Definition.Path);
-                return id;
+                return string.Format("{0},{1},{2}", ProjectModel.TFSUri, ProjectModel.TFSName, Definition.Path);
             }
         }
 
@@ -551,19 +550,17 @@ namespace Valsato.TrayApp.Model
                 {
                     // Children are the targets of the links whose source is this item, and each
                     // call creates new QueryModelItem instances.
-                    List<IHierarchicalGridDataSourceItem> result = (from link in _queryModel.QueryLinkResult
+                    return (from link in _queryModel.QueryLinkResult
                             where link.SourceId == this._wiModel.WorkItem.Id
                             select new WorkItemModelId(link.TargetId, _queryModel.ProjectModel.TPCModel)).
                         Select(wid => WorkItemModel.Get(wid)).Select<WorkItemModel, IHierarchicalGridDataSourceItem>
                         (wim => new QueryModelItem(_queryModel, wim)).ToList();
-                    return result;
                 }
 
                 // Else if the query is a tree-query:
                 if (_queryModel.Query.IsTreeQuery)
                 {
-                    WorkItemModel[] wims = _wiModel.GetChilds();
-                    return wims.Select<WorkItemModel, IHierarchicalGridDataSourceItem>
+                    return _wiModel.GetChilds().Select<WorkItemModel, IHierarchicalGridDataSourceItem>
                         (wim => new QueryModelItem(_queryModel, wim)).ToList();
                 }
 
@@ -640,12 +637,12 @@ namespace Valsato.TrayApp.Model
             /// <summary>
             /// Raises the event PropertyChanged.
             /// </summary>
-            /// <param name="fieldName">Name of the wi-field that changed.</param>
-            public virtual void OnPropertyChanged(string fieldName)
+            /// <param name="propertyName">Name of the property that changed.</param>
+            public virtual void OnPropertyChanged(string propertyName)
             {
                 if (PropertyChanged != null)
                 {
-                    PropertyChanged(this, new PropertyChangedEventArgs(fieldName));
+                    PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
                 }
             }
         

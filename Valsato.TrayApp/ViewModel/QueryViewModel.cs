@@ -472,7 +472,7 @@ namespace Valsato.TrayApp.ViewModel
             {
                 // Only the loading flags change at the start of an update; the other values are
                 // refreshed when the result message arrives.
-                case "wiqupdating":
+                case QueryModel.WorkItemCollectionUpdatingNotification:
                     RaisePropertyChangedSafe(() => IsLoading);
                     RaisePropertyChangedSafe(() => IsLoaded);
                     break;

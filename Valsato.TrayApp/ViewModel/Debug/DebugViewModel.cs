@@ -45,7 +45,7 @@ namespace Valsato.TrayApp.ViewModel.Debug
     {
       LogEvents = new ObservableCollection<LoggingEventViewModel>();
 
-      OpenLogFolderCommand = new RelayCommand(() => DoOpenLogFolderCommand());
+      OpenLogFolderCommand = new RelayCommand(() => DoOpenLogFolder());
       ClearLogCommand = new RelayCommand(() => DoClearLog());
       CloseCommand = new RelayCommand(() => DoClose());
       GoToIssueTracker = new RelayCommand(() => DoGoToIssueTracker());
@@ -109,21 +109,19 @@ namespace Valsato.TrayApp.ViewModel.Debug
 
     private void DoGoToIssueTracker()
     {
-      var messageToSend = new OpenLinkInBrowserMessage(new Uri("http://tracker.example/workitem/list/basic"));
       var messenger = UnityRepository.Container.Resolve<Messenger>();
-      messenger.Send<OpenLinkInBrowserMessage>(messageToSend);
+      messenger.Send<OpenLinkInBrowserMessage>(new OpenLinkInBrowserMessage(new Uri("http://tracker.example/workitem/list/basic")));
     }
 
 
-    private void DoOpenLogFolderCommand()
+    private void DoOpenLogFolder()
     {
       var messenger = UnityRepository.Container.Resolve<Messenger>();
       var runtimeConfiguration = UnityRepository.Container.Resolve<RuntimeConfiguration>();
 
       // LogPath is appended as is, so it must form a valid file URI or the Uri constructor throws.
       var uri = new Uri("file://" + runtimeConfiguration.LogPath);
-      var messageToSend = new OpenLinkInBrowserMessage(uri);
-      messenger.Send<OpenLinkInBrowserMessage>(messageToSend);
+      messenger.Send<OpenLinkInBrowserMessage>(new OpenLinkInBrowserMessage(uri));
     }
 
 

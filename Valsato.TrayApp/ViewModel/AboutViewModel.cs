@@ -19,8 +19,7 @@ namespace Valsato.TrayApp.ViewModel {
 		/// </summary>
 		private void InitializeView() {
 			// The version shown is the one carried in this assembly's full name.
-			var asm = new AssemblyName(GetType().Assembly.FullName);
-			Version = asm.Version.ToString();
+			Version = new AssemblyName(GetType().Assembly.FullName).Version.ToString();
 		}
 
 		/// <summary>

@@ -6,16 +6,14 @@ namespace Valsato.TrayApp.Messages
     {
         public TPCStateMessage(TPCModel model, TPCState state)
         {
-            // The property is spelled TCPModel while the type is TPCModel; code that reads this
-            // message must use the property name as it is.
-            TCPModel = model;
+            TPCModel = model;
             State = state;
         }
 
         /// <summary>
         /// Gets the <see cref="TPCModel">TPC Model</see> value this messages carries.
         /// </summary>
-        internal TPCModel TCPModel { get; private set; }
+        internal TPCModel TPCModel { get; private set; }
 
         /// <summary>
         /// Gets the <see cref="TPCState"/> value this messages carries.

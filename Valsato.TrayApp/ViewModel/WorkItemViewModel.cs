@@ -211,7 +211,7 @@ namespace Valsato.TrayApp.ViewModel {
 						_workItemModel.WorkItem.Type.Name
 					);
 				} else {
-					var tmp = string.Format(
+					var title = string.Format(
 						"{0} :: #{1} {2}",
                         _workItemModel.WorkItem.Project.Name,
                         _workItemModel.Id.Id,
@@ -219,9 +219,9 @@ namespace Valsato.TrayApp.ViewModel {
 					);
 					// The marker is added only to saved items; a new item's title never shows it.
 					if (IsModified) {
-						tmp += " (modified)";
+						title += " (modified)";
 					}
-					return tmp;
+					return title;
 				}
 			}
 		}

@@ -105,7 +105,7 @@ namespace Valsato.TrayApp.ViewModel {
 				);
 				menuItemList.Add(new SeparatorMenuItem());
 			}
-			var autoConnectHandler = new RelayCommand(
+			var autoConnectCommand = new RelayCommand(
 				() => DoSwitchAutoConnect()
 			);
 			_connectMenuItem = new SimpleMenuItem {
@@ -117,11 +117,11 @@ namespace Valsato.TrayApp.ViewModel {
 			};
 			_connectAtStartupMenuItem = new SimpleMenuItem {
 				Header = "Auto connect at startup",
-				Command = autoConnectHandler
+				Command = autoConnectCommand
 			};
 			_doNotConnectAtStartupMenuItem = new SimpleMenuItem {
 				Header = "Do not connect at startup",
-				Command = autoConnectHandler
+				Command = autoConnectCommand
 			};
 			RefreshAutoConnectMenuItemVisibility();
 			menuItemList.Add(_connectMenuItem);

@@ -80,8 +80,7 @@ namespace Valsato.TrayApp.Model
                     // whose Uri appears in it are listed.
                     if (uris == null || uris.Contains(project.Uri))
                     {
-                        var projectConfig = _configuration.GetProjectConfiguration(project.Name);
-                        ProjectList.Add(ProjectModel.GetProjetModel(project, projectConfig, this));
+                        ProjectList.Add(ProjectModel.GetProjetModel(project, _configuration.GetProjectConfiguration(project.Name), this));
                     }
                 }
             }
@@ -267,8 +266,7 @@ namespace Valsato.TrayApp.Model
             {
                 return null;
             }
-            var url = _tswaService.GetWorkItemQueryResultsUrl(queryModel.ProjectModel.Project.Uri, queryModel.Definition.Id);
-            return url;
+            return _tswaService.GetWorkItemQueryResultsUrl(queryModel.ProjectModel.Project.Uri, queryModel.Definition.Id);
         }
 
         public Uri GetTSWAUrl(WorkItemModel workItemModel)
@@ -277,8 +275,7 @@ namespace Valsato.TrayApp.Model
             {
                 return null;
             }
-            var url = _tswaService.GetWorkItemEditorUrl(workItemModel.Id.Id);
-            return url;
+            return _tswaService.GetWorkItemEditorUrl(workItemModel.Id.Id);
         }
 
         #endregion TSWA
@@ -302,10 +299,10 @@ namespace Valsato.TrayApp.Model
             {
                 throw new ArgumentNullException("uri", "uri is null.");
             }
-            TPCModel tpc = null;
+            TPCModel tpcModel = null;
             // A Uri missing from the dictionary yields null when the configuration has no entry for
             // it; a configuration entry without a model is treated as an error.
-            if (!_tpcModelDictionary.TryGetValue(uri, out tpc))
+            if (!_tpcModelDictionary.TryGetValue(uri, out tpcModel))
             {
                 // if TPC model not found, maybe TPC is new, was successfully connected to VS, 
                 // but not to this App. Have to check in ConfigFile. Otherwise throw exception.
@@ -313,7 +310,7 @@ namespace Valsato.TrayApp.Model
                 if (tpcConfig == null)
                 {
                     // ok, unknown TPC. Do nothing. TPC is skipped from ProjectTree
-                    tpc = null;
+                    tpcModel = null;
                 }
                 else
                 {
@@ -321,7 +318,7 @@ namespace Valsato.TrayApp.Model
                     throw new InvalidOperationException("Unknown TPC");
                 }
             }
-            return tpc;
+            return tpcModel;
         }
 
         internal static IEnumerable<TPCModel> GetTPCModels()
