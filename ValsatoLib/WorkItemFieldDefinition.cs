@@ -46,11 +46,9 @@ namespace ValsatoLib
 
 			foreach (object o in collection)
 			{
-				T item;
 				try
 				{
-					item = (T)o;
-					retList.Add(item);
+					retList.Add((T)o);
 				}
 				catch
 				{

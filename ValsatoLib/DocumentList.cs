@@ -206,8 +206,7 @@ namespace ValsatoLib
 			{
 				// Slashes become backslashes, e.g. path "Specs/Old" and name "a.doc" give the
 				// library UNC followed by "\Specs\Old\a.doc"; an empty path gives "\a.doc".
-				string ret = _docList.UncName + '\\' + (_path.Length > 0 ? _path.Replace('/', '\\') + '\\' : string.Empty) + _name;
-				return ret;
+				return _docList.UncName + '\\' + (_path.Length > 0 ? _path.Replace('/', '\\') + '\\' : string.Empty) + _name;
 			}
 		}
 
@@ -215,8 +214,7 @@ namespace ValsatoLib
 		{
 			get
 			{
-				string ret = _docList.UrlName + '/' + (_path.Length > 0 ? _path + '/' : string.Empty) + _name;
-				return ret;
+				return _docList.UrlName + '/' + (_path.Length > 0 ? _path + '/' : string.Empty) + _name;
 			}
 		}
 

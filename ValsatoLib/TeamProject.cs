@@ -243,12 +243,12 @@ namespace ValsatoLib
                 if (tfsSortField.SortType == SortType.Ascending) // Indeed it is ascending
                 {
                     sortList.Add(new WorkItemQuerySortField(tfsSortField.FieldDefinition,
-                        SoftFieldEnum.Ascending));
+                        SortFieldEnum.Ascending));
                 }
                 else // or descending
                 {
                     sortList.Add(new WorkItemQuerySortField(tfsSortField.FieldDefinition,
-                        SoftFieldEnum.Descending));                    
+                        SortFieldEnum.Descending));                    
                 }
             }
         }

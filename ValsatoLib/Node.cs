@@ -10,7 +10,7 @@ namespace ValsatoLib
 	public class Node
 	{
 		internal const string AreaRootNodeName = "Project Structure";
-		internal const string IteratorRootNodeName = "Project Iteration";
+		internal const string IterationRootNodeName = "Project Iteration";
 
 		private Project _project;
 		private Microsoft.TeamFoundation.WorkItemTracking.Client.Node _node;
@@ -64,7 +64,7 @@ namespace ValsatoLib
 		public string Name
 		{
 			// Nodes named after the structure roots show the project name instead.
-			get { return _node == null ? _project.Name : (((_node.Name != AreaRootNodeName) && (_node.Name != IteratorRootNodeName)) ? _node.Name : _project.Name); }
+			get { return _node == null ? _project.Name : (((_node.Name != AreaRootNodeName) && (_node.Name != IterationRootNodeName)) ? _node.Name : _project.Name); }
 		}
 
 		public Node[] ChildNodes

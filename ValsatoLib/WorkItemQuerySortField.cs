@@ -7,14 +7,14 @@ namespace ValsatoLib
 	/// </summary>
 	public sealed class WorkItemQuerySortField : WorkItemFieldDefinition
 	{
-		private SoftFieldEnum _sortType;
+		private SortFieldEnum _sortType;
 
-		internal WorkItemQuerySortField(FieldDefinition field, SoftFieldEnum sortType)
+		internal WorkItemQuerySortField(FieldDefinition field, SortFieldEnum sortType)
 			: base(field)
 		{
 			_sortType = sortType;
 		}
 
-		public SoftFieldEnum SortType { get { return _sortType; } } 
+		public SortFieldEnum SortType { get { return _sortType; } } 
 	}
 }
