@@ -1,8 +1,8 @@
 // Typed DataSet of the Valsato configuration, written by hand in the generated style with the members its callers use.
 //------------------------------------------------------------------------------
-// Tables: TPC and Project (008 Configuration), BoolParameter, IntParameter and StringParameter
+// Tables: TPC and Project (Configuration/), BoolParameter, IntParameter and StringParameter
 // (keyed on Group and Key, read through row["Value"]), ProjectTable with its QueryTable and
-// WITypeTable children (006 menus), WIModel with its WIModelData children (009 WorkItemModel).
+// WITypeTable children (the Valsato program's menus), WIModel with its WIModelData children (WorkItemModel).
 //------------------------------------------------------------------------------
 
 #pragma warning disable 1591
